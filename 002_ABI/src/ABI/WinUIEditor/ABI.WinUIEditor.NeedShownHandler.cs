@@ -1,0 +1,130 @@
+using System;
+using System.Collections.Concurrent;
+using System.ComponentModel;
+using System.Diagnostics.CodeAnalysis;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Runtime.InteropServices.Marshalling;
+using System.Threading;
+using Windows.Foundation;
+using WinRT;
+namespace ABI.WinUIEditor
+{
+    [global::System.Runtime.InteropServices.GuidAttribute("0FA2B196-6E6E-583D-B35F-D75D7FF5703F")]
+    [EditorBrowsable(EditorBrowsableState.Never)]
+    public static partial class NeedShownHandler
+    {
+        /// <summary>
+        /// Wraps a managed delegate for native callers; returns null when the delegate is null so
+        /// no native reference is created.
+        /// </summary>
+        public unsafe static IObjectReference CreateMarshaler(global::WinUIEditor.NeedShownHandler managedDelegate)
+        {
+            return managedDelegate is not null ? MarshalDelegate.CreateMarshaler(managedDelegate, global::ABI.WinUIEditor.NeedShownHandler.IID) : null;
+        }
+        /// <summary>
+        /// Unlike CreateMarshaler, passes null through to the helper rather than checking it here.
+        /// </summary>
+        public unsafe static ObjectReferenceValue CreateMarshaler2(global::WinUIEditor.NeedShownHandler managedDelegate)
+        {
+            return MarshalDelegate.CreateMarshaler2(managedDelegate, global::ABI.WinUIEditor.NeedShownHandler.IID);
+        }
+        public static IntPtr GetAbi(IObjectReference value) => MarshalInterfaceHelper<global::WinUIEditor.NeedShownHandler>.GetAbi(value);
+        public static global::WinUIEditor.NeedShownHandler FromAbi(IntPtr nativeDelegate)
+        {
+            return MarshalDelegate.FromAbi<global::WinUIEditor.NeedShownHandler>(nativeDelegate);
+        }
+        /// <summary>
+        /// Builds a managed delegate whose Invoke forwards to the native delegate found under this
+        /// IID at ptr.
+        /// </summary>
+        public static global::WinUIEditor.NeedShownHandler CreateRcw(IntPtr ptr)
+        {
+            var __this = ComWrappersSupport.GetObjectReferenceForInterface<global::WinRT.Interop.IUnknownVftbl>(ptr, global::ABI.WinUIEditor.NeedShownHandler.IID);
+            return new global::WinUIEditor.NeedShownHandler(new NativeDelegateWrapper(__this).Invoke);
+        }
+        /// <summary>
+        /// Detach hands ownership of the native reference to the caller, who must release it, for
+        /// example through DisposeAbi.
+        /// </summary>
+        public static IntPtr FromManaged(global::WinUIEditor.NeedShownHandler managedDelegate) => CreateMarshaler2(managedDelegate).Detach();
+        public static void DisposeMarshaler(IObjectReference value) => MarshalInterfaceHelper<global::WinUIEditor.NeedShownHandler>.DisposeMarshaler(value);
+        public static void DisposeAbi(IntPtr abi) => MarshalInterfaceHelper<global::WinUIEditor.NeedShownHandler>.DisposeAbi(abi);
+        public unsafe static MarshalInterfaceHelper<global::WinUIEditor.NeedShownHandler>.MarshalerArray CreateMarshalerArray(global::WinUIEditor.NeedShownHandler[] array) => MarshalInterfaceHelper<global::WinUIEditor.NeedShownHandler>.CreateMarshalerArray2(array, (o) => CreateMarshaler2(o));
+        public static (int length, IntPtr data) GetAbiArray(object box) => MarshalInterfaceHelper<global::WinUIEditor.NeedShownHandler>.GetAbiArray(box);
+        public static global::WinUIEditor.NeedShownHandler[] FromAbiArray(object box) => MarshalInterfaceHelper<global::WinUIEditor.NeedShownHandler>.FromAbiArray(box, FromAbi);
+        public static void CopyAbiArray(global::WinUIEditor.NeedShownHandler[] array, object box) => MarshalInterfaceHelper<global::WinUIEditor.NeedShownHandler>.CopyAbiArray(array, box, FromAbi);
+        public unsafe static (int length, IntPtr data) FromManagedArray(global::WinUIEditor.NeedShownHandler[] array) => MarshalInterfaceHelper<global::WinUIEditor.NeedShownHandler>.FromManagedArray(array, (o) => FromManaged(o));
+        public static void DisposeMarshalerArray(MarshalInterfaceHelper<global::WinUIEditor.NeedShownHandler>.MarshalerArray array) => MarshalInterfaceHelper<global::WinUIEditor.NeedShownHandler>.DisposeMarshalerArray(array);
+        /// <summary>
+        /// Arrays of native references are released the same way as any inspectable array, so the
+        /// helper for object is used.
+        /// </summary>
+        public static void DisposeAbiArray(object box) => MarshalInspectable<global::System.Object>.DisposeAbiArray(box);
+        private sealed partial class NativeDelegateWrapper : global::WinRT.IWinRTObject, global::System.Runtime.InteropServices.IDynamicInterfaceCastable, global::System.Runtime.InteropServices.Marshalling.IUnmanagedVirtualMethodTableProvider
+        {
+            /// <summary>
+            /// The native delegate this wrapper forwards to; NativeObject exposes it and
+            /// HasUnwrappableNativeObject reports it as available.
+            /// </summary>
+            private readonly ObjectReference<global::WinRT.Interop.IUnknownVftbl> _nativeDelegate;
+            public NativeDelegateWrapper(ObjectReference<global::WinRT.Interop.IUnknownVftbl> nativeDelegate) => _nativeDelegate = nativeDelegate;
+            IObjectReference global::WinRT.IWinRTObject.NativeObject => _nativeDelegate;
+            bool global::WinRT.IWinRTObject.HasUnwrappableNativeObject => true;
+#pragma warning disable CA1416 // This call site is reachable on all platforms. 'ConcurrentDictionary<TKey, TValue>.ConcurrentDictionary()' is unsupported on: 'ios', 'maccatalyst', 'tvos'
+            /// <summary>
+            /// Created lazily on first use; volatile so a thread that reads it sees a fully built
+            /// dictionary.
+            /// </summary>
+            private volatile ConcurrentDictionary<RuntimeTypeHandle, IObjectReference> _queryInterfaceCache;
+            private ConcurrentDictionary<RuntimeTypeHandle, IObjectReference> MakeQueryInterfaceCache()
+            {
+                // Only the first thread to arrive installs its dictionary; a losing thread's new
+                // instance is dropped, and every caller then reads back the one that was
+                // installed.
+                _ = Interlocked.CompareExchange(ref _queryInterfaceCache, new(), null);
+                return _queryInterfaceCache;
+            }
+            ConcurrentDictionary<RuntimeTypeHandle, IObjectReference> global::WinRT.IWinRTObject.QueryInterfaceCache => _queryInterfaceCache ?? MakeQueryInterfaceCache();
+            private volatile ConcurrentDictionary<RuntimeTypeHandle, object> _additionalTypeData;
+            private ConcurrentDictionary<RuntimeTypeHandle, object> MakeAdditionalTypeData()
+            {
+                _ = Interlocked.CompareExchange(ref _additionalTypeData, new(), null);
+                return _additionalTypeData;
+            }
+            ConcurrentDictionary<global::System.RuntimeTypeHandle, object> WinRT.IWinRTObject.AdditionalTypeData => _additionalTypeData ?? MakeAdditionalTypeData();
+        }
+        /// <summary>
+        /// Entry point called from native code with stdcall; no exception may leave it, so every
+        /// failure becomes an HRESULT.
+        /// </summary>
+        [System.Runtime.InteropServices.UnmanagedCallersOnlyAttribute(CallConvs = new System.Type[] { typeof(global::System.Runtime.CompilerServices.CallConvStdcall) })]
+        private static unsafe int Do_Abi_Invoke(IntPtr thisPtr, IntPtr sender, IntPtr args)
+        {
+            try
+            {
+                // Converts the sender and args pointers to managed objects before invoking the
+                // managed delegate registered for thisPtr.
+                ComWrappersSupport.FindObject<global::WinUIEditor.NeedShownHandler>(thisPtr).Invoke(global::ABI.WinUIEditor.Editor.FromAbi(sender), global::ABI.WinUIEditor.NeedShownEventArgs.FromAbi(args));
+            }
+            catch (global::System.Exception __exception__)
+            {
+                // Records the error details for the native caller before the failure code is
+                // returned.
+                global::WinRT.ExceptionHelpers.SetErrorInfo(__exception__);
+                return global::WinRT.ExceptionHelpers.GetHRForException(__exception__);
+            }
+            // Zero is success (S_OK).
+            return 0;
+        }
+public static readonly IntPtr AbiToProjectionVftablePtr;
+    }
+    internal sealed class NeedShownHandlerWinRTTypeDetails : global::WinRT.DelegateTypeDetails<global::WinUIEditor.NeedShownHandler>
+    {
+        /// <summary>
+        /// Puts this delegate's IID and native vtable into the COM interface entry used when a
+        /// managed delegate is exposed to native code.
+        /// </summary>
+        public override ComWrappers.ComInterfaceEntry GetDelegateInterface() => new ComWrappers.ComInterfaceEntry { IID = NeedShownHandler.IID, Vtable = NeedShownHandler.AbiToProjectionVftablePtr };
+    }
+}
