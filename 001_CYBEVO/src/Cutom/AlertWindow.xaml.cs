@@ -5,6 +5,7 @@ using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
 using Windows.Graphics;
 using WinRT.Interop;
+using CYBEVO.Extensions;
 
 namespace CYBEVO.Cutom;
 
@@ -65,7 +66,7 @@ public sealed partial class AlertWindow : Window
         AppWindow.Move(new PointInt32(wa.X + (wa.Width - size.Width) / 2,
                                       wa.Y + (wa.Height - size.Height) / 2));
 
-        Helpers.TopMostWindow.SetWindowTopMost(this);
+        this.SetAlwaysOnTop(true);
     }
 
     private void OnOpenLog(object sender, RoutedEventArgs e)

@@ -5,6 +5,7 @@ using Microsoft.UI.Xaml.Controls.Primitives;
 using Microsoft.UI.Xaml.Media;
 using Microsoft.Win32;
 using CYBEVO.Helpers;
+using CYBEVO.Extensions;
 using WinRT.Interop;
 
 using H.NotifyIcon;
@@ -68,7 +69,7 @@ namespace CYBEVO.Cutom
 
             AppWindow.Move(new Windows.Graphics.PointInt32(x, y));
             // Top-most is set last, after the final position is known.
-            TopMostWindow.SetWindowTopMost(this);
+            this.SetAlwaysOnTop(true);
         }
 
         private void OnShowMain(object sender, RoutedEventArgs e)

@@ -2,7 +2,6 @@ using Microsoft.UI.Xaml.Media.Animation;
 using Newtonsoft.Json.Linq;
 using CYBEVO.Global;
 using CYBEVO.Services;
-using CYBEVO.ViewModel;
 using System;
 using System.IO;
 using System.Linq;

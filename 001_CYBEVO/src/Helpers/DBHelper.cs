@@ -2,7 +2,6 @@ using Microsoft.Data.Sqlite;
 using Microsoft.UI.Xaml.Controls;
 using Microsoft.UI.Xaml;
 using CYBEVO.Services;
-using CYBEVO.ViewModel;
 using System;
 using System.IO;
 using System.Threading.Tasks;

@@ -92,15 +92,15 @@ public sealed class ConnectorEntity : ObservableObject
 
     /// <summary>
     /// For OAuth2, a token expiring within five minutes reports ExpiringSoon, and one past its
-    /// expiry or with no expiry reports Expired. A missing token reports NeedsConfig.
+    /// expiry or with no expiry reports Expired. A missing token reports Missing.
     /// </summary>
     public ConnectorStatus GetStatus() => AuthType switch
     {
         AuthType.None => ConnectorStatus.NotApplicable,
-        AuthType.ApiKey => string.IsNullOrWhiteSpace(ApiKey) ? ConnectorStatus.NeedsConfig : ConnectorStatus.Ready,
+        AuthType.ApiKey => string.IsNullOrWhiteSpace(ApiKey) ? ConnectorStatus.Missing : ConnectorStatus.Ready,
         AuthType.Basic => string.IsNullOrWhiteSpace(Username) || string.IsNullOrEmpty(Password)
-            ? ConnectorStatus.NeedsConfig : ConnectorStatus.Ready,
-        AuthType.OAuth2 => string.IsNullOrEmpty(AccessToken) ? ConnectorStatus.NeedsConfig
+            ? ConnectorStatus.Missing : ConnectorStatus.Ready,
+        AuthType.OAuth2 => string.IsNullOrEmpty(AccessToken) ? ConnectorStatus.Missing
             : HasValidToken(TimeSpan.FromMinutes(5)) ? ConnectorStatus.Ready
             : HasValidToken(TimeSpan.Zero) ? ConnectorStatus.ExpiringSoon
             : ConnectorStatus.Expired,

@@ -178,7 +178,7 @@ public static class ConnectorTester
             var code = (int)resp.StatusCode;
             var text = $"{method} {url} → {code} {resp.ReasonPhrase}";
             return new ConnectorTestResult(resp.IsSuccessStatusCode, text,
-                IsAuthError: code is 401 or 403);
+                AuthFailed: code is 401 or 403);
         }
     }
 

@@ -1,6 +1,5 @@
 using Microsoft.UI.Dispatching;
 using System.ComponentModel;
-using CYBEVO.Contracts;
 
 namespace CYBEVO.Services;
 

@@ -31,7 +31,7 @@ public sealed class RunIssues
     /// <summary>Counts an error or warning log entry; entries of other levels are ignored.</summary>
     public void Record(LogLevel level, string title, string message)
     {
-        bool error = level is LogLevel.Error or LogLevel.Fatal;
+        bool error = level is LogLevel.Error or LogLevel.Critical;
         if (!error && level != LogLevel.Warning) return;
         // Record may be called from several threads within one run, so counts and first entries
         // change under the lock.

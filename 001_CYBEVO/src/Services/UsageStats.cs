@@ -1,6 +1,5 @@
 using Microsoft.Data.Sqlite;
 using CYBEVO.Cutom;
-using CYBEVO.Logs;
 using CYBEVO.Plugins;
 using CYBEVO.Views;
 using System;

@@ -34,7 +34,7 @@ namespace CYBEVO.Services
                 {
                     // Logger may be null early in startup, so a failure at that point is dropped
                     // without a log entry.
-                    App.Logger?.Log( Logs.LogLevel.Warning, "Alerts", "Tray notification failed", ex.Message );
+                    App.Logger?.Log( LogLevel.Warning, "Alerts", "Tray notification failed", ex.Message );
                 }
             } );
         }
@@ -63,7 +63,7 @@ namespace CYBEVO.Services
                 }
                 catch ( Exception ex )
                 {
-                    App.Logger?.Log( Logs.LogLevel.Warning, "Alerts", "Tray notification failed", ex.Message );
+                    App.Logger?.Log( LogLevel.Warning, "Alerts", "Tray notification failed", ex.Message );
                 }
 
                 // The setting is read each time the queued work runs, not when Error was called,
@@ -92,7 +92,7 @@ namespace CYBEVO.Services
                 }
                 catch ( Exception ex )
                 {
-                    App.Logger?.Log( Logs.LogLevel.Warning, "Alerts", "Alert window failed", ex.ToString() );
+                    App.Logger?.Log( LogLevel.Warning, "Alerts", "Alert window failed", ex.ToString() );
                 }
             } );
         }

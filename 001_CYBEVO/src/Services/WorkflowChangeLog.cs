@@ -4,7 +4,6 @@ using System.Linq;
 using Microsoft.UI.Xaml;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using CYBEVO.Logs;
 using CYBEVO.Plugins;
 using CYBEVO.Views;
 

@@ -74,7 +74,7 @@ public sealed partial class AssistantChatView : UserControl, IAssistantHost
 
     /// <summary>Puts the cursor into the message field (the assistant panel opened).</summary>
     public void FocusInput() => DispatcherQueue.TryEnqueue(
-        DispatcherQueuePriority.Low, () => InputBox.Focus(FocusState.Programmatic));
+        Microsoft.UI.Dispatching.DispatcherQueuePriority.Low, () => InputBox.Focus(FocusState.Programmatic));
 
     /// <summary>Starts over: the next message opens a new session. Asks the model to stop first.</summary>
     public void NewChat()

@@ -3,7 +3,6 @@ using Microsoft.UI.Xaml.Controls;
 using System;
 using System.Text.Json;
 using CYBEVO.Services;
-using CYBEVO.ViewModels;
 using WinRT.Interop;
 
 namespace CYBEVO.Views;
@@ -83,11 +82,3 @@ public sealed partial class ConnectorsPage : UserControl
     }
 }
 
-public sealed class ConnectorItem
-{
-    public int ID { get; init; }
-    public string Name { get; init; } = "";
-    public string Subtitle { get; init; } = "";
-    public string StatusText { get; init; } = "";
-    public Microsoft.UI.Xaml.Media.Brush StatusBrush { get; init; } = new Microsoft.UI.Xaml.Media.SolidColorBrush(Microsoft.UI.Colors.Gray);
-}

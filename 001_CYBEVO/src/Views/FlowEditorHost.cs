@@ -302,7 +302,7 @@ public sealed class FlowEditorHost
         {
             ["type"] = "testResult",
             ["name"] = name,
-            ["result"] = result is null ? null : Shorten(result.ToJObject()),
+            ["result"] = result is null ? null : Shorten(CYBEVO.Plugins.AgentResultExtensions.ToJObject(result)),
             ["outputs"] = juice,
             ["error"] = error
         });
@@ -323,7 +323,7 @@ public sealed class FlowEditorHost
         // Actions that produced no output still get an entry: the action's own result, shortened.
         // This lets every node that ran show something.
         foreach (var a in run.Actions.Where(a => !data.ContainsKey(a.Name)))
-            data[a.Name] = Shorten(a.ToJObject());
+            data[a.Name] = Shorten(CYBEVO.Plugins.AgentResultExtensions.ToJObject(a));
 
         Post(new JObject
         {

@@ -5,14 +5,6 @@ using CYBEVO.Plugins.Actions;
 
 namespace CYBEVO.Views;
 
-/// <summary>What the Mail Preview dialog resolved to.</summary>
-internal enum MailPreviewOutcome
-{
-	Cancel,
-	Send,
-	SendAndFinish,
-}
-
 /// <summary>The message a Send action proposes: recipients, subject and HTML body, with its
 /// attachments and inline images.</summary>
 internal sealed record MailPreviewMail(

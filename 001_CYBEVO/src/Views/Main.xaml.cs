@@ -8,7 +8,6 @@ using CYBEVO;
 using CYBEVO.Cutom;
 using CYBEVO.Global;
 using CYBEVO.Helpers;
-using CYBEVO.Models;
 using CYBEVO.Services;
 using CYBEVO.Services.Assistant;
 using CYBEVO.Views;

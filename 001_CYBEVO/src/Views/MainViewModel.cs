@@ -10,7 +10,6 @@ using Microsoft.UI.Xaml.Controls;
 using System.Collections.ObjectModel;
 using Microsoft.Win32;
 using Microsoft.UI.Xaml.Input;
-using Microsoft.Extensions.Configuration;
 using CYBEVO.Cutom;
 using Microsoft.UI.Xaml.Media;
 using CYBEVO.Services;

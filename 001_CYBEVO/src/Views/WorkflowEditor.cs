@@ -39,7 +39,7 @@ namespace CYBEVO.Views
         private WorkflowItemViewModel? _tracked;
         private bool _holdsLock;
         private WorkflowLock? _lockedBy;
-        private DispatcherQueueTimer? _lockTimer;
+        private Microsoft.UI.Dispatching.DispatcherQueueTimer? _lockTimer;
         private bool _retrying;
         private bool _closing;
         private string _shownJson = "";

@@ -8,7 +8,6 @@ using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
-using CYBEVO.ActionLib;
 using CYBEVO.Plugins.Actions;
 
 namespace CYBEVO.Plugins.Actions

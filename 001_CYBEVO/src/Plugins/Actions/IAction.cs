@@ -3,12 +3,6 @@ using Newtonsoft.Json.Linq;
 
 namespace CYBEVO.Plugins.Actions
 {
-    public enum AIMode
-    {
-        Passive,
-        Active
-    }
-
     public enum AIOutputMode
     {
         Text,

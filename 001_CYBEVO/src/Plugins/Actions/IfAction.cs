@@ -6,7 +6,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using CYBEVO.Services;
-using CYBEVO.Services.VariableResolver;
 
 namespace CYBEVO.Plugins.Actions
 {

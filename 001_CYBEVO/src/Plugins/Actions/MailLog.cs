@@ -17,7 +17,6 @@ namespace CYBEVO.Plugins.Actions
     /// </summary>
     internal enum MailOutcome { Sent, Displayed, Saved, Cancelled }
     internal enum MailMode { Display, Send, Draft }
-    internal enum OutlookSignatureMode { Auto, Always, Never }
 }
 
 namespace CYBEVO.Views

@@ -9,9 +9,7 @@ using System.Threading.Tasks;
 using MimeKit;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using CYBEVO.Models;
 using CYBEVO.Services;
-using CYBEVO.Variables.Json;
 
 namespace CYBEVO.Plugins.Actions
 {

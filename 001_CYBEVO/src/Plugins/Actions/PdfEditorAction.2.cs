@@ -1,5 +1,6 @@
 using System.Globalization;
 using System.IO;
+using Path = System.IO.Path;
 using System.IO.Enumeration;
 using System.Text;
 using System.Text.RegularExpressions;

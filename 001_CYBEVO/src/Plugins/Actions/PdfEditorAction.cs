@@ -1,19 +1,3 @@
-using iText.Forms;
-using iText.Forms.Fields;
-using iText.IO.Font;
-using iText.IO.Font.Constants;
-using iText.IO.Source;
-using iText.Kernel.Colors;
-using iText.Kernel.Font;
-using iText.Kernel.Geom;
-using iText.Kernel.Pdf;
-using iText.Kernel.Pdf.Canvas;
-using iText.Kernel.Pdf.Canvas.Parser;
-using iText.Kernel.Pdf.Canvas.Parser.Listener;
-using iText.Kernel.Pdf.Xobject;
-using iText.Layout;
-using iText.Layout.Element;
-using iText.Layout.Properties;
 using Newtonsoft.Json.Linq;
 
 namespace CYBEVO.Plugins.Actions;

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Drawing.Printing;
 using Newtonsoft.Json.Linq;
-using iText.Kernel.Pdf;
 
 namespace CYBEVO.Plugins.Actions;
 

@@ -10,9 +10,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using iText.Kernel.Pdf;
 using CYBEVO.Services;
-using PdfDocument = iText.Kernel.Pdf.PdfDocument;
 
 namespace CYBEVO.Plugins.Actions;
 

@@ -2,7 +2,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Drawing.Printing;
-using PdfiumViewer;
 
 namespace CYBEVO.Plugins.Actions;
 

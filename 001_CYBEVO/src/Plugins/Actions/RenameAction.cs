@@ -1,5 +1,4 @@
 using CYBEVO.Helpers;
-using CYBEVO.Models;
 using CYBEVO.Services;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

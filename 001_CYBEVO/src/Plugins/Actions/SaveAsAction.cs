@@ -1,6 +1,5 @@
 using CYBEVO.Helpers;
 using CYBEVO.Services;
-using WorkflowDefinition = CYBEVO.Models.Workflow.Workflow;
 using Newtonsoft.Json.Linq;
 
 namespace CYBEVO.Plugins.Actions

@@ -8,8 +8,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using CYBEVO.Helpers;
-using CYBEVO.Json;
-using CYBEVO.Plugins.Actions.AgentPlugins.MailAction;
 using CYBEVO.Services;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

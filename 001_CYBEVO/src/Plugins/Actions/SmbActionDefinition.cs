@@ -4,8 +4,6 @@ using System;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using CYBEVO.Helpers;
-using CYBEVO.Json;
-using CYBEVO.Plugins.Actions.AgentPlugins.MailAction;
 using CYBEVO.Services;
 
 namespace CYBEVO.Plugins.Actions;

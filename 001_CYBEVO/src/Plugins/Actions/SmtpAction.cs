@@ -9,11 +9,7 @@ using MailKit.Security;
 using MimeKit;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using CYBEVO.Attributes;
 using CYBEVO.Helpers;
-using CYBEVO.Models;
-using CYBEVO.Runtime;
-using CYBEVO.Schema;
 using CYBEVO.Services;
 using CYBEVO.Views;
 
@@ -142,16 +138,16 @@ namespace CYBEVO.Plugins.Actions
 
                 result.Status.Warnings.AddRange(inlineImages.Warnings);
                 if (inlineImages.Images.Count > 0 || inlineImages.Warnings.Count > 0)
-                    App.Logger?.Log(inlineImages.Warnings.Count > 0 ? LogLevel.Warn : LogLevel.Trace,
+                    App.Logger?.Log(inlineImages.Warnings.Count > 0 ? LogLevel.Warning : LogLevel.Trace,
                         wf.Name, AgentType, LogJson.Obj(
                             ("InlineImages", inlineImages.Images.Select(i => i.FileName), inlineImages.Warnings)));
 
-                App.Logger?.Log(success ? LogLevel.Info : LogLevel.Warn, wf.Name, AgentType,
+                App.Logger?.Log(success ? LogLevel.Info : LogLevel.Warning, wf.Name, AgentType,
                     LogJson.Obj((success ? "EmailSent" : "EmailFailed", msg)));
 
                 // A failed save warns above - saying "Email saved" here would contradict it.
                 if (def.SaveInSent && success)
-                    App.Logger?.Log(sentCopy.Status == "Failed" ? LogLevel.Warn : LogLevel.Info,
+                    App.Logger?.Log(sentCopy.Status == "Failed" ? LogLevel.Warning : LogLevel.Info,
                         wf.Name, AgentType, LogJson.Obj(
                             (sentCopy.Status switch
                             {
@@ -315,7 +311,7 @@ namespace CYBEVO.Plugins.Actions
             }
             finally { UserPrompts.One.Release(); }
 
-            var send = answer.Outcome == MailPreviewOutcome.Sent
+            var send = answer.Outcome == MailPreviewOutcome.Send
                        || (answer.Outcome == MailPreviewOutcome.TimedOut && sendOnTimeout);
             // An edit only counts when the email goes out. Changes made before a cancel are thrown
             // away.

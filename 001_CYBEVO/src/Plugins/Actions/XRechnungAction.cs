@@ -8,11 +8,8 @@ using iText.Kernel.Pdf.Filespec;
 using iText.Kernel.XMP;
 using iText.Pdfa;
 using Newtonsoft.Json.Linq;
-using CYBEVO.Controllers;
 using CYBEVO.Helpers;
-using CYBEVO.Models;
 using CYBEVO.Plugins.Triggers;
-using CYBEVO.Repository;
 using CYBEVO.Services;
 
 namespace CYBEVO.Plugins.Actions

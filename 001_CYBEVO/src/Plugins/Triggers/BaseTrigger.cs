@@ -1,4 +1,3 @@
-using CYBEVO.Workflow;
 
 namespace CYBEVO.Plugins.Triggers;
 

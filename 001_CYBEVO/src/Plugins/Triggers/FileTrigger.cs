@@ -262,7 +262,7 @@ namespace CYBEVO.Plugins.Triggers
             job.JobDataMap["WorkflowDefinition"] = wf;
             job.JobDataMap["TriggerInstance"] = this;
 
-            ITrigger quartzTrigger = TriggerBuilder.Create()
+            Quartz.ITrigger quartzTrigger = TriggerBuilder.Create()
                 .WithIdentity(keyTrigger)
                 .WithCronSchedule(Definition.CronExpression)
                 .Build();

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using CYBEVO.Configuration.Models;
 using System;
 using System.Collections.Concurrent;
 

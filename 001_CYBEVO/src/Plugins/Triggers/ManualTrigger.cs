@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using CYBEVO.Workflow;
 
 namespace CYBEVO.Plugins.Triggers;
 

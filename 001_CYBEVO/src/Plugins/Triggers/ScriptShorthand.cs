@@ -1,6 +1,5 @@
 using Newtonsoft.Json.Linq;
 using CYBEVO.Plugins.Actions;
-using CYBEVO.Workflow;
 using System.Text.RegularExpressions;
 
 namespace CYBEVO.Plugins.Triggers;

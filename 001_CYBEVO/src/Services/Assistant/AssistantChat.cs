@@ -33,7 +33,7 @@ public sealed class AssistantChat
   {
     Config = config;
     // Any protocol other than OpenAI is handled by the Anthropic client.
-    _client = config.Provider.Protocol == Protocol.OpenAI ? new OpenAiClient(config) : new AnthropicClient(config);
+    _client = config.Provider.Protocol == AiProtocol.OpenAi ? new OpenAiClient(config) : new AnthropicClient(config);
     if (history != null)
     {
       _client.Import(history);
@@ -146,7 +146,7 @@ public sealed class AssistantChat
   public static async Task<string> TestAsync(AssistantConfig config, CancellationToken ct)
   {
     // A fresh client with empty history, so a test never touches a running conversation.
-    var client = config.Provider.Protocol == Protocol.OpenAI ? new OpenAiClient(config) : new AnthropicClient(config) as ProviderClient;
+    var client = config.Provider.Protocol == AiProtocol.OpenAi ? new OpenAiClient(config) : new AnthropicClient(config) as ProviderClient;
     client.AddUser("Reply with the single word OK.", []);
     var turn = await client.SendAsync("Answer briefly.", [], ct);
     return turn.Text.Trim();

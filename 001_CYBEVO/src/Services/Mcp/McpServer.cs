@@ -109,7 +109,7 @@ public static class McpServer
         // answered with "2025-06-18".
         var version = ProtocolVersions.Contains(requested) ? requested : ProtocolVersions[0];
         var client = args?["clientInfo"];
-        App.Logger?.Log(LogLevel.Information, "MCP", "Connected",
+        App.Logger?.Log(LogLevel.Info, "MCP", "Connected",
             $"{client?["name"] ?? "unknown client"} {client?["version"]} (protocol {version})");
 
         // Subscribe and listChanged are not implemented, and an empty capabilities.tools
