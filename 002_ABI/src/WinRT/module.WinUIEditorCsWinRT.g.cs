@@ -1,5 +1,7 @@
 #pragma warning disable
 
+using System;
+
 namespace WinRT
 {
     internal sealed class _EventSource_global__WinUIEditor_AutoCCharDeletedHandler : ABI.WinRT.Interop.EventSource<global::WinUIEditor.AutoCCharDeletedHandler>

@@ -72,7 +72,7 @@ namespace WinUIEditor
             ppv = global::System.IntPtr.Zero;
             // Overridable interfaces and IInspectable are answered by the composition machinery;
             // everything else is forwarded to the native object below.
-            if (((global::Microsoft.UI.Xaml.DependencyObject)this).IsOverridableInterface(iid) ||
+            if (IsOverridableInterface(iid) ||
                 global::WinRT.Interop.IID.IID_IInspectable == iid)
                 return global::System.Runtime.InteropServices.CustomQueryInterfaceResult.NotHandled;
 

@@ -164,7 +164,7 @@ namespace WinUIEditor
             ppv = global::System.IntPtr.Zero;
             // Overridable interfaces and IInspectable are left to the composition machinery; any
             // other IID goes to the native object.
-            if (((global::Microsoft.UI.Xaml.DependencyObject)this).IsOverridableInterface(iid) ||
+            if (IsOverridableInterface(iid) ||
                 global::WinRT.Interop.IID.IID_IInspectable == iid)
                 return global::System.Runtime.InteropServices.CustomQueryInterfaceResult.NotHandled;
 

@@ -102,7 +102,7 @@ namespace WinUIEditor
 
         public global::WinUIEditor.Editor Editor => ABI.WinUIEditor.IEditorBaseControlMethods.get_Editor(_objRef_global__WinUIEditor_IEditorBaseControl);
 
-        protected override bool IsOverridableInterface(in Guid iid)
+        protected override bool IsOverridableInterface(Guid iid)
         {
             return base.IsOverridableInterface(iid);
         }

@@ -76,7 +76,7 @@ namespace WinUIEditor
         {
             // The factory creates the native peer bound to the owner control and returns an owned
             // raw pointer.
-            nint thisPtr = _IEditorBaseControlAutomationPeerFactoryMethods.CreateInstance(_objRef_global__WinUIEditor_IEditorBaseControlAutomationPeerFactory, owner);
+            nint thisPtr = ABI.WinUIEditor.IEditorBaseControlAutomationPeerFactoryMethods.CreateInstance(_objRef_global__WinUIEditor_IEditorBaseControlAutomationPeerFactory, owner);
             try
             {
                 // The finally block releases the raw pointer from CreateInstance even if wrapping
@@ -150,7 +150,7 @@ namespace WinUIEditor
 
         public string Value => ABI.Microsoft.UI.Xaml.Automation.Provider.IValueProviderMethods.get_Value(_objRef_global__Microsoft_UI_Xaml_Automation_Provider_IValueProvider);
 
-        protected override bool IsOverridableInterface(in Guid iid)
+        protected override bool IsOverridableInterface(Guid iid)
         {
             return base.IsOverridableInterface(iid);
         }

@@ -5,15 +5,15 @@ namespace ABI.WinUIEditor
     {
         /// <summary>
         /// Returns null for a null argument, so callers can pass an absent value without a check.
-        /// preventReleaseOnDispose: true means disposing this marshaler does not release the
-        /// reference it wraps.
+        /// Disposing the marshaler releases the reference it wraps, as WinRT.Runtime's
+        /// marshalers always do.
         /// </summary>
-        public static global::WinRT.IObjectReference CreateMarshaler(global::WinUIEditor.AutoCCancelledEventArgs obj) => obj is not null ? global::WinRT.MarshalInspectable<global::WinUIEditor.AutoCCancelledEventArgs>.CreateMarshaler<global::WinRT.Interop.IUnknownVftbl>(obj, ABI.WinUIEditor.IAutoCCancelledEventArgsMethods.IID, preventReleaseOnDispose: true) : null;
+        public static global::WinRT.IObjectReference CreateMarshaler(global::WinUIEditor.AutoCCancelledEventArgs obj) => obj is not null ? global::WinRT.MarshalInspectable<global::WinUIEditor.AutoCCancelledEventArgs>.CreateMarshaler<global::WinRT.Interop.IUnknownVftbl>(obj, ABI.WinUIEditor.IAutoCCancelledEventArgsMethods.IID) : null;
         /// <summary>
         /// Unlike CreateMarshaler, there is no null check here; a null argument goes straight to
         /// MarshalInspectable.
         /// </summary>
-        public static global::WinRT.ObjectReferenceValue CreateMarshaler2(global::WinUIEditor.AutoCCancelledEventArgs obj) => global::WinRT.MarshalInspectable<object>.CreateMarshaler2(obj, ABI.WinUIEditor.IAutoCCancelledEventArgsMethods.IID, preventReleaseOnDispose: true);
+        public static global::WinRT.ObjectReferenceValue CreateMarshaler2(global::WinUIEditor.AutoCCancelledEventArgs obj) => global::WinRT.MarshalInspectable<object>.CreateMarshaler2(obj, ABI.WinUIEditor.IAutoCCancelledEventArgsMethods.IID);
         public static nint GetAbi(global::WinRT.IObjectReference value) => value is not null ? global::WinRT.MarshalInterfaceHelper<object>.GetAbi(value) : default;
 
         /// <summary>
@@ -123,9 +123,9 @@ namespace ABI.WinUIEditor
         /// </summary>
         public static global::WinRT.IObjectReference CreateMarshaler(global::WinUIEditor.AutoCCancelledHandler managedDelegate) => 
             managedDelegate is not null ? 
-            global::WinRT.MarshalDelegate.CreateMarshaler(managedDelegate, ABI.WinUIEditor.AutoCCancelledHandler.IID, preventReleaseOnDispose: true) : 
+            global::WinRT.MarshalDelegate.CreateMarshaler(managedDelegate, ABI.WinUIEditor.AutoCCancelledHandler.IID) : 
             null;
-        public static global::WinRT.ObjectReferenceValue CreateMarshaler2(global::WinUIEditor.AutoCCancelledHandler managedDelegate) => global::WinRT.MarshalDelegate.CreateMarshaler2(managedDelegate, ABI.WinUIEditor.AutoCCancelledHandler.IID, preventReleaseOnDispose: true);
+        public static global::WinRT.ObjectReferenceValue CreateMarshaler2(global::WinUIEditor.AutoCCancelledHandler managedDelegate) => global::WinRT.MarshalDelegate.CreateMarshaler2(managedDelegate, ABI.WinUIEditor.AutoCCancelledHandler.IID);
         public static nint GetAbi(global::WinRT.IObjectReference value) => global::WinRT.MarshalInterfaceHelper<global::WinUIEditor.AutoCCancelledHandler>.GetAbi(value);
         /// <summary>
         /// Maps a native delegate pointer to a managed AutoCCancelledHandler through

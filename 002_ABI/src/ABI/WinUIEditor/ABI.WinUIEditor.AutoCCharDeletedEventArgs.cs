@@ -4,15 +4,15 @@ namespace ABI.WinUIEditor
     public struct AutoCCharDeletedEventArgs
     {
         /// <summary>
-        /// A null event-args object gives null back. preventReleaseOnDispose: true keeps disposal
-        /// from releasing the wrapped reference.
+        /// A null event-args object gives null back. Disposing the marshaler releases the wrapped
+        /// reference, as WinRT.Runtime's marshalers always do.
         /// </summary>
-        public static global::WinRT.IObjectReference CreateMarshaler(global::WinUIEditor.AutoCCharDeletedEventArgs obj) => obj is not null ? global::WinRT.MarshalInspectable<global::WinUIEditor.AutoCCharDeletedEventArgs>.CreateMarshaler<global::WinRT.Interop.IUnknownVftbl>(obj, ABI.WinUIEditor.IAutoCCharDeletedEventArgsMethods.IID, preventReleaseOnDispose: true) : null;
+        public static global::WinRT.IObjectReference CreateMarshaler(global::WinUIEditor.AutoCCharDeletedEventArgs obj) => obj is not null ? global::WinRT.MarshalInspectable<global::WinUIEditor.AutoCCharDeletedEventArgs>.CreateMarshaler<global::WinRT.Interop.IUnknownVftbl>(obj, ABI.WinUIEditor.IAutoCCharDeletedEventArgsMethods.IID) : null;
         /// <summary>
         /// There is no null guard, unlike CreateMarshaler just above; a null argument is passed to
         /// MarshalInspectable as is.
         /// </summary>
-        public static global::WinRT.ObjectReferenceValue CreateMarshaler2(global::WinUIEditor.AutoCCharDeletedEventArgs obj) => global::WinRT.MarshalInspectable<object>.CreateMarshaler2(obj, ABI.WinUIEditor.IAutoCCharDeletedEventArgsMethods.IID, preventReleaseOnDispose: true);
+        public static global::WinRT.ObjectReferenceValue CreateMarshaler2(global::WinUIEditor.AutoCCharDeletedEventArgs obj) => global::WinRT.MarshalInspectable<object>.CreateMarshaler2(obj, ABI.WinUIEditor.IAutoCCharDeletedEventArgsMethods.IID);
         public static nint GetAbi(global::WinRT.IObjectReference value) => value is not null ? global::WinRT.MarshalInterfaceHelper<object>.GetAbi(value) : default;
 
         public static global::WinUIEditor.AutoCCharDeletedEventArgs FromAbi(nint thisPtr) => global::WinUIEditor.AutoCCharDeletedEventArgs.FromAbi(thisPtr);
@@ -109,9 +109,9 @@ namespace ABI.WinUIEditor
         /// </summary>
         public static global::WinRT.IObjectReference CreateMarshaler(global::WinUIEditor.AutoCCharDeletedHandler managedDelegate) => 
             managedDelegate is not null ? 
-            global::WinRT.MarshalDelegate.CreateMarshaler(managedDelegate, ABI.WinUIEditor.AutoCCharDeletedHandler.IID, preventReleaseOnDispose: true) : 
+            global::WinRT.MarshalDelegate.CreateMarshaler(managedDelegate, ABI.WinUIEditor.AutoCCharDeletedHandler.IID) : 
             null;
-        public static global::WinRT.ObjectReferenceValue CreateMarshaler2(global::WinUIEditor.AutoCCharDeletedHandler managedDelegate) => global::WinRT.MarshalDelegate.CreateMarshaler2(managedDelegate, ABI.WinUIEditor.AutoCCharDeletedHandler.IID, preventReleaseOnDispose: true);
+        public static global::WinRT.ObjectReferenceValue CreateMarshaler2(global::WinUIEditor.AutoCCharDeletedHandler managedDelegate) => global::WinRT.MarshalDelegate.CreateMarshaler2(managedDelegate, ABI.WinUIEditor.AutoCCharDeletedHandler.IID);
         public static nint GetAbi(global::WinRT.IObjectReference value) => global::WinRT.MarshalInterfaceHelper<global::WinUIEditor.AutoCCharDeletedHandler>.GetAbi(value);
         public static global::WinUIEditor.AutoCCharDeletedHandler FromAbi(nint nativeDelegate) => global::WinRT.MarshalDelegate.FromAbi<global::WinUIEditor.AutoCCharDeletedHandler>(nativeDelegate);
 

@@ -34,8 +34,8 @@ namespace ABI.WinUIEditor
         /// <summary>
         /// A null object yields a null reference, so no native pointer is produced for null.
         /// </summary>
-        public static global::WinRT.IObjectReference CreateMarshaler(global::WinUIEditor.HotSpotClickEventArgs obj) => obj is not null ? global::WinRT.MarshalInspectable<global::WinUIEditor.HotSpotClickEventArgs>.CreateMarshaler<IUnknownVftbl>(obj, global::ABI.WinUIEditor.IHotSpotClickEventArgsMethods.IID, isAgile: true) : null;
-        public static global::WinRT.ObjectReferenceValue CreateMarshaler2(global::WinUIEditor.HotSpotClickEventArgs obj) => global::WinRT.MarshalInspectable<object>.CreateMarshaler2(obj, global::ABI.WinUIEditor.IHotSpotClickEventArgsMethods.IID, isAgile: true);
+        public static global::WinRT.IObjectReference CreateMarshaler(global::WinUIEditor.HotSpotClickEventArgs obj) => obj is not null ? global::WinRT.MarshalInspectable<global::WinUIEditor.HotSpotClickEventArgs>.CreateMarshaler<IUnknownVftbl>(obj, global::ABI.WinUIEditor.IHotSpotClickEventArgsMethods.IID) : null;
+        public static global::WinRT.ObjectReferenceValue CreateMarshaler2(global::WinUIEditor.HotSpotClickEventArgs obj) => global::WinRT.MarshalInspectable<object>.CreateMarshaler2(obj, global::ABI.WinUIEditor.IHotSpotClickEventArgsMethods.IID);
         /// <summary>
         /// A null reference maps to a zero pointer, not an exception.
         /// </summary>

@@ -25,11 +25,11 @@ namespace ABI.WinUIEditor
         /// A null delegate yields a null reference rather than a marshaler, so callers must be
         /// ready to pass a null ABI pointer.
         /// </summary>
-        public static global::WinRT.IObjectReference CreateMarshaler(global::WinUIEditor.HotSpotClickHandler managedDelegate) => managedDelegate is null ? null : global::WinRT.MarshalDelegate.CreateMarshaler(managedDelegate, IID, isAgile: true);
+        public static global::WinRT.IObjectReference CreateMarshaler(global::WinUIEditor.HotSpotClickHandler managedDelegate) => managedDelegate is null ? null : global::WinRT.MarshalDelegate.CreateMarshaler(managedDelegate, IID);
         /// <summary>
         /// This has no null check of its own and relies on MarshalDelegate for a null delegate.
         /// </summary>
-        public static global::WinRT.ObjectReferenceValue CreateMarshaler2(global::WinUIEditor.HotSpotClickHandler managedDelegate) => global::WinRT.MarshalDelegate.CreateMarshaler2(managedDelegate, IID, isAgile: true);
+        public static global::WinRT.ObjectReferenceValue CreateMarshaler2(global::WinUIEditor.HotSpotClickHandler managedDelegate) => global::WinRT.MarshalDelegate.CreateMarshaler2(managedDelegate, IID);
         public static nint GetAbi(global::WinRT.IObjectReference value) => global::WinRT.MarshalInterfaceHelper<global::WinUIEditor.HotSpotClickHandler>.GetAbi(value);
         public static global::WinUIEditor.HotSpotClickHandler FromAbi(nint nativeDelegate) => global::WinRT.MarshalDelegate.FromAbi<global::WinUIEditor.HotSpotClickHandler>(nativeDelegate);
         /// <summary>

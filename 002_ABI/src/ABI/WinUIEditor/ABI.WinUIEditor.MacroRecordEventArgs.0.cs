@@ -35,7 +35,7 @@ namespace ABI.WinUIEditor
         public static unsafe void DisposeMarshaler(global::WinRT.IObjectReference value) => global::WinRT.MarshalInspectable<global::WinUIEditor.MacroRecordEventArgs>.DisposeMarshaler(value);
         public static unsafe void DisposeMarshalerArray(global::WinRT.MarshalInterfaceHelper<global::WinUIEditor.MacroRecordEventArgs>.MarshalerArray array) => global::WinRT.MarshalInterfaceHelper<global::WinUIEditor.MacroRecordEventArgs>.DisposeMarshalerArray(array);
         public static unsafe void DisposeAbi(global::System.IntPtr abi) => global::WinRT.MarshalInspectable<global::WinUIEditor.MacroRecordEventArgs>.DisposeAbi(abi);
-        public static unsafe void DisposeAbiArray(object box) => global::WinRT.MarshalInspectable<global::WinUIEditor.MacroRecordEventArgs>.DisposeAbiArray(box);
+        public static unsafe void DisposeAbiArray(object box) => global::WinRT.MarshalInspectable<object>.DisposeAbiArray(box);
     }
 }
 namespace ABI.WinUIEditor

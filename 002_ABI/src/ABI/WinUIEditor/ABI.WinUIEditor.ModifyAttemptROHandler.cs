@@ -93,13 +93,13 @@ namespace ABI.WinUIEditor
                 _ = Interlocked.CompareExchange(ref _additionalTypeData, new(), null);
                 return _additionalTypeData;
             }
-            ConcurrentDictionary<global::System.RuntimeTypeHandle, object> WinRT.IWinRTObject.AdditionalTypeData => _additionalTypeData ?? MakeAdditionalTypeData();
+            ConcurrentDictionary<global::System.RuntimeTypeHandle, object> global::WinRT.IWinRTObject.AdditionalTypeData => _additionalTypeData ?? MakeAdditionalTypeData();
         }
         /// <summary>
         /// Entry point called from native code with stdcall; no exception may leave it, so every
         /// failure becomes an HRESULT.
         /// </summary>
-        [System.Runtime.InteropServices.UnmanagedCallersOnlyAttribute(CallConvs = new System.Type[] { typeof(global::System.Runtime.CompilerServices.CallConvStdcall) })]
+        [global::System.Runtime.InteropServices.UnmanagedCallersOnlyAttribute(CallConvs = new global::System.Type[] { typeof(global::System.Runtime.CompilerServices.CallConvStdcall) })]
         private static unsafe int Do_Abi_Invoke(IntPtr thisPtr, IntPtr sender, IntPtr args)
         {
             try

@@ -47,6 +47,6 @@ namespace ABI.WinUIEditor
     [EditorBrowsable(EditorBrowsableState.Never)]
     internal sealed class NeedShownEventArgsRcwFactoryAttribute : global::WinRT.WinRTImplementationTypeRcwFactoryAttribute
     {
-        public override object CreateInstance(WinRT.IInspectable inspectable) => new global::WinUIEditor.NeedShownEventArgs(inspectable.ObjRef);
+        public override object CreateInstance(global::WinRT.IInspectable inspectable) => new global::WinUIEditor.NeedShownEventArgs(inspectable.ObjRef);
     }
 }

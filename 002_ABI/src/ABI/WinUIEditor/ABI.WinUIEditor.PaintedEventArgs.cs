@@ -47,6 +47,6 @@ namespace ABI.WinUIEditor
     [EditorBrowsable(EditorBrowsableState.Never)]
     internal sealed class PaintedEventArgsRcwFactoryAttribute : global::WinRT.WinRTImplementationTypeRcwFactoryAttribute
     {
-        public override object CreateInstance(WinRT.IInspectable inspectable) => new global::WinUIEditor.PaintedEventArgs(inspectable.ObjRef);
+        public override object CreateInstance(global::WinRT.IInspectable inspectable) => new global::WinUIEditor.PaintedEventArgs(inspectable.ObjRef);
     }
 }

@@ -6,7 +6,7 @@ namespace ABI.WinUIEditor
     /// The event sources are kept per projected object, so each control instance registers with
     /// native code only once per event.
     /// </summary>
-    internal static class ICodeEditorControlMethods
+    internal static partial class ICodeEditorControlMethods
     {
         /// <summary>
         /// These are weak tables, so an entry is dropped once its key object is collected and holds

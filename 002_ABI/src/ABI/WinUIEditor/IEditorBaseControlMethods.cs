@@ -8,7 +8,7 @@ using WinRT;
 
 namespace ABI.WinUIEditor
 {
-    internal static class IEditorBaseControlMethods
+    internal static partial class IEditorBaseControlMethods
     {
         private static volatile global::System.Runtime.CompilerServices.ConditionalWeakTable<object, ABI.WinRT.Interop.EventSource<global::System.EventHandler<double>>> _DpiChanged_;
         private static global::System.Runtime.CompilerServices.ConditionalWeakTable<object, ABI.WinRT.Interop.EventSource<global::System.EventHandler<double>>> MakeDpiChangedTable()

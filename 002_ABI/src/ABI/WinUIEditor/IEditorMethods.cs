@@ -21,7 +21,7 @@ namespace ABI.WinUIEditor {
     /// always the next one up. Adding an event means taking the next free even/odd pair and the
     /// next unused index after 31.
     /// </summary>
-    internal static unsafe class IEditorMethods
+    internal static unsafe partial class IEditorMethods
     {
         /// <summary>
         /// volatile makes a table published by another thread visible here. The ?? check in the

@@ -89,7 +89,7 @@ namespace ABI.WinUIEditor
         /// must match the native invoke slot, and no managed exception may cross this boundary,
         /// which is why every failure is caught and turned into an HRESULT.
         /// </summary>
-        [UnmanagedCallersOnly(CallConvs = [typeof(System.Runtime.CompilerServices.CallConvStdcall)])]
+        [UnmanagedCallersOnly(CallConvs = [typeof(global::System.Runtime.CompilerServices.CallConvStdcall)])]
         private static int Do_Abi_Invoke(nint thisPtr, nint sender, nint args)
         {
             try
@@ -298,7 +298,7 @@ namespace ABI.WinUIEditor
         /// native invoke slot, and no managed exception may escape into native code, so each one
         /// becomes an HRESULT.
         /// </summary>
-        [UnmanagedCallersOnly(CallConvs = [typeof(System.Runtime.CompilerServices.CallConvStdcall)])]
+        [UnmanagedCallersOnly(CallConvs = [typeof(global::System.Runtime.CompilerServices.CallConvStdcall)])]
         private static int Do_Abi_Invoke(nint thisPtr, nint sender, nint args)
         {
             try

@@ -74,7 +74,7 @@ namespace ABI.WinUIEditor
         /// </summary>
         public static void DisposeAbi(nint abi) => global::WinRT.MarshalInspectable<global::WinUIEditor.EditorBaseControl>.DisposeAbi(abi);
 
-        public static void DisposeAbiArray(object box) => global::WinRT.MarshalInspectable<global::WinUIEditor.EditorBaseControl>.DisposeAbiArray(box);
+        public static void DisposeAbiArray(object box) => global::WinRT.MarshalInspectable<object>.DisposeAbiArray(box);
     }
 
     /// <summary>
@@ -130,7 +130,7 @@ namespace ABI.WinUIEditor
 
         public static void DisposeAbi(nint abi) => global::WinRT.MarshalInspectable<global::WinUIEditor.EditorBaseControlAutomationPeer>.DisposeAbi(abi);
 
-        public static void DisposeAbiArray(object box) => global::WinRT.MarshalInspectable<global::WinUIEditor.EditorBaseControlAutomationPeer>.DisposeAbiArray(box);
+        public static void DisposeAbiArray(object box) => global::WinRT.MarshalInspectable<object>.DisposeAbiArray(box);
     }
 
     /// <summary>
@@ -181,7 +181,7 @@ namespace ABI.WinUIEditor
 
         public static void DisposeAbi(nint abi) => global::WinRT.MarshalInspectable<global::WinUIEditor.FocusInEventArgs>.DisposeAbi(abi);
 
-        public static void DisposeAbiArray(object box) => global::WinRT.MarshalInspectable<global::WinUIEditor.FocusInEventArgs>.DisposeAbiArray(box);
+        public static void DisposeAbiArray(object box) => global::WinRT.MarshalInspectable<object>.DisposeAbiArray(box);
     }
 
     /// <summary>
@@ -212,9 +212,9 @@ namespace ABI.WinUIEditor
         /// Managed delegates go through MarshalDelegate rather than MarshalInspectable, so the
         /// native side receives a COM object exposing the handler's IID.
         /// </summary>
-        public static unsafe global::WinRT.IObjectReference CreateMarshaler(global::WinUIEditor.FocusInHandler managedDelegate) => managedDelegate is not null ? global::WinRT.MarshalDelegate.CreateMarshaler<global::WinUIEditor.FocusInHandler>(managedDelegate, global::ABI.WinUIEditor.FocusInHandler.IID) : null;
+        public static unsafe global::WinRT.IObjectReference CreateMarshaler(global::WinUIEditor.FocusInHandler managedDelegate) => managedDelegate is not null ? global::WinRT.MarshalDelegate.CreateMarshaler(managedDelegate, global::ABI.WinUIEditor.FocusInHandler.IID) : null;
 
-        public static unsafe global::WinRT.ObjectReferenceValue CreateMarshaler2(global::WinUIEditor.FocusInHandler managedDelegate) => global::WinRT.MarshalDelegate.CreateMarshaler2<global::WinUIEditor.FocusInHandler>(managedDelegate, global::ABI.WinUIEditor.FocusInHandler.IID);
+        public static unsafe global::WinRT.ObjectReferenceValue CreateMarshaler2(global::WinUIEditor.FocusInHandler managedDelegate) => global::WinRT.MarshalDelegate.CreateMarshaler2(managedDelegate, global::ABI.WinUIEditor.FocusInHandler.IID);
 
         /// <summary>
         /// There is no null check here, unlike the control helpers; the behaviour on a null
@@ -396,7 +396,7 @@ namespace ABI.WinUIEditor
 
         public static void DisposeAbi(nint abi) => global::WinRT.MarshalInspectable<global::WinUIEditor.FocusOutEventArgs>.DisposeAbi(abi);
 
-        public static void DisposeAbiArray(object box) => global::WinRT.MarshalInspectable<global::WinUIEditor.FocusOutEventArgs>.DisposeAbiArray(box);
+        public static void DisposeAbiArray(object box) => global::WinRT.MarshalInspectable<object>.DisposeAbiArray(box);
     }
 
     /// <summary>
