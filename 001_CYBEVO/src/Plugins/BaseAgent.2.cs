@@ -50,15 +50,14 @@ namespace CYBEVO.Plugins
             return res;
         }
 
-        protected void CompleteResult(JObject response, bool success = true, JObject? meta = null)
+        protected void CompleteResult(AgentResult result, JObject response, bool success = true, JObject? meta = null)
         {
-            // If CreateResult was never called, completion is silently ignored.
-            if (Result is null) return;
-            Result.Response = response;
+            // Fills the run's own result, so concurrent runs of one action instance stay apart.
+            result.Response = response;
             // A null meta keeps whatever meta was already recorded instead of clearing it.
-            Result.Meta = meta ?? Result.Meta;
-            Result.Status.State = success ? "Completed" : "Failed";
-            Result.Status.MarkEnd();
+            result.Meta = meta ?? result.Meta;
+            result.Status.State = success ? "Completed" : "Failed";
+            result.Status.MarkEnd();
         }
     }
 }

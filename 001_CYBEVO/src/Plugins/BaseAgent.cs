@@ -33,13 +33,13 @@ namespace CYBEVO.Plugins
         /// <summary>工作流超时时间（秒），0=无限制</summary>
         public int TimeoutSeconds { get; set; } = 0;
 
-        /// <summary>Action出错时的处理策略：Stop=停止工作流，Continue=跳过继续，Retry=重试</summary>
-        public OnErrorPolicy OnErrorPolicy { get; set; } = OnErrorPolicy.Continue;
+        /// <summary>Action出错时的处理策略（默认 CancelRun，见 OnErrorPolicy 的 Strategy）</summary>
+        public OnErrorPolicy OnErrorPolicy { get; set; } = new();
 
         /// <summary>Output 产生警告时的处理策略（默认 Continue）。
         /// Softwares 缺失记 warning 并写入 run-result，不中断工作流；
         /// 设为 Stop/Retry 时按对应策略处理。</summary>
-        public OnWarningPolicy OnWarningPolicy { get; set; } = OnWarningPolicy.Continue;
+        public OnWarningPolicy OnWarningPolicy { get; set; } = new();
 
     }
 

@@ -439,18 +439,22 @@ namespace CYBEVO.Plugins
             };
         }
 
+        // The value under the first property named key (depth first, globals before action
+        // outputs), so the rest of the path goes on from there rather than from its root.
         private JToken? FindRecursive(string key)
         {
-            return _ctx.FindRoot(t => ContainsKeyRecursive(t,key));
+            JToken? found = null;
+            _ctx.FindRoot(t => (found = ValueOfKeyRecursive(t,key)) != null);
+            return found;
         }
 
-        private static bool ContainsKeyRecursive(JToken? t,string key) =>
+        private static JToken? ValueOfKeyRecursive(JToken? t,string key) =>
             t switch
             {
-                JObject obj => obj.Properties().Any(p => p.Name.Equals(key,StringComparison.OrdinalIgnoreCase)
-                                                    || ContainsKeyRecursive(p.Value,key)),
-                JArray arr => arr.Any(x => ContainsKeyRecursive(x,key)),
-                _ => false
+                JObject obj => obj.Properties().Select(p => p.Name.Equals(key,StringComparison.OrdinalIgnoreCase)
+                                                    ? p.Value : ValueOfKeyRecursive(p.Value,key)).FirstOrDefault(v => v != null),
+                JArray arr => arr.Select(x => ValueOfKeyRecursive(x,key)).FirstOrDefault(v => v != null),
+                _ => null
             };
 
         private static (string query, List<MethodCall> methods) ParseExpression(string expr)

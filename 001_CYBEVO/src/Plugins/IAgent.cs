@@ -26,7 +26,8 @@ namespace CYBEVO.Plugins
         Running,
         Completed,
         Failed,
-        Cancelled
+        Cancelled,
+        NotExecuted
     }
 
     /// <summary>

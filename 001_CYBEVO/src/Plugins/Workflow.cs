@@ -40,12 +40,12 @@ namespace CYBEVO.Plugins
         public WorkflowContext Output { get; set; } = null;
 
         /// <summary>动作报错处理策略</summary>
-        public OnErrorPolicy OnErrorPolicy { get; set; } = OnErrorPolicy.Continue;
+        public OnErrorPolicy OnErrorPolicy { get; set; } = new();
 
         /// <summary>Output 产生警告时的处理策略（默认 Continue）。
         /// Softwares 缺失记 warning 并写入 run-result，不中断工作流；
         /// 设为 Stop/Retry 时按对应策略处理。</summary>
-        public OnWarningPolicy OnWarningPolicy { get; set; } = OnWarningPolicy.Continue;
+        public OnWarningPolicy OnWarningPolicy { get; set; } = new();
 
         /// <summary>工作流超时时间（秒），默认 0 = 无限制</summary>
         public int TimeoutSeconds { get; set; } = 0;
@@ -86,6 +86,10 @@ namespace CYBEVO.Plugins
         /// <summary>触发器后台监听异常广播</summary>
         public event Action<string, string>? TriggerError;
         public void RaiseTriggerError(string source, string message) => TriggerError?.Invoke(source, message);
+
+        /// <summary>触发器自行停止时广播（RepeatCount 用尽、手动触发器运行后）</summary>
+        public event Action? TriggerStopped;
+        public void RaiseTriggerStopped() => TriggerStopped?.Invoke();
 
         /// <summary>启动工作流时的异常</summary>
         public Exception? StartError { get; internal set; }

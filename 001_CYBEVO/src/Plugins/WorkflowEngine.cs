@@ -67,6 +67,9 @@ namespace CYBEVO.Plugins
             // OnError actions or a workflow stop. Failures inside are caught and logged in
             // HandleTriggerErrorAsync.
             wf.TriggerError += (source, message) => _ = Task.Run(() => HandleTriggerErrorAsync(wf, source, message));
+            // A trigger that ended itself (RepeatCount, Manual after its run): the workflow is Stopped
+            // and a later start starts the trigger again.
+            wf.TriggerStopped += () => _ = Task.Run(() => StopWorkflowAsync(wf));
         }
 
         /// <summary>Trigger failure (IMAP, etc.): log, notify, OnError, StopIfRequested.</summary>
@@ -157,7 +160,7 @@ namespace CYBEVO.Plugins
             return ctx;
         }
 
-        public async Task<bool> StartWorkflowAsync(WorkflowDefinition wf, WorkflowContext ctx, CancellationToken ct = default)
+        public async Task<bool> StartWorkflowAsync(WorkflowDefinition wf, WorkflowContext? ctx = null, CancellationToken ct = default)
         {
             // _startedTriggers is the only guard against starting a trigger twice. A second call
             // returns true without touching Status or StartError.
@@ -170,7 +173,7 @@ namespace CYBEVO.Plugins
             App.Logger?.Log(LogLevel.Info, wf.Name, "Engine", LogJson.Obj(new { Event = "WorkflowTriggerStarting", Workflow = wf.Name }));
             try
             {
-                await wf.Trigger.StartAsync(wf, ctx, ct);
+                await wf.Trigger.StartAsync(wf, ctx ?? new WorkflowContext(), ct);
                 wf.StartError = null;
                 return true;
             }
@@ -286,7 +289,7 @@ namespace CYBEVO.Plugins
                     Workflow = wf.Name,
                     InstanceId = instance.InstanceId,
                     Trigger = result.Trigger?.Name,
-                    Response = LogJson.Trim(result.Trigger?.Response, limit: 1000),
+                    Response = LogJson.Trim(result.Trigger?.Response, maxChars: 1000),
                     Actions = actions.Count
                 }));
 
@@ -297,13 +300,16 @@ namespace CYBEVO.Plugins
 
             try
             {
-                foreach (var act in actions)
+                // By index, the list read again each turn: an AI action may add actions to this
+                // run's list (ctx.SetRunActions), and they run after it.
+                for (var i = 0; i < (ctx.RunActions ?? wf.Actions).Count; i++)
                 {
+                    var act = (ctx.RunActions ?? wf.Actions)[i];
                     ct.ThrowIfCancellationRequested();
 
                     App.Logger?.Log(LogLevel.Trace, wf.Name, "ActionStart", LogJson.Obj(new { Workflow = wf.Name, InstanceId = instance.InstanceId, Type = act.AgentType, Action = act.Name }));
                     // The policy falls back from the action, to the workflow, to the defaults. The
-                    // trailing true here is the same flag that OnError passes as isOnError.
+                    // trailing true here is the same flag that OnError passes as throttle.
                     var r = await ActionExecutor.ExecuteWithPoliciesAsync(act, ctx, wf, this,
                         act.OnErrorPolicy   ?? wf.OnErrorPolicy   ?? new OnErrorPolicy(),
                         act.OnWarningPolicy ?? wf.OnWarningPolicy ?? new OnWarningPolicy(),
@@ -498,7 +504,7 @@ namespace CYBEVO.Plugins
                         act.OnErrorPolicy   ?? new OnErrorPolicy(),
                         act.OnWarningPolicy ?? wf.OnWarningPolicy ?? new OnWarningPolicy(),
                         wf.TimeoutSeconds, ct,
-                        isOnError: true);
+                        throttle: true);
                     if (r != null) result?.Actions.Add(r);
 
                     if (r?.Status.State == "Failed")

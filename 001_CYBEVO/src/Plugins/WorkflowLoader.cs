@@ -155,6 +155,8 @@ namespace CYBEVO.Plugins
                 ActionFactory.Register<SaveAsAction>("SaveAs");
                 ActionFactory.Register<RunAction>("Run");
                 ActionFactory.Register<CodeAction>("Code");
+                ActionFactory.Register<RenameAction>("Rename");
+                ActionFactory.Register<AIAction>("AI");
             }
         }
 

@@ -31,15 +31,17 @@ namespace CYBEVO.Services
         public sealed record Language(string Tag, string NativeName);
 
         /// <summary>
-        /// Created on first use, so a lookup that never happens never constructs the loader.
+        /// Created on first use, so a lookup that never happens never constructs the loader. Off
+        /// Windows there is none (the WinRT object it would start crashes the process when it is
+        /// finalised), so Get returns the key.
         /// </summary>
-        private static readonly Lazy<ResourceLoader> _loader = new(() => new ResourceLoader());
+        private static readonly Lazy<ResourceLoader?> _loader = new(() => OperatingSystem.IsWindows() ? new ResourceLoader() : null);
 
         public static string Get(string key)
         {
             try
             {
-                var s = _loader.Value.GetString(key);
+                var s = _loader.Value?.GetString(key);
                 // An empty result is treated as missing and shows the key, so a blank translation
                 // cannot hide a label.
                 return string.IsNullOrEmpty(s) ? key : s;

@@ -66,6 +66,8 @@ namespace CYBEVO.Plugins.Actions
             if (semaphore != null) await semaphore.WaitAsync(ct);
 
             int attempt = 0;
+            // Warning retries are counted here: every attempt returns a new result.
+            int warningRetries = 0;
             AgentResult? result = null;
             try
             {
@@ -103,12 +105,10 @@ namespace CYBEVO.Plugins.Actions
                             $"{result.Status.Warnings.Count} warning(s): {string.Join("; ", result.Status.Warnings)}");
                             if (onWarning.Strategy.Equals("Retry", StringComparison.OrdinalIgnoreCase))
                             {
-                                // The warning retry count lives on the result; each attempt
-                                // returns a new result, so this check sees only what the new
-                                // result carries.
-                                if (result.Status.RetryCount < onWarning.RetryCount)
+                                // At most RetryCount re-runs; the result carries how many ran.
+                                if (warningRetries < onWarning.RetryCount)
                                 {
-                                    result.Status.RetryCount++;
+                                    result.Status.RetryCount = ++warningRetries;
                                     await Task.Delay(TimeSpan.FromSeconds(onWarning.RetryDelaySeconds), ct);
                                     continue;
                                 }

@@ -363,6 +363,7 @@ namespace CYBEVO.Plugins.Triggers
                 if (Definition.RepeatCount > 0 && CurrentRunCount > Definition.RepeatCount)
                 {
                     await StopAsync(wf);
+                    wf.RaiseTriggerStopped();
                     return CreateResult(new JObject());
                 }
             }

@@ -70,11 +70,13 @@ public sealed class ManualTrigger : BaseTrigger<ManualTriggerDefinition>, IHasSc
         if (Definition.AllowOnlyOnce && _runCount > 1)
         {
             await StopAsync(wf);
+            wf.RaiseTriggerStopped();
             return;
         }
 
         await ExecuteAsync(wf, ctx, ct);
         await StopAsync(wf);
+        wf.RaiseTriggerStopped();
     }
 
     /// <summary>
@@ -118,7 +120,7 @@ public sealed class ManualTrigger : BaseTrigger<ManualTriggerDefinition>, IHasSc
         result.Status.MarkEnd();
 
         // Output sauber im Context speichern
-        ctx.SetAgentOutput(this, result, trackProducer: true);
+        ctx.SetAgentOutput(this, result, isTrigger: true);
 
         // Downstream-Agents informieren
         await FireAsync(ctx, ct);

@@ -206,6 +206,7 @@ namespace CYBEVO.Plugins.Triggers
                 App.Logger?.Log(LogLevel.Info, wf.Name, "TimerTrigger",
                     LogJson.Obj(new { Event = "RepeatLimitReached", trigger.Definition.RepeatCount }));
                 await trigger.StopAsync(wf);
+                wf.RaiseTriggerStopped();
             }
             else
                 await trigger.FireOnceAsync(wf, new WorkflowContext(), context.CancellationToken);
