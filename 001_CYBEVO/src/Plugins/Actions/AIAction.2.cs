@@ -37,9 +37,8 @@ namespace CYBEVO.Plugins.Actions
 
             try
             {
-                // Resolves placeholders in the copied definition in place; the returned value is
-                // discarded.
-                _ = await HeroVariableResolverV2.For(ctx, new ResolverCallContext(AgentType, Name, wf.Name), true).ResolveObjectAsync(def, ct);
+                // Resolves placeholders in the copied definition in place.
+                await HeroVariableResolverV2.For(ctx, new ResolverCallContext(AgentType, Name, wf.Name), true).ResolveObjectAsync(def, ct);
 
                 // AllowedActionTypes is replaced by the types that were actually found and built,
                 // so later checks in active mode only accept types the model was shown.
@@ -85,9 +84,10 @@ namespace CYBEVO.Plugins.Actions
             }
             finally
             {
-                // Runs on every path, so the end time is set for both completed and failed
-                // results.
+                // Runs on every path, so the end time is set and the output stored for both
+                // completed and failed results.
                 status.MarkEnd();
+                ctx.SetActionOutput(this, result);
             }
         }
 
@@ -179,9 +179,9 @@ namespace CYBEVO.Plugins.Actions
                             Parameters = parameters
                         });
 
-                        // The action is appended to the workflow definition passed in, so it is
-                        // visible to anything that reads wf.Actions after this step.
-                        wf.Actions.Add(act);
+                        // The action is appended to this run's own action list, so it runs after
+                        // this step in this run while the saved wf.Actions stays as loaded.
+                        ctx.SetRunActions((ctx.RunActions ?? wf.Actions).Append(act));
                     }
                     catch (Exception ex)
                     {
@@ -192,13 +192,11 @@ namespace CYBEVO.Plugins.Actions
                 }
             }
 
-            // The generated workflow is started only when an engine entry exists in the context;
-            // without one this block is silently skipped.
+            // The generated workflow is built, registered and started in the program's one engine.
             if (def.AllowRuntimeWorkflow &&
-                aiObj["Workflow"] is JObject jwf &&
-                ctx.TryGetValue("Engine", out var tokEngine))
+                aiObj["Workflow"] is JObject jwf)
             {
-                var engine = tokEngine.ToObject<WorkflowEngine>();
+                var engine = CYBEVO.Views.WorkflowStore.Instance.Engine;
                 if (engine != null)
                 {
                     // The narrowed allowed list is passed on, limiting the generated workflow to

@@ -43,6 +43,8 @@ namespace CYBEVO.Plugins.Actions
         public bool AllowRuntimeWorkflow { get; set; } = false;
 
         /// <summary>Action types the model may give directions to. Limits the attack surface.</summary>
+        /// <remarks>A list given in the parameters replaces the default one (Json.NET would otherwise add it to it).</remarks>
+        [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
         public List<string> AllowedActionTypes { get; set; } = new() { "HttpRequest", "SMTP", "SMB", "MAPI", "Outlook365", "PdfEditor", "Run", "Print", "FTP", "If", "AI", "XRechnung" };
 
         public JObject InputSchema => JObject.FromObject(new

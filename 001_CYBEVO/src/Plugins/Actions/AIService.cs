@@ -64,7 +64,7 @@ namespace CYBEVO.Plugins.Actions
                 Encoding.UTF8,
                 "application/json");
 
-            using var request = new HttpRequestMessage(HttpMethod.Post, "https://api.openai.com/v1/chat/completions");
+            using var request = new HttpRequestMessage(HttpMethod.Post, CYBEVO.Services.AppSettings.Current.AIBaseUrl.TrimEnd('/') + "/chat/completions");
             request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
             request.Content = content;
 

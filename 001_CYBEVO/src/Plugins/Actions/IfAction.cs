@@ -63,12 +63,10 @@ namespace CYBEVO.Plugins.Actions
 
             try
             {
-                // Built-in variables are included, so a condition can test them as well as
-                // workflow values.
+                // The resolver reads workflow values and the built-in %…% variables alike.
                 var resolver = HeroVariableResolverV2.For(
                     ctx,
-                    new ResolverCallContext("If", Name, wf.Name),
-                    includeBuiltIns: true);
+                    new ResolverCallContext("If", Name, wf.Name));
                 var condResult = await EvaluateConditionAsync(def.Condition, resolver);
 
                 App.Logger?.Log(LogLevel.Info, "IF", "ConditionEvaluated", LogJson.Obj(new

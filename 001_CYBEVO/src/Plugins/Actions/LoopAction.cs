@@ -82,12 +82,10 @@ namespace CYBEVO.Plugins.Actions
 
             var def = Definition;
 
-            // The resolver is read-only so resolving Items cannot change context variables before
-            // the loop starts.
+            // Resolving Items only reads the context; nothing is written before the loop starts.
             var resolver = HeroVariableResolverV2.For(
                 ctx,
-                new ResolverCallContext(AgentType, Name, wf.Name),
-                readOnly: true);            // Loop must not write in the resolve stage
+                new ResolverCallContext(AgentType, Name, wf.Name));
 
             var result = CreateResult(JObject.FromObject(def));
             var s = result.Status;

@@ -293,7 +293,7 @@ public sealed class ParallelAction : BaseAction<ParallelActionDefinition>, IHasS
             }));
 
         // ElapsedMs counts only time after the gate was entered, so queueing time is excluded.
-        var json = new JObject
+        var outcome = new JObject
         {
             ["State"] = state,
             ["Error"] = error,
@@ -301,6 +301,6 @@ public sealed class ParallelAction : BaseAction<ParallelActionDefinition>, IHasS
             ["Results"] = results
         };
 
-        return new BranchOutcome(branch.Name, state, error, json);
+        return new BranchOutcome(branch.Name, state, error, outcome);
     }
 }

@@ -59,7 +59,7 @@ public class RenameAction : BaseAction<RenameActionDefinition>, IHasSchema
                     ["Result"] = "Skipped"
                 });
 
-                CompleteResult(new JObject
+                CompleteResult(result, new JObject
                 {
                     ["Results"] = results,
                     ["SuccessCount"] = 0,
@@ -98,7 +98,7 @@ public class RenameAction : BaseAction<RenameActionDefinition>, IHasSchema
             // Later steps reading the trigger's path see the renamed file.
             TryUpdateTriggerFilePath(ctx, targetPath);
 
-            CompleteResult(new JObject { ["Results"] = results, ["SuccessCount"] = 1, ["ErrorCount"] = 0 });
+            CompleteResult(result, new JObject { ["Results"] = results, ["SuccessCount"] = 1, ["ErrorCount"] = 0 });
         }
         catch (Exception ex)
         {
@@ -115,7 +115,7 @@ public class RenameAction : BaseAction<RenameActionDefinition>, IHasSchema
                 ["Message"] = ex.Message
             });
 
-            CompleteResult(new JObject { ["Results"] = results, ["SuccessCount"] = 0, ["ErrorCount"] = 1 }, false);
+            CompleteResult(result, new JObject { ["Results"] = results, ["SuccessCount"] = 0, ["ErrorCount"] = 1 }, false);
         }
         finally
         {
