@@ -148,6 +148,12 @@ public sealed class AppSettings
 
     public string AssistantBaseUrl { get; set; } = "";
 
+    /// <summary>Address of the update feed (JSON {version, url, size, sha256}); blank = no update check.</summary>
+    public string UpdateFeedUrl { get; set; } = "";
+
+    /// <summary>Address of the model provider the AI action posts to (OpenAI style, without the trailing /chat/completions).</summary>
+    public string AIBaseUrl { get; set; } = "https://api.openai.com/v1";
+
     /// <summary>Names of the settings that members take over from the owner.</summary>
     public static readonly string[] SharedNames =
     {
