@@ -27,10 +27,7 @@ public class FtpAction : BaseAction<FtpActionDefinition>, IHasSchema
 
         try
         {
-            var resolver = HeroVariableResolverV2.For(
-                ctx,
-                new ResolverCallContext(AgentType, Name, wf.Name),
-                deferRuntime: true);
+            var resolver = HeroVariableResolverV2.For(ctx, new ResolverCallContext(AgentType, Name, wf.Name), true);
 
             // The JSON round trip gives a separate copy, so resolving variables into def never
             // changes the stored Definition.
@@ -377,11 +374,11 @@ public class FtpAction : BaseAction<FtpActionDefinition>, IHasSchema
                     }
                 }
 
-                await WalkAsync(folder, "");
+                await WalkAsync(folder, "", patterns);
             }
             return found;
 
-            async Task WalkAsync(string dir, string relative)
+            async Task WalkAsync(string dir, string relative, string[] patterns)
             {
                 foreach (var item in (await remote.ListAsync(dir, _ct))
                          .OrderBy(e => e.Name, StringComparer.OrdinalIgnoreCase))
@@ -390,7 +387,7 @@ public class FtpAction : BaseAction<FtpActionDefinition>, IHasSchema
                     if (item.IsDirectory)
                     {
                         if (_def.Recursive)
-                            await WalkAsync(item.Path, FtpRemote.Join(relative, item.Name));
+                            await WalkAsync(item.Path, FtpRemote.Join(relative, item.Name), patterns);
                     }
                     else if (Matches(item.Name, patterns))
                     {

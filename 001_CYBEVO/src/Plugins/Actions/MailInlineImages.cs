@@ -53,7 +53,7 @@ internal sealed class MailInlineImages
 			// References that get no Content-ID keep their original attribute text, quotes
 			// included.
 			return id is null ? src.Value : "src=\"cid:" + id + "\"";
-		}),1);                                                                         // the first src of a tag is the picture; the rest are attribute noise
+		},1));                                                                         // the first src of a tag is the picture; the rest are attribute noise
 	}
 
 	private readonly Dictionary<string,string> _contentIds = new(StringComparer.OrdinalIgnoreCase);

@@ -40,6 +40,179 @@ namespace CYBEVO.Plugins.Actions
         public JObject InputSchema => Definition.InputSchema;
         public JObject OutputSchema => Definition.OutputSchema;
 
+        public override async Task<AgentResult> ExecuteAsync(WorkflowDefinition wf, WorkflowContext ctx, CancellationToken ct = default)
+        {
+            var result = CreateResult(JObject.FromObject(Definition));
+            var entry = new JObject
+            {
+                ["Mode"] = Definition.Mode,
+                ["From"] = Definition.From,
+                ["To"] = Definition.To,
+                ["Subject"] = Definition.Subject
+            };
+            App.Logger?.Log(LogLevel.Info, wf.Name, AgentType, LogJson.Obj(new
+            {
+                Message = "Outlook365ActionStart", Definition.Connector, Definition.Mode, Definition.To
+            }));
+
+            try
+            {
+                var resolver = HeroVariableResolverV2.For(ctx, new ResolverCallContext(AgentType, Name, wf.Name), true);
+                var def = JObject.FromObject(Definition).ToObject<Outlook365ActionDefinition>() ?? new Outlook365ActionDefinition();
+                await resolver.ResolveObjectAsync(def, ct);
+
+                // The mail, built with the helpers the MAPI step uses.
+                var warnings = new List<string>();
+                var mode = MailInput.ParseChoice(def.Mode, "Mode", GraphMode.Send);
+                var from = def.From?.Trim() ?? "";
+                var to = MailInput.ParseRecipients(def.To, "To");
+                var cc = MailInput.ParseRecipients(def.Cc, "Cc");
+                var bcc = MailInput.ParseRecipients(def.Bcc, "Bcc");
+                var replyTo = MailInput.ParseRecipients(def.ReplyTo, "ReplyTo");
+                var subject = MailText.OneLine(def.Subject);
+                var files = MailInput.CollectAttachments(def.Attachments!,
+                    MailInput.ParseChoice(def.MissingAttachments, "MissingAttachments", MissingAttachment.Error) == MissingAttachment.Skip,
+                    warnings, "Attachment");
+                var bodyImages = new MailInlineImages();
+                var signatureImages = new MailInlineImages();
+                var body = await MailInput.LoadTextAsync(def.Body, resolver, ct, bodyImages);
+                var signature = await MailInput.LoadTextAsync(def.Signatur, resolver, ct, signatureImages);
+                var isHtml = MailInput.ParseChoice(def.BodyFormat, "BodyFormat", MailBodyFormat.Auto) switch
+                {
+                    MailBodyFormat.Html => true,
+                    MailBodyFormat.Text => false,
+                    _ => MailText.LooksLikeHtml(body) || MailText.LooksLikeHtml(signature)
+                };
+                var content = MailInput.ComposeBody(body, signature, isHtml);
+                var images = new List<InlineImage>();
+                if (isHtml)
+                    foreach (var set in new[] { bodyImages, signature.Length > 0 ? signatureImages : null })
+                    {
+                        if (set == null) continue;
+                        images.AddRange(set.Images);
+                        warnings.AddRange(set.Warnings);
+                    }
+                var importance = MailInput.ParseChoice(def.Importance, "Importance", MailImportance.Normal);
+                var saveToSent = MailInput.ParseBool(def.SaveToSentItems);
+
+                entry["Mode"] = mode.ToString();
+                entry["From"] = from;
+                entry["To"] = string.Join("; ", to.Select(r => r.Address));
+                entry["Cc"] = string.Join("; ", cc.Select(r => r.Address));
+                entry["Bcc"] = string.Join("; ", bcc.Select(r => r.Address));
+                entry["Subject"] = subject;
+                entry["Attachments"] = new JArray(files);
+
+                var message = new JObject
+                {
+                    ["subject"] = subject,
+                    ["body"] = new JObject { ["contentType"] = isHtml ? "HTML" : "Text", ["content"] = content },
+                    ["toRecipients"] = Recipients(to),
+                    ["ccRecipients"] = Recipients(cc),
+                    ["bccRecipients"] = Recipients(bcc),
+                    ["replyTo"] = Recipients(replyTo),
+                    ["importance"] = importance.ToString().ToLowerInvariant(),
+                    ["isReadReceiptRequested"] = MailInput.ParseBool(def.ReadReceipt),
+                    ["isDeliveryReceiptRequested"] = MailInput.ParseBool(def.DeliveryReceipt)
+                };
+                var mailbox = from.Length == 0 ? "me" : "users/" + Uri.EscapeDataString(from);
+                using var http = await CreateClientAsync(def.Connector, def.Timeout, ct);
+
+                // Files and pictures within InlineLimit travel inside the message; above it the
+                // pictures stay there and each file goes to the saved draft on its own.
+                var inline = files.Sum(f => new FileInfo(f).Length) + images.Sum(i => (long)i.Content.Length) <= InlineLimit;
+                var attachments = new JArray(images.Select(InlineAttachment));
+                if (inline)
+                    foreach (var file in files)
+                        attachments.Add(await FileAttachmentAsync(file, ct));
+                if (attachments.Count > 0) message["attachments"] = attachments;
+
+                string outcome;
+                if (mode == GraphMode.Send && inline)
+                {
+                    await CallAsync(http, HttpMethod.Post, $"{mailbox}/sendMail",
+                        new JObject { ["message"] = message, ["saveToSentItems"] = saveToSent }, ct);
+                    entry["Status"] = "Sent";
+                    outcome = "Microsoft 365 accepted the mail for sending.";
+                }
+                else
+                {
+                    var draft = await CallAsync(http, HttpMethod.Post, $"{mailbox}/messages", message, ct);
+                    var id = draft?["id"]?.ToString() ?? throw new InvalidOperationException("Microsoft Graph returned no id for the draft.");
+                    var webLink = draft?["webLink"]?.ToString() ?? "";
+                    if (!inline)
+                        foreach (var file in files)
+                            await AttachAsync(http, $"{mailbox}/messages/{Uri.EscapeDataString(id)}", file, ct);
+
+                    switch (mode)
+                    {
+                        case GraphMode.Send:
+                            await CallAsync(http, HttpMethod.Post, $"{mailbox}/messages/{Uri.EscapeDataString(id)}/send", null, ct);
+                            if (!saveToSent)
+                                warnings.Add("SaveToSentItems \"false\" cannot apply to a mail with large attachments: Microsoft 365 keeps it in Sent Items.");
+                            entry["Status"] = "Sent";
+                            outcome = "Microsoft 365 accepted the mail for sending.";
+                            break;
+                        case GraphMode.Draft:
+                            entry["Status"] = "Saved";
+                            outcome = "Mail saved to Drafts.";
+                            break;
+                        default:
+                            if (webLink.Length == 0)
+                                throw new InvalidOperationException("Microsoft Graph returned no web link for the draft.");
+                            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(webLink) { UseShellExecute = true });
+                            entry["Status"] = "Displayed";
+                            outcome = "Mail opened in Outlook on the web.";
+                            break;
+                    }
+                    if (mode != GraphMode.Send)
+                    {
+                        entry["MessageId"] = id;
+                        entry["WebLink"] = webLink;
+                    }
+                }
+
+                entry["Message"] = string.Join(" ", new[] { outcome }.Concat(warnings));
+                result.Status.Warnings.AddRange(warnings);
+                result.Status.State = "Completed";
+                App.Logger?.Log(warnings.Count > 0 ? LogLevel.Warning : LogLevel.Info, wf.Name, AgentType, LogJson.Obj(new
+                {
+                    Message = "Outlook365ActionSuccess", Result = entry["Status"]?.ToString(), To = entry["To"]?.ToString(), Warnings = warnings
+                }));
+            }
+            catch (OperationCanceledException) when (ct.IsCancellationRequested)
+            {
+                result.Status.State = "Cancelled";
+                throw;
+            }
+            catch (Exception ex)
+            {
+                result.Status.State = "Failed";
+                result.Status.Errors.Add(ex.Message);
+                entry["Status"] = "Error";
+                entry["Message"] = ex.Message;
+                App.Logger?.Log(LogLevel.Error, wf.Name, AgentType, LogJson.Obj(new
+                {
+                    Message = "Outlook365ActionError", Error = ex.Message, Stack = ex.StackTrace
+                }));
+            }
+            finally
+            {
+                result.Status.MarkEnd();
+                var status = entry["Status"]?.ToString() ?? "";
+                result.Response = new JObject
+                {
+                    ["Results"] = new JArray { entry },
+                    ["SuccessCount"] = status is "Sent" or "Saved" or "Displayed" ? 1 : 0,
+                    ["ErrorCount"] = status == "Error" ? 1 : 0
+                };
+                result.Meta = new JObject { ["Host"] = Environment.MachineName };
+                ctx.SetActionOutput(this, result);
+                App.Logger?.Log(LogLevel.Info, wf.Name, AgentType, LogJson.Obj(new { Message = "Outlook365ActionEnd" }));
+            }
+            return result;
+        }
+
         private static async Task<HttpClient> CreateClientAsync(string name, int timeoutSeconds, CancellationToken ct)
         {
             if (string.IsNullOrWhiteSpace(name))

@@ -41,7 +41,7 @@ public class SmbAction : BaseAction<SmbActionDefinition>, IHasSchema
 
         try
         {
-            var resolver = HeroVariableResolverV2.For(ctx, new ResolverCallContext(AgentType, Name, wf.Name), qsResolving: true);
+            var resolver = HeroVariableResolverV2.For(ctx, new ResolverCallContext(AgentType, Name, wf.Name), true);
             // Round-trip through JSON gives a separate copy, so resolving placeholders never
             // rewrites the shared Definition for the next run.
             var def = JObject.FromObject(Definition).ToObject<SmbActionDefinition>() ?? new SmbActionDefinition();

@@ -195,9 +195,7 @@ namespace CYBEVO.Plugins.Actions
         private async Task<(SmtpActionDefinition Def, ComposedMail Mail)> ComposeAsync(
             WorkflowDefinition wf, WorkflowContext ctx, CancellationToken ct)
         {
-            var resolver = HeroVariableResolverV2.For(ctx,
-                new ResolverCallContext(AgentType, Name, wf.Name),
-                strict: true);
+            var resolver = HeroVariableResolverV2.For(ctx, new ResolverCallContext(AgentType, Name, wf.Name), true);
 
             // The definition is round-tripped through JSON to get a separate copy. Variables are
             // then resolved into that copy, and the shared Definition keeps its placeholders for
@@ -393,7 +391,7 @@ namespace CYBEVO.Plugins.Actions
                 // shows as an absent attachment.
                 if (File.Exists(path))
                 {
-                    var name = cut < 0 ? "" : raw[(cut + 1)..].ReplacePlaceholders(path).Trim();
+                    var name = cut < 0 ? "" : ConverterHelper.ReplacePlaceholders(raw[(cut + 1)..], path).Trim();
                     // An empty rename such as "a.pdf>" falls back to the file's own name.
                     if (name.Length == 0) name = Path.GetFileName(path);
                     else
