@@ -286,7 +286,7 @@ internal static class PrintEngine
             settings.SupportsColor,
             PaperSizes: [.. settings.PaperSizes.Cast<PaperSize>()
                 .Select(p => p.PaperName).Distinct()],
-            Trays:      [.. settings.PaperSources.Cast<PaperSource>()
+            PaperSources: [.. settings.PaperSources.Cast<PaperSource>()
                 .Select(s => s.SourceName).Distinct()],
             Resolutions:[.. settings.PrinterResolutions.Cast<PrinterResolution>()
                 .Select(DescribeResolution).Distinct()]);
@@ -536,7 +536,7 @@ internal static class PrintEngine
                 return;
             }
             source.Draw(index, e.Graphics,
-                        AreaOf(e.PageSettings, o, source.DefaultMargin), printBox: true);
+                        AreaOf(e.PageSettings, o, source.DefaultMargin), toPrinter: true);
             printed++;
 
             index++;

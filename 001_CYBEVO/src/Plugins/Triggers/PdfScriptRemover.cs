@@ -53,7 +53,7 @@ public static class PdfScriptRemover
         StringBuilder kept = new(text);
         // Removing from the end backwards keeps the earlier indices valid while the builder
         // shrinks.
-        foreach ((int index, int length) in Ranges(text, blockPattern, separators).Reverse())
+        foreach ((int index, int length) in Enumerable.Reverse(Ranges(text, blockPattern, separators)))
             kept.Remove(index, length);
         return kept.ToString();
     }
