@@ -52,6 +52,10 @@ namespace CYBEVO.Plugins.Actions
             return new XDocument(new XDeclaration("1.0", "UTF-8", "yes"), doc);
         }
 
+        /// <summary>The page's form: no attachments; <paramref name="suppressed"/> receives the warnings.</summary>
+        public static XDocument Build(JObject invoice, string customizationId, string profileId, IList<string> suppressed)
+            => Build(invoice, customizationId, profileId, Enumerable.Empty<string>(), suppressed);
+
         private static XElement DocumentContext(Bt bt, string customizationId, string profileId)
         {
             // Precedence is BG2.BT23, then a top-level BT23, then the caller's profileId.
@@ -193,7 +197,10 @@ namespace CYBEVO.Plugins.Actions
         {
             var payee = bt.Obj("BG10");
             var totals = bt.Obj("BG22");
-            var period = bt.Obj("BG14");
+            // The invoicing period, remittance information and direct debit sit at BG13.BG14, BG16.BT83 and
+            // BG16.BG19 in the catalogue; the root forms stay readable.
+            var period = bt.Obj("BG14").IsEmpty ? bt.Obj("BG13.BG14") : bt.Obj("BG14");
+            var means = new Bt(bt.Array("BG16").FirstOrDefault());
 
             var preceding = bt.Array("BG3").Select(p => new Bt(p)).ToList();
             if (preceding.Count > 1)
@@ -215,8 +222,8 @@ namespace CYBEVO.Plugins.Actions
             });
 
             return new XElement(Ram + "ApplicableHeaderTradeSettlement",
-                Text("CreditorReferenceID", bt.S("BT90") ?? bt.S("BG19.BT90")),
-                Text("PaymentReference", bt.S("BT83")),
+                Text("CreditorReferenceID", bt.S("BT90") ?? bt.S("BG19.BT90") ?? means.S("BG19.BT90")),
+                Text("PaymentReference", bt.S("BT83") ?? means.S("BT83")),
                 Text("TaxCurrencyCode", bt.S("BT6")),
                 Text("InvoiceCurrencyCode", currency),
                 payee.IsEmpty ? null :
@@ -238,7 +245,7 @@ namespace CYBEVO.Plugins.Actions
                 Wrap("SpecifiedTradePaymentTerms",
                     Text("Description", bt.S("BT20")),
                     DateTime102("DueDateDateTime", bt.S("BT9")),
-                    Text("DirectDebitMandateID", bt.S("BT89") ?? bt.S("BG19.BT89"))),
+                    Text("DirectDebitMandateID", bt.S("BT89") ?? bt.S("BG19.BT89") ?? means.S("BG19.BT89"))),
                 new XElement(Ram + "SpecifiedTradeSettlementHeaderMonetarySummation",
                     Amount("LineTotalAmount", totals.D("BT106"), null),
                     Amount("ChargeTotalAmount", totals.D("BT108"), null),

@@ -63,7 +63,7 @@ namespace CYBEVO.Plugins.Actions
 
                 // 1) Resolve Heroes placeholders in Definition
                 var resolver = HeroVariableResolverV2.For(ctx,
-                    new ResolverCallContext(AgentType, Name, wf.Name), outputRefsAsNodes: true);
+                    new ResolverCallContext(AgentType, Name, wf.Name), true);
                 await resolver.ResolveObjectAsync(Definition, ct).ConfigureAwait(false);
 
                 // 2) Load invoice data: file -> inline -> context -> {{InitialData.Key}}
