@@ -262,7 +262,7 @@ public static class CybevoTools
                 // rejected rather than read as a start or stop.
                 if (args["running"] is not { Type: JTokenType.Boolean }) throw new McpToolException("'running' must be true or false.");
                 var running = (bool)args["running"]!;
-                return OnUiAsync(async () =>
+                return OnUiAsync<JToken?>(async () =>
                 {
                     var item = Find(args);
                     // SetRunningAsync returns an error text rather than throwing. A non-null text

@@ -183,7 +183,7 @@ public static class McpHttpServer
                 {
                     if (item is JObject call)
                     {
-                        var answer = await McpServer.HandleAsync(call);
+                        var answer = await McpServer.HandleAsync(call, CancellationToken.None);
                         if (answer is not null) replies.Add(answer);
                     }
                 }
@@ -193,7 +193,7 @@ public static class McpHttpServer
             }
             else if (message is JObject call)
             {
-                reply = await McpServer.HandleAsync(call);
+                reply = await McpServer.HandleAsync(call, CancellationToken.None);
             }
             else
             {
