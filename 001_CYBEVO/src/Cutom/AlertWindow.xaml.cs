@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using Microsoft.UI;
 using Microsoft.UI.Windowing;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;

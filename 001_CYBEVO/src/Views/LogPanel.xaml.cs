@@ -595,7 +595,7 @@ public sealed partial class LogPanel : UserControl
             var entries = _view?.ToList() ?? new List<LogEntry>();
             if (entries.Count == 0)
             {
-                await Cutom.Dialog.T1(LogLevel.Info, Loc.Get("Main_LogHeader.Text"), Loc.Get("Log_NothingToSave"), XamlRoot, null, 1500);
+                await Cutom.Dialog.T1(LogLevel.Info, Loc.Get("Main_LogHeader/Text"), Loc.Get("Log_NothingToSave"), XamlRoot, null, 1500);
                 return;
             }
 
@@ -617,7 +617,7 @@ public sealed partial class LogPanel : UserControl
                 $"{l.Timestamp:O}\t{l.Level}\t{l.User}\t{l.Source}\t{l.Title}\t{l.Message?.Replace("\r", " ").Replace("\n", " ")}");
             await File.WriteAllLinesAsync(file.Path, lines);
 
-            await Cutom.Dialog.T1(LogLevel.Success, Loc.Get("Main_LogHeader.Text"), Loc.Format("Log_SavedTo", file.Name), XamlRoot, null, 2000);
+            await Cutom.Dialog.T1(LogLevel.Success, Loc.Get("Main_LogHeader/Text"), Loc.Format("Log_SavedTo", file.Name), XamlRoot, null, 2000);
         }
         catch (Exception ex) { App.Logger.Log(LogLevel.Error, "Log", "Save log failed", ex.ToString()); }
     }
@@ -689,6 +689,9 @@ public sealed partial class LogPanel : UserControl
         }
         catch (Exception ex) { App.Logger.Log(LogLevel.Error, "Log", "Error open JsonEditor", ex.ToString()); }
     }
+
+    /// <summary>An entry's UTC time as local time, for the list (x:Bind in LogPanel.xaml).</summary>
+    public static string LocalTime(DateTime utc) => utc.ToLocalTime().ToString("dd.MM.yyyy HH:mm:ss");
 
     /// <summary>Sucht vom angeklickten Element aufwaerts den zugehoerigen Logeintrag.</summary>
     private static LogEntry? FindLogEntry(DependencyObject? element)

@@ -49,7 +49,7 @@ namespace CYBEVO.Views
 
             PubMethods.InitializeWindow(
                 this,
-                PubStrings.App_Name, new SizeInt32(width: 1280, height: 720));
+                PubStrings.App_Name, new SizeInt32(1280, 720));
 
             // DBService is given the XamlRoot of the content, which exists once
             // InitializeComponent has run; the constructor order here keeps that true.
@@ -146,7 +146,15 @@ namespace CYBEVO.Views
 
             // The view model is set after the read-only and elevation checks, so the list binds
             // with its drag settings already fixed.
-            Grid_Main.DataContext = new MainViewModel(_service, () => Content.XamlRoot, this);
+            var vm = new MainViewModel(_service, () => Content.XamlRoot, this);
+            Grid_Main.DataContext = vm;
+
+            // The tray icon: icon, tooltip and the left-click command (Show / Hide / Exit window).
+            TrayIcon.IconSource = new Microsoft.UI.Xaml.Media.Imaging.BitmapImage(new Uri("ms-appx:///Assets/AzMailer_512_V2.ico"));
+            TrayIcon.ToolTipText = PubStrings.App_Name;
+            TrayIcon.NoLeftClickDelay = true;
+            TrayIcon.LeftClickCommand = vm.ShowWindowCommand;
+            TrayIcon.ForceCreate(false);
 
             // AvailableChanged may be raised off the UI thread, so the button update is queued on
             // the dispatcher. The direct call covers a release found before this handler was
@@ -365,9 +373,9 @@ namespace CYBEVO.Views
                 ("Bottom", "Main_MenuMoveBottom", (string)null, (string)null),
             })
             {
-                // The keys are the x:Uid names of the template menu, so ".Text" reads the same
+                // The keys are the x:Uid names of the template menu, so "/Text" reads the same
                 // resource text as the XAML menu.
-                var item = new MenuFlyoutItem { Text = Loc.Get(key + ".Text"), Tag = where, DataContext = workflow };
+                var item = new MenuFlyoutItem { Text = Loc.Get(key + "/Text"), Tag = where, DataContext = workflow };
                 if (glyph != null)
                     item.Icon = new FontIcon { Glyph = glyph };
                 if (keyboardKey != null)

@@ -307,6 +307,6 @@ namespace CYBEVO.Views
 
         private Task ShowResultAsync(bool success, string message)
             => Dialog.T1(success ? LogLevel.Info : LogLevel.Error, "Workflow", message, _xamlRoot(),
-                         duration: success ? 1500 : 4000);
+                         displayTime: success ? 1500 : 4000);
     }
 }

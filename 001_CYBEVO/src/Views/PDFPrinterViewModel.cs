@@ -250,7 +250,7 @@ public partial class PDFPrinterViewModel : ObservableObject
 
             App.Logger.Log(LogLevel.Success, Source, folder != null
                 ? $"PDF printer \"{name}\": your prints are saved in {folder}."
-                : $"PDF printer \"{name}\": your prints follow the folder for all users.");
+                : $"PDF printer \"{name}\": your prints follow the folder for all users.", "");
 
             await Dialog.T1(LogLevel.Success, Loc.Get("Common_OK"), Loc.Format("Printer_Updated", name), _xamlRoot,
                 null, 2000);
@@ -338,12 +338,12 @@ public partial class PDFPrinterViewModel : ObservableObject
             var answer = await call();
             if (answer.Ok)
             {
-                App.Logger.Log(LogLevel.Success, Source, answer.Message);
+                App.Logger.Log(LogLevel.Success, Source, answer.Message, "");
                 await Dialog.T1(LogLevel.Success, Loc.Get("Common_OK"), successText, _xamlRoot, null, 2000);
             }
             else
             {
-                App.Logger.Log(LogLevel.Error, Source, answer.Message);
+                App.Logger.Log(LogLevel.Error, Source, answer.Message, "");
                 await Dialog.D1(_xamlRoot, LogLevel.Error, Loc.Get("Window_Printer"), answer.Message);
             }
         }

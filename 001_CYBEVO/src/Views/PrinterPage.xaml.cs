@@ -38,9 +38,9 @@ public sealed partial class PrinterPage : UserControl
 
     /// <summary>三个操作按钮共用：从点击按钮的数据上下文取出所在卡片的模型。
     /// 按 id 重解析到共享列表中的当前实例，避免改写过期对象。</summary>
-    private static PDFPrinterModel? CardOf(object sender)
+    private PDFPrinterModel? CardOf(object sender)
         => (sender as FrameworkElement)?.DataContext is PDFPrinterModel m
-            ? Global.PubStrings.PrinterShared.FindById(m.Id) ?? m
+            ? _vm?.Profiles.FirstOrDefault(p => string.Equals(p.PrinterName, m.PrinterName, StringComparison.OrdinalIgnoreCase)) ?? m
             : null;
 
     /// <summary>单击卡片打开编辑弹窗（与编辑按钮等效）。</summary>

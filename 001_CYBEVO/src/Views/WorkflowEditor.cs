@@ -1249,6 +1249,22 @@ namespace CYBEVO.Views
             ScriptButton.IsChecked = view == EditorView.Script;
         }
 
+        /// <summary>Starts the visual view's WebView2 page; the view is kept only when it starts, else the JSON view stays.</summary>
+        private async Task InitVisualViewAsync()
+        {
+            var flow = new FlowEditorHost(FlowView);
+            flow.Changed += OnFlowChanged;
+            flow.CommentsChosen += OnCommentsChosen;
+            flow.RevealRequested += RevealInJson;
+            flow.KeyPressed += OnFlowKey;
+            flow.TestRequested += OnFlowTest;
+            flow.TestCancelRequested += () => _testCts?.Cancel();
+            flow.MailPreviewRequested += OnFlowMailPreview;
+            if (!await flow.InitializeAsync(ActualTheme)) return;
+            _flow = flow;
+            ActualThemeChanged += (_, _) => _flow?.SetTheme(ActualTheme);
+        }
+
         private bool LoadIntoVisual(out string? error)
         {
             var raw = EditorText;

@@ -18,7 +18,7 @@ namespace CYBEVO.Views
         {
             InitializeComponent();
 
-            this.InitializeWindow(Loc.Get("Window_Workflows"), new SizeInt32(1280, 720), PubStrings.MainWindow);
+            PubMethods.InitializeWindow(this, Loc.Get("Window_Workflows"), new SizeInt32(1280, 720), PubStrings.MainWindow);
 
             WorkflowTabs.Attach(Tabs, TabContent, this);
 

@@ -551,7 +551,7 @@ public sealed partial class XRechnungPage : UserControl
             if (!validation.IsValid)
             {
                 // Tell the user that the XML could not be generated.
-                await Dialog.D1(XamlRoot, LogLevel.Warning, Loc.Get("XR_PageTitle.Text"), Loc.Format("XR_CannotSave",validation.Errors.Count),
+                await Dialog.D1(XamlRoot, LogLevel.Warning, Loc.Get("XR_PageTitle/Text"), Loc.Format("XR_CannotSave",validation.Errors.Count),
                     string.Join(Environment.NewLine, validation.Errors));
                 return;
             }
@@ -581,12 +581,12 @@ public sealed partial class XRechnungPage : UserControl
                 await File.WriteAllTextAsync(file.Path, inv.ToString(Formatting.Indented), new UTF8Encoding(false));
             else
                 await File.WriteAllTextAsync(file.Path, xml.Declaration + Environment.NewLine + xml, new UTF8Encoding(false));
-            await Dialog.T1(LogLevel.Success, Loc.Get("XR_PageTitle.Text"), Loc.Format("Log_SavedTo",file.Name), XamlRoot);
+            await Dialog.T1(LogLevel.Success, Loc.Get("XR_PageTitle/Text"), Loc.Format("Log_SavedTo",file.Name), XamlRoot);
         }
         catch (Exception ex)
         {
             App.Logger.Log(LogLevel.Error, "XRechnung", "Save failed", ex.ToString());
-            await Dialog.D1(XamlRoot, LogLevel.Error, Loc.Get("XR_PageTitle.Text"), ex.Message, ex.ToString());
+            await Dialog.D1(XamlRoot, LogLevel.Error, Loc.Get("XR_PageTitle/Text"), ex.Message, ex.ToString());
         }
     }
 }
