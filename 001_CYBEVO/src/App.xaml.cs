@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Runtime.InteropServices;
 using CYBEVO.Global;
 using CYBEVO.Services;
+using CYBEVO.Services.Mcp;
 using Microsoft.UI.Dispatching;
 using Microsoft.UI.Xaml;
 
@@ -12,8 +13,11 @@ namespace CYBEVO;
 /// <summary>The program: its start, and the few things every part of it shares.</summary>
 public partial class App : Application
 {
-    /// <summary>The one logger, created at the start's logger step; null before.</summary>
-    public static ILoggerService? Logger { get; private set; }
+    /// <summary>The one logger, created with the type, so every start step and every test can log.</summary>
+    public static ILoggerService Logger { get; } = new LoggerService();
+
+    /// <summary>The user's log database, set at the start's logger step; null before and off Windows.</summary>
+    public static LogStore? LogStore { get; private set; }
 
     /// <summary>The live list of the Logs page: newest first, only levels shown by <see cref="logViewModel"/>.</summary>
     public static ObservableCollection<LogEntry> LogEntries { get; } = new();
@@ -62,23 +66,67 @@ public partial class App : Application
         StartupLog.Step("Single instance");
         SingleInstance.TakeOver();
 
-        // 2. Data folder: [SERVICES] joins DataPaths (network wait, pending move, migration,
-        //    transfer, ownership, the writable check and the DataFolderProblemWindow of [SHELL]).
-        // 3. Language: [SERVICES] joins Loc.ApplyLanguage(AppSettings.Current.Language).
+        // 2. Data folder, before anything touches AppSettings, ConnectorService, LogStore, RunHistory,
+        //    UsageStats, RunParameterStore, ScriptFieldStore or RunStateStore: each keeps the folder it sees first.
+        StartupLog.Step("Data folder");
+        var network = DataPaths.WaitForNetworkFolder(TimeSpan.FromSeconds(30));
+        var notices = new List<string?>();
+        notices.Add(DataPaths.ApplyPendingMove());
+        notices.Add(DataPaths.MigrateLegacy());
+        notices.Add(DataPaths.ApplyPendingTransfer()); // before ResolveOwnership, which reads what it rewrites
+        notices.Add(DataPaths.ResolveOwnership());
+        foreach (var notice in notices)
+            if (notice != null) StartupLog.Note(notice);
+        var unusable = network is (false, _) ? DataPaths.Config : DataPaths.ConfigNotWritable();
+        if (unusable != null)
+        {
+            // Nothing else starts: the window checks again and restarts CYBEVO once the folder works.
+            StartupLog.Note("Data folder not usable: " + unusable);
+            _ = new Views.DataFolderProblemWindow(unusable, Helpers.CybeVoSystemGlobal.IsAutostartLaunch(PubStrings.StartUpArgs));
+            StartupLog.Ready();
+            return;
+        }
 
-        // 4. Logger and live log list ([SERVICES] adds the log store).
+        // 3. Language.
+        StartupLog.Step("Language");
+        Loc.ApplyLanguage(AppSettings.Current.Language);
+
+        // 4. Log store and live log list: every entry goes to the user's log database and, when its
+        //    level is shown, to the Logs page; the other users' entries of a shared folder come every 2 s.
         StartupLog.Step("Logger");
-        var logger = new LoggerService();
-        logger.LogAdded += OnLogAdded;
-        Logger = logger;
+        LogStore = new LogStore();
+        FillLogEntries();
+        Logger.LogAdded += OnLogAdded;
+        LogStore.WatchOtherUsers(PubStrings.Logs_Row_Max, ShouldDisplayLog, OnOtherUsersLogs, OnLogsReload);
         logViewModel.PropertyChanged += OnLevelFilterChanged;
+        foreach (var notice in notices)
+            if (notice != null) Logger.Log(LogLevel.Info, "DataFolder", notice, "");
 
-        // 5. Shared folder and usage: [SERVICES] joins DataPaths.ShareWithMembers, WorkflowsMissing and UsageStats.
-        // 6. Licence: [ENGINE] sets the licence state that WorkflowEngine.RunWorkflowAsync checks.
-        // 7. Main window: [SHELL] creates Views.Main and sets PubStrings.MainWindow.
-        // 8. Tray: [SHELL] sets up Main's TrayIcon.
-        // 9. PDF printer listener: [SERVICES] joins PdfPrinterListener.Refresh().
-        // 10. MCP server: [ASSISTANT] joins McpHttpServer.Apply().
+        // 5. Shared folder and usage.
+        StartupLog.Step("Shared folder");
+        DataPaths.ShareWithMembers((ok, text) => Logger.Log(ok ? LogLevel.Info : LogLevel.Warning, "DataFolder", text, ""));
+        WorkflowsMissing = DataPaths.WorkflowsMissing(); // once, before the workflows load
+        UsageStats.Count(UsageStats.Opens);
+        // 6. Licence: the state that WorkflowEngine.RunWorkflowAsync checks.
+        StartupLog.Step("Licence");
+        LicenseService.Check();
+        // 7. Main window; a launch from the autostart entry starts hidden in the tray. The update check
+        //    runs in the background and shows the Update button when the feed has a newer version.
+        StartupLog.Step("Main window");
+        var main = new Views.Main(GetService<Helpers.CybeVoSystemGlobal>());
+        PubStrings.MainWindow = main;
+        if (Helpers.CybeVoSystemGlobal.IsAutostartLaunch(PubStrings.StartUpArgs))
+            main.StartInTray();
+        main.Activate();
+        _ = UpdateService.CheckAsync();
+        // 8. Tray: Main gives its TrayIcon the icon, the tooltip and the left-click command (Show / Hide /
+        //    Exit window) and creates it once its content has loaded (Main.Grid_Main_Loaded); ExitNow removes it.
+        // 9. PDF printer listener: while the CYBEVO service does not run, CYBEVO receives the prints itself.
+        StartupLog.Step("PDF printers");
+        PdfPrinterListener.Refresh();
+        // 10. MCP server (it listens only when McpServerEnabled).
+        StartupLog.Step("MCP server");
+        McpHttpServer.Apply();
         StartupLog.Ready();
     }
 
@@ -86,6 +134,8 @@ public partial class App : Application
     {
         StartupLog.Crash(ex);
         Logger?.Log(LogLevel.Critical, "App", "Unhandled exception", ex?.ToString() ?? "");
+        UsageStats.Count(UsageStats.Crash);
+        LogStore?.Flush(TimeSpan.FromSeconds(2)); // so the entry is kept even if the process ends now
     }
 
     /// <summary>Maps an entry's level to its flag of the level filter; Change has none and is always shown.</summary>
@@ -114,6 +164,7 @@ public partial class App : Application
 
     static void OnLogAdded(object? sender, LogEntry entry)
     {
+        LogStore?.Add(entry);
         if (!ShouldDisplayLog(entry))
             return;
         OnUiThread(() =>
@@ -124,13 +175,41 @@ public partial class App : Application
         });
     }
 
-    static void OnLevelFilterChanged(object? sender, PropertyChangedEventArgs e) => OnUiThread(() =>
+    static void OnLevelFilterChanged(object? sender, PropertyChangedEventArgs e) => FillLogEntries();
+
+    /// <summary>Refills the live list from the log database (from memory while there is none); the Reset makes the Logs page reload.</summary>
+    static void FillLogEntries()
+    {
+        List<LogEntry> recent;
+        if (LogStore is { } store)
+            recent = store.LoadRecent(PubStrings.Logs_Row_Max, ShouldDisplayLog);
+        else
+        {
+            var all = Logger.GetAllLogs();
+            recent = all.Reverse().Where(ShouldDisplayLog).Take(PubStrings.Logs_Row_Max).ToList();
+        }
+        OnLogsReload(recent);
+    }
+
+    /// <summary>Replaces the whole live list (newest first); from a pool thread too.</summary>
+    static void OnLogsReload(List<LogEntry> entries) => OnUiThread(() =>
     {
         LogEntries.Clear();
-        var all = Logger?.GetAllLogs() ?? [];
-        for (int i = all.Count - 1; i >= 0 && LogEntries.Count < PubStrings.Logs_Row_Max; i--)
-            if (ShouldDisplayLog(all[i]))
-                LogEntries.Add(all[i]);
+        foreach (var entry in entries.Take(PubStrings.Logs_Row_Max))
+            LogEntries.Add(entry);
+    });
+
+    /// <summary>New entries of the other users of a shared data folder, each put at its time's place.</summary>
+    static void OnOtherUsersLogs(List<LogEntry> entries) => OnUiThread(() =>
+    {
+        foreach (var entry in entries)
+        {
+            int at = 0;
+            while (at < LogEntries.Count && LogEntries[at].Timestamp > entry.Timestamp) at++;
+            LogEntries.Insert(at, entry);
+        }
+        while (LogEntries.Count > PubStrings.Logs_Row_Max)
+            LogEntries.RemoveAt(LogEntries.Count - 1);
     });
 
     /// <summary>Runs the action on the UI thread; directly while there is no dispatcher (not started, tests).</summary>
@@ -146,16 +225,23 @@ public partial class App : Application
     /// <summary>Ends the process from any thread, also before any window exists.</summary>
     public static void ExitNow(string reason, int exitCode)
     {
-        // [SERVICES] adds WorkflowLocks.ReleaseAll() and LogStore?.Flush(2 s) here.
+        // Bounded: the next start waits at most 5 s for this one to end.
         try { StartupLog.Exit(reason, exitCode); } catch { }
+        try { Task.Run(WorkflowLocks.ReleaseAll).Wait(TimeSpan.FromSeconds(2)); } catch { }
+        try { LogStore?.Flush(TimeSpan.FromSeconds(2)); } catch { }
+        // No tray icon may be left behind in the notification area.
+        try { (PubStrings.MainWindow as Views.Main)?.Tray?.Dispose(); } catch { }
+        try { Views.DataFolderProblemWindow.Current?.Tray?.Dispose(); } catch { }
         Environment.Exit(exitCode);
     }
 
     /// <summary>Starts this program again with the same arguments, then ends this start.</summary>
     public static void RestartForDataFolder(bool reopenWindow)
     {
-        // [SHELL] drops the autostart argument when reopenWindow is true.
-        try { Process.Start(new ProcessStartInfo(Environment.ProcessPath!, PubStrings.StartUpArgs ?? []) { UseShellExecute = false }); }
+        // With reopenWindow the autostart argument is dropped, so the new start shows its window.
+        var restartArgs = (PubStrings.StartUpArgs ?? [])
+            .Where(a => !reopenWindow || !Helpers.CybeVoSystemGlobal.IsAutostartLaunch([a])).ToArray();
+        try { Process.Start(new ProcessStartInfo(Environment.ProcessPath!, restartArgs) { UseShellExecute = false }); }
         catch (Exception ex) { StartupLog.Note("Restart failed: " + ex.Message); }
         ExitNow("restart for the data folder", 0);
     }
