@@ -68,7 +68,6 @@ namespace iText.IO.Font
     public static class PdfEncodings
     {
         public const string IDENTITY_H = "Identity-H";
-        public const string WINANSI = "Cp1252";
     }
 }
 
@@ -146,7 +145,7 @@ namespace iText.Kernel.Font
 
     public static class PdfFontFactory
     {
-        public enum EmbeddingStrategy { PREFER_EMBEDDED, PREFER_NOT_EMBEDDED, FORCE_EMBEDDED, FORCE_NOT_EMBEDDED }
+        public enum EmbeddingStrategy { PREFER_EMBEDDED }
 
         /// <summary>The TrueType file at <paramref name="fontProgram"/>, embedded, for Unicode text.</summary>
         public static PdfFont CreateFont(string fontProgram, string encoding, EmbeddingStrategy embeddingStrategy, PdfDocument document) =>
@@ -238,7 +237,7 @@ namespace iText.Kernel.Pdf.Canvas
 
 namespace iText.Layout.Properties
 {
-    public enum TextAlignment { LEFT, CENTER, RIGHT, JUSTIFIED, JUSTIFIED_ALL }
+    public enum TextAlignment { LEFT, CENTER, RIGHT }
     public enum VerticalAlignment { TOP, MIDDLE, BOTTOM }
 }
 

@@ -296,8 +296,8 @@ namespace iText.PdfCleanup
         private readonly int _page;
         private readonly Rectangle _region;
         public PdfCleanUpLocation(int page, Rectangle region) { _page = page; _region = region; }
-        public int GetPage() => _page;
-        public Rectangle GetRegion() => _region;
+        internal int Page => _page;
+        internal Rectangle Region => _region;
     }
 
     /// <summary>

@@ -46,14 +46,14 @@ namespace iText.Kernel.Geom
     public class Vector
     {
         private readonly float[] _values;
-        public Vector(float x, float y, float z) { _values = [x, y, z]; }
+        internal Vector(float x, float y, float z) { _values = [x, y, z]; }
         public float Get(int index) => _values[index];
     }
 
     public class LineSegment
     {
         private readonly Vector _start, _end;
-        public LineSegment(Vector startPoint, Vector endPoint) { _start = startPoint; _end = endPoint; }
+        internal LineSegment(Vector startPoint, Vector endPoint) { _start = startPoint; _end = endPoint; }
         public Vector GetStartPoint() => _start;
         public Vector GetEndPoint() => _end;
     }
@@ -62,7 +62,7 @@ namespace iText.Kernel.Geom
 namespace iText.IO.Source
 {
     /// <summary>Writes bytes to the stream it wraps; the PDF-syntax part is in PdfOutputStream.</summary>
-    public class HighPrecisionOutputStream<T> : IDisposable where T : HighPrecisionOutputStream<T>
+    public class HighPrecisionOutputStream<T> where T : HighPrecisionOutputStream<T>
     {
         protected readonly Stream Output;
         public HighPrecisionOutputStream(Stream output) { Output = output; }
@@ -70,7 +70,6 @@ namespace iText.IO.Source
         public T WriteSpace() { Output.WriteByte((byte)' '); return (T)this; }
         public T WriteNewLine() { Output.WriteByte((byte)'\n'); return (T)this; }
         public void Flush() => Output.Flush();
-        public void Dispose() => Output.Flush();
     }
 }
 
@@ -209,7 +208,7 @@ namespace iText.Kernel.Pdf
             return null;
         }
 
-        public PdfObject? Get(PdfName key) => Get(key, true);
+        internal PdfObject? Get(PdfName key) => Get(key, true);
 
         /// <summary>Sets an entry (used inside the stand-in; callers of [XRECHNUNG] may use it for their Put).</summary>
         internal void SetEntry(PdfName key, PdfObject value)
@@ -360,6 +359,22 @@ namespace iText.Kernel.Pdf
 
         internal void Touch() => _dirty = true;
 
+        private byte[]? _pigBytes;
+        private UglyToad.PdfPig.PdfDocument? _pig;
+
+        /// <summary>PdfPig's view of the document as it is now (kept while nothing changes).</summary>
+        internal UglyToad.PdfPig.PdfDocument Pig()
+        {
+            var bytes = Snapshot();
+            if (_pig is null || !ReferenceEquals(bytes, _pigBytes))
+            {
+                _pig?.Dispose();
+                _pig = UglyToad.PdfPig.PdfDocument.Open(bytes);
+                _pigBytes = bytes;
+            }
+            return _pig;
+        }
+
         /// <summary>
         /// The document as it is now, as PDF bytes (earlier edits included). PDFsharp saves a document only once, so
         /// after saving to memory the document goes on from those bytes, reopened (pages are fetched anew).
@@ -464,7 +479,11 @@ namespace iText.Kernel.Pdf
                     AfterSave(_writer.FileName);
                 }
             }
-            finally { Sharp.Dispose(); }
+            finally
+            {
+                _pig?.Dispose();
+                Sharp.Dispose();
+            }
         }
 
         public void Dispose() => Close();
@@ -646,7 +665,8 @@ namespace iText.StandIn
         public static string Name(string value)
         {
             var sb = new StringBuilder("/");
-            foreach (var b in Encoding.UTF8.GetBytes(value))
+            // Names are byte strings: chars up to 255 are those bytes (as the tokenizer reads them), others UTF-8.
+            foreach (var b in value.All(c => c < 256) ? Encoding.Latin1.GetBytes(value) : Encoding.UTF8.GetBytes(value))
             {
                 if (b < 0x21 || b > 0x7E || "#()<>[]{}/%".IndexOf((char)b) >= 0) sb.Append('#').Append(b.ToString("X2"));
                 else sb.Append((char)b);

@@ -14,7 +14,7 @@ using S = PdfSharp.Pdf;
 
 namespace iText.Kernel.Pdf.Canvas.Parser
 {
-    public enum EventType { BEGIN_TEXT, RENDER_TEXT, END_TEXT, RENDER_IMAGE, RENDER_PATH, CLIP_PATH_CHANGED }
+    public enum EventType { RENDER_TEXT }
 
     public static class PdfTextExtractor
     {
@@ -25,9 +25,7 @@ namespace iText.Kernel.Pdf.Canvas.Parser
         public static string GetTextFromPage(PdfPage page, ITextExtractionStrategy strategy)
         {
             var number = page.Doc.IndexOf(page.Sharp);
-            var bytes = page.Doc.Snapshot();
-            using var pig = UglyToad.PdfPig.PdfDocument.Open(bytes);
-            var letters = pig.GetPage(number).Letters
+            var letters = page.Doc.Pig().GetPage(number).Letters
                 .Select(l => new TextJoin.Run(l.Value, (float)l.StartBaseLine.X, (float)l.StartBaseLine.Y, (float)l.EndBaseLine.X, (float)l.EndBaseLine.Y, (float)l.PointSize))
                 .ToList();
             return strategy is LocationTextExtractionStrategy ? TextJoin.ReadingOrder(letters) : TextJoin.ContentOrder(letters);
@@ -230,7 +228,6 @@ namespace iText.Kernel.Pdf.Canvas.Parser.Data
         public float GetFontSize() => _fontSize;
         /// <summary>Tz in percent (100 = none).</summary>
         public float GetHorizontalScaling() => _scaling * 100f;
-        public LineSegment GetBaseline() => Line(_rise);
         public LineSegment GetAscentLine() => Line(_rise + _ascent / 1000f * _fontSize);
         public LineSegment GetDescentLine() => Line(_rise + _descent / 1000f * _fontSize);
 
@@ -578,7 +575,7 @@ namespace iText.StandIn
                 }
                 else bytes.Add(_data[_pos++]);
             }
-            return PdfName.Of(Encoding.UTF8.GetString(bytes.ToArray()));
+            return PdfName.Of(Encoding.Latin1.GetString(bytes.ToArray()));
         }
 
         private PdfString HexString()
