@@ -100,7 +100,7 @@ class Handler(BaseHTTPRequestHandler):
         form = {k: v[0] for k, v in parse_qs(raw, keep_blank_values=True).items()}
         grant = form.get("grant_type", "")
         if grant not in NEEDS:
-            return self.reply(400, {"error": "unsupported_grant_type",
+            return self.reply(400, {"error": "invalid_grant",
                                     "error_description": f"grant_type '{grant}' is not supported"})
         missing = [f for f in NEEDS[grant] if not form.get(f)]
         if missing:

@@ -134,7 +134,8 @@ public partial class App : Application
     {
         StartupLog.Crash(ex);
         Logger?.Log(LogLevel.Critical, "App", "Unhandled exception", ex?.ToString() ?? "");
-        UsageStats.Count(UsageStats.Crash);
+        // Only once the data-folder steps have run (LogStore is set after them): UsageStats keeps the first folder it sees.
+        if (LogStore != null) UsageStats.Count(UsageStats.Crash);
         LogStore?.Flush(TimeSpan.FromSeconds(2)); // so the entry is kept even if the process ends now
     }
 

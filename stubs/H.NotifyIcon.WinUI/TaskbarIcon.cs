@@ -54,9 +54,6 @@ public class TaskbarIcon : FrameworkElement, IDisposable
     /// <summary>Run on a left click, on this element's dispatcher queue.</summary>
     public ICommand? LeftClickCommand { get; set; }
 
-    /// <summary>The parameter handed to <see cref="LeftClickCommand"/>.</summary>
-    public object? LeftClickCommandParameter { get; set; }
-
     /// <summary>Creates the icon in the notification area now.</summary>
     public void ForceCreate(bool enablesEfficiencyMode = true)
     {
@@ -102,8 +99,7 @@ public class TaskbarIcon : FrameworkElement, IDisposable
     {
         var command = LeftClickCommand;
         if (command == null) return;
-        var parameter = LeftClickCommandParameter;
-        DispatcherQueue.TryEnqueue(() => { if (command.CanExecute(parameter)) command.Execute(parameter); });
+        DispatcherQueue.TryEnqueue(() => { if (command.CanExecute(null)) command.Execute(null); });
     }
 
     static void SetEfficiency(bool on)

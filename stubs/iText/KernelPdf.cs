@@ -15,14 +15,14 @@ namespace iText.Kernel.Exceptions
 {
     public class PdfException : Exception
     {
-        public PdfException(string message) : base(message) { }
-        public PdfException(string message, Exception inner) : base(message, inner) { }
+        internal PdfException(string message) : base(message) { }
+        internal PdfException(string message, Exception inner) : base(message, inner) { }
     }
 
     public class BadPasswordException : PdfException
     {
-        public BadPasswordException(string message) : base(message) { }
-        public BadPasswordException(string message, Exception inner) : base(message, inner) { }
+        internal BadPasswordException(string message) : base(message) { }
+        internal BadPasswordException(string message, Exception inner) : base(message, inner) { }
     }
 }
 
@@ -64,8 +64,8 @@ namespace iText.IO.Source
     /// <summary>Writes bytes to the stream it wraps; the PDF-syntax part is in PdfOutputStream.</summary>
     public class HighPrecisionOutputStream<T> where T : HighPrecisionOutputStream<T>
     {
-        protected readonly Stream Output;
-        public HighPrecisionOutputStream(Stream output) { Output = output; }
+        private readonly Stream Output;
+        protected HighPrecisionOutputStream(Stream output) { Output = output; }
         public T WriteBytes(byte[] bytes) { Output.Write(bytes, 0, bytes.Length); return (T)this; }
         public T WriteSpace() { Output.WriteByte((byte)' '); return (T)this; }
         public T WriteNewLine() { Output.WriteByte((byte)'\n'); return (T)this; }
@@ -420,7 +420,7 @@ namespace iText.Kernel.Pdf
         {
             GetPage(pageNumber);
             if (insertBefore < 1 || insertBefore > Sharp.PageCount + 1) throw new Exceptions.PdfException($"Page position {insertBefore} is out of bounds.");
-            var target = insertBefore < pageNumber ? insertBefore - 1 : insertBefore - 2;
+            var target = insertBefore <= pageNumber ? insertBefore - 1 : insertBefore - 2;
             if (target == pageNumber - 1) return;
             Sharp.Pages.MovePage(pageNumber - 1, target);
             Touch();
