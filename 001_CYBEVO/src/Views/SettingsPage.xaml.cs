@@ -25,6 +25,8 @@ public sealed partial class SettingsPage : UserControl
         SavedBar.IsOpen = false;
 
         ShowErrorPopupSwitch.IsOn = s.ShowErrorPopup;
+        LanguageBox.ItemsSource = Loc.SupportedLanguages.Select(l => l.NativeName).ToList();
+        LanguageBox.SelectedIndex = Loc.SupportedLanguages.ToList().FindIndex(l => l.Tag == s.Language);
 
         MembersMayEditSwitch.IsOn = s.MembersMayEditWorkflows;
         LogRetentionBox.Value = s.LogRetentionDays;
@@ -85,6 +87,8 @@ public sealed partial class SettingsPage : UserControl
         }
 
         s.ShowErrorPopup = ShowErrorPopupSwitch.IsOn;
+        // Read at the next start (App, step 3).
+        if (LanguageBox.SelectedIndex >= 0) s.Language = Loc.SupportedLanguages[LanguageBox.SelectedIndex].Tag;
         // A member's shared values are the owner's: shown, never written.
         if (!DataPaths.IsMember)
         {
