@@ -58,9 +58,10 @@ static class EngineTestKit
 }
 
 /// <summary>
-/// Everything that compares with the licence message runs in this one class (xunit runs a class's
-/// tests one after the other), so the License.json test cannot change the state under another test.
+/// The License.json test changes the licence state: the classes that compare with the licence message
+/// (this one and AIActionTests) share the "Settings" collection, so xunit never runs them at once.
 /// </summary>
+[Collection("Settings")]
 public class EngineTests
 {
     [Fact]

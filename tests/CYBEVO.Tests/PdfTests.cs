@@ -177,6 +177,8 @@ static class PdfKit
     }));
 }
 
+// Quartz's default scheduler is one per process: the classes that start triggers share this collection.
+[Collection("Settings")]
 public class PdfTests
 {
     [Fact]

@@ -9,6 +9,8 @@ namespace CYBEVO.Tests;
 
 /// <summary>The triggers' own output (behind the licence gate: started without the engine), Scan now and
 /// the triggers that stop themselves.</summary>
+// Quartz's default scheduler is one per process: the classes that start triggers share this collection.
+[Collection("Settings")]
 public class TriggerTests
 {
     [Theory]
