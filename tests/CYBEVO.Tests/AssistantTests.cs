@@ -1,6 +1,5 @@
 using System.Net;
 using System.Net.Http.Headers;
-using System.Net.Sockets;
 using System.Text;
 using CYBEVO.Services;
 using CYBEVO.Services.Mcp;
@@ -18,21 +17,12 @@ public class McpServerTests
 
     static readonly HttpClient Http = new();
 
-    internal static int FreePort()
-    {
-        var l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        var port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        return port;
-    }
-
     static string Url()
     {
         if (!McpHttpServer.IsRunning)
         {
             AppSettings.Current.McpServerEnabled = true;
-            AppSettings.Current.McpPort = FreePort();
+            AppSettings.Current.McpPort = PythonServer.FreePort();
             McpHttpServer.Apply();
         }
         Assert.True(McpHttpServer.IsRunning, McpHttpServer.Problem);
@@ -195,7 +185,7 @@ public class AssistantChatTests : IDisposable
         var chat = new CYBEVO.Services.Assistant.AssistantChat(CYBEVO.Services.Assistant.AssistantConfig.Current);
         await chat.SendAsync("hello", [], new Host(CYBEVO.Services.Assistant.Approval.Once), CancellationToken.None);
         var before = chat.Export().ToString();
-        AppSettings.Current.AssistantBaseUrl = $"http://127.0.0.1:{McpServerTests.FreePort()}/v1";
+        AppSettings.Current.AssistantBaseUrl = $"http://127.0.0.1:{PythonServer.FreePort()}/v1";
         var offline = new CYBEVO.Services.Assistant.AssistantChat(CYBEVO.Services.Assistant.AssistantConfig.Current, chat.Export());
 
         var ex = await Assert.ThrowsAsync<CYBEVO.Services.Assistant.AssistantException>(() =>

@@ -55,15 +55,6 @@ internal static class MailSteps
     internal static JObject Entry(AgentResult r, int i = 0) => (JObject)r.Response!["Results"]![i]!;
     internal static JArray Rows(AgentResult r) => (JArray)r.Response!["Results"]!;
 
-    internal static int FreePort()
-    {
-        var l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        var port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        return port;
-    }
-
     /// <summary>A fresh folder that other users (dovecot) may enter.</summary>
     internal static string Temp(string tag)
     {
@@ -155,7 +146,7 @@ public sealed class SmtpServers : IDisposable
     {
         var root = _root = MailSteps.Temp("smtp-srv");
         Maildir = Path.Combine(root, "maildir");
-        var port = MailSteps.FreePort();
+        var port = PythonServer.FreePort();
         Smtp = new LoopbackServer(port, "/usr/bin/python3", "-m", "aiosmtpd", "-n", "-l", $"127.0.0.1:{port}",
             "-c", "aiosmtpd.handlers.Mailbox", Maildir);
         Imap = Dovecot(Path.Combine(root, "imap"),
@@ -171,7 +162,7 @@ public sealed class SmtpServers : IDisposable
         Directory.CreateDirectory(mail);
         File.SetUnixFileMode(mail, (UnixFileMode)0b111_111_111);
         File.WriteAllText(Path.Combine(dir, "users"), "tester:{PLAIN}secret\n");
-        var port = MailSteps.FreePort();
+        var port = PythonServer.FreePort();
         var conf = Path.Combine(dir, "dovecot.conf");
         File.WriteAllText(conf, $$"""
             protocols = imap
@@ -384,7 +375,7 @@ public class SmtpMailTests : IClassFixture<SmtpServers>
     {
         var marker = Guid.NewGuid().ToString("N");
         var p = Mail(marker, SentCopy(_servers.Imap));
-        p["SmtpPort"] = MailSteps.FreePort();
+        p["SmtpPort"] = PythonServer.FreePort();
         var r = await MailSteps.RunAsync("SMTP", p);
         Assert.Equal("Failed", r.Status.State);
         Assert.Equal("Error", (string?)MailSteps.Entry(r)["Status"]);
@@ -449,7 +440,7 @@ public sealed class GraphStandIn : IAsyncLifetime
 
     public async Task InitializeAsync()
     {
-        var port = MailSteps.FreePort();
+        var port = PythonServer.FreePort();
         Server = new LoopbackServer(port, "/usr/bin/python3", MailSteps.RepoFile("stubs/graph_mail_standin.py"), port.ToString());
         var repo = ConnectorService.Instance.Repository;
         await repo.InitializeAsync();
@@ -627,7 +618,7 @@ public sealed class FtpServers : IDisposable
     {
         var root = _root = MailSteps.Temp("ftp-srv");
         FtpRoot = Directory.CreateDirectory(Path.Combine(root, "ftp")).FullName;
-        var port = MailSteps.FreePort();
+        var port = PythonServer.FreePort();
         Ftp = new LoopbackServer(port, "/usr/bin/python3", "-m", "pyftpdlib", "-i", "127.0.0.1", "-p", port.ToString(),
             "-w", "-d", FtpRoot, "-u", "ftpuser", "-P", "ftppass");
 
@@ -639,7 +630,7 @@ public sealed class FtpServers : IDisposable
         File.WriteAllText(Path.Combine(root, "cert.pem"), cert.ExportCertificatePem());
         File.WriteAllText(Path.Combine(root, "key.pem"), rsa.ExportPkcs8PrivateKeyPem());
         CertPin = cert.GetCertHashString(HashAlgorithmName.SHA256).ToLowerInvariant();
-        port = MailSteps.FreePort();
+        port = PythonServer.FreePort();
         Ftps = new LoopbackServer(port, "/usr/bin/python3", MailSteps.RepoFile("tests/CYBEVO.Tests/ftps_server.py"), port.ToString(),
             FtpsRoot, "ftpuser", "ftppass", Path.Combine(root, "cert.pem"), Path.Combine(root, "key.pem"));
 
@@ -651,7 +642,7 @@ public sealed class FtpServers : IDisposable
         MailSteps.Run("/usr/bin/ssh-keygen", "-q", "-t", "ed25519", "-N", "", "-f", UserKey = Path.Combine(ssh, "userkey"));
         File.Copy(UserKey + ".pub", Path.Combine(ssh, "authorized_keys"));
         HostPin = MailSteps.Run("/usr/bin/ssh-keygen", "-lf", Path.Combine(ssh, "hostkey.pub")).Split(' ')[1];
-        port = MailSteps.FreePort();
+        port = PythonServer.FreePort();
         File.WriteAllText(Path.Combine(ssh, "sshd_config"), $"""
             ListenAddress 127.0.0.1
             Port {port}
