@@ -747,6 +747,7 @@ namespace iText.StandIn
                 case S.PdfStringObject so: return new PdfString(Encoding.Latin1.GetBytes(so.Value), false, so.Value);
                 case S.PdfIntegerObject io: return new PdfNumber(io.Value);
                 case S.PdfRealObject ro: return new PdfNumber(ro.Value);
+                case S.PdfRectangle re: return new PdfArray([new PdfNumber(re.X1), new PdfNumber(re.Y1), new PdfNumber(re.X2), new PdfNumber(re.Y2)], owner);
                 default: return new PdfLiteral(item.ToString() ?? "null");
             }
         }

@@ -284,6 +284,7 @@ public class ActionsTests
         Assert.Same(run, await Task.WhenAny(run, Task.Delay(TimeSpan.FromSeconds(10))));
         var result = await run;
         Assert.Equal(3, action.Runs);
+        Assert.Equal(2, result.Status.RetryCount);
         Assert.Equal("Completed", result.Status.State);
         Assert.Single(result.Status.Warnings);
     }

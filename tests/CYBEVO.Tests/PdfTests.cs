@@ -195,6 +195,7 @@ public class PdfTests
             {
                 new { Op = "Rotate", Pages = "2", Degrees = 90 },
                 new { Op = "Stamp", Pages = "odd", Text = "Page %page% of %pages%", Position = "BottomCenter" },
+                new { Op = "Stamp", Pages = "3", Text = "CORNER", Position = "TopRight" },
                 new { Op = "ExtractText" }
             }
         });
@@ -208,6 +209,13 @@ public class PdfTests
         Assert.Contains("Page 1 of 3", texts[0]);
         Assert.DoesNotContain("of 3", texts[1]);
         Assert.Contains("Page 3 of 3", texts[2]);
+        // The TopRight stamp sits in the A4 page's (595x842) top-right corner.
+        using (var pdf = UglyToad.PdfPig.PdfDocument.Open(output))
+        {
+            var corner = pdf.GetPage(3).Letters.Where(l => "CORNER".Contains(l.Value)).ToList();
+            Assert.InRange(corner.Max(l => l.EndBaseLine.X), 540, 595);
+            Assert.InRange(corner.Min(l => l.StartBaseLine.Y), 780, 842);
+        }
         var text = (string)result.Response["Text"]!;
         Assert.Contains("First page", text);
         Assert.Contains("Second page", text);
@@ -281,8 +289,12 @@ public class PdfTests
         Assert.Equal(["P3", "P1"], PdfKit.Texts(Path.Combine(dir, "extract_pages.pdf")));
         Assert.Equal("", (string)extracted.Response!["OutputPath"]!);
 
-        // Overlay of a one-page letterhead behind the content of the selected pages.
-        PdfKit.TextPdf(Path.Combine(dir, "letterhead.pdf"), "LETTERHEAD");
+        // Overlay of a one-page A4 letterhead behind the content of the selected pages; its black top band stays.
+        var head = new PdfDocumentBuilder();
+        var headPage = head.AddPage(595, 842);
+        headPage.AddText("LETTERHEAD", 12, new PdfPoint(50, 780), head.AddStandard14Font(Standard14Font.Helvetica));
+        headPage.DrawRectangle(new PdfPoint(0, 800), 595, 42, fill: true);
+        File.WriteAllBytes(Path.Combine(dir, "letterhead.pdf"), head.Build());
         var overlaid = await PdfKit.Edit(new { Source = Three("overlay"), Operations = new[] { new { Op = "Overlay", Pages = "1,3", OverlayFile = "letterhead.pdf" } } });
         PdfKit.Completed(overlaid);
         var pages = PdfKit.Texts((string)overlaid.Response!["OutputPath"]!);
@@ -290,6 +302,8 @@ public class PdfTests
         Assert.Contains("P1", pages[0]);
         Assert.DoesNotContain("LETTERHEAD", pages[1]);
         Assert.Contains("LETTERHEAD", pages[2]);
+        using (var top = PDFtoImage.Conversion.ToImage(File.ReadAllBytes((string)overlaid.Response!["OutputPath"]!), 0, null, new PDFtoImage.RenderOptions(Dpi: 72)))
+            Assert.True(top.GetPixel(top.Width / 2, 10).Red < 64, "the letterhead's top band is cut off");
 
         // FillForm and ExtractForm: values, kinds and options; Flatten turns the text value into page text.
         var form = PdfKit.FormPdf(Path.Combine(dir, "form.pdf"));

@@ -105,10 +105,10 @@ namespace CYBEVO.Plugins.Actions
                             $"{result.Status.Warnings.Count} warning(s): {string.Join("; ", result.Status.Warnings)}");
                             if (onWarning.Strategy.Equals("Retry", StringComparison.OrdinalIgnoreCase))
                             {
-                                // At most RetryCount re-runs; the result carries how many ran.
+                                // At most RetryCount re-runs; the returned result carries how many ran.
                                 if (warningRetries < onWarning.RetryCount)
                                 {
-                                    result.Status.RetryCount = ++warningRetries;
+                                    warningRetries++;
                                     await Task.Delay(TimeSpan.FromSeconds(onWarning.RetryDelaySeconds), ct);
                                     continue;
                                 }
@@ -122,6 +122,7 @@ namespace CYBEVO.Plugins.Actions
                             }
                         }
 
+                        if (result != null && warningRetries > 0) result.Status.RetryCount = warningRetries;
                         App.Logger?.Log(LogLevel.Info, wf.Name, action.AgentType,
                             LogJson.Obj(new { Event = "ActionCompleted", Action = action.Name ?? action.AgentType, Elapsed = Math.Round(result?.Status.ElapsedSeconds ?? 0, 3), Response = LogJson.Trim(result?.Response) }));
                         App.Logger?.Log(LogLevel.Trace, wf.Name, action.AgentType, result?.ToJson());
