@@ -56,10 +56,11 @@ namespace WinUIEditor
         /// </summary>
         internal Editor(global::WinRT.IObjectReference objRef)
         {
-            // Queries the incoming reference for the editor interface identifier. The stored
-            // reference is that interface, not the raw reference passed in. If the native object
-            // lacks the interface, the query fails here, before any member can be used.
-            _inner = objRef.As(global::ABI.WinUIEditor.IEditorMethods.IID);
+            // WinRT hands a runtime class over as its default interface, so the reference given here
+            // (the Editor getter's result, an event's sender) already is the editor interface. The
+            // code gives no IID for it, so that reference is kept as it is; with a known IID the
+            // reference is queried for the interface, and the query fails if the object lacks it.
+            _inner = global::ABI.WinUIEditor.IEditorMethods.IID == Guid.Empty ? objRef : objRef.As(global::ABI.WinUIEditor.IEditorMethods.IID);
         }
        
 
