@@ -132,7 +132,9 @@ public sealed class DataFolderProblemWindow : Window
         retry.Click += async (_, _) => await CheckAsync(true);
 
         var choose = new Button { Content = Loc.Get("DataFolder_Choose") };
-        choose.Click += async (_, _) => await ChooseFolderAsync();
+        // Picking the current folder again is an explicit retry. The user chose the folder while
+        // looking at this window, so the restart does not need to reopen it.
+        choose.Click += async (_, _) => await ChooseFolderAsync(this, _folder, ShowError, () => CheckAsync(userAsked: true), reopenWindow: false);
 
         var log = new HyperlinkButton { Content = Loc.Get("DataFolder_OpenLog") };
         log.Click += (_, _) => OpenStartupLog();
@@ -218,21 +220,28 @@ public sealed class DataFolderProblemWindow : Window
         }
     }
 
-    private async Task ChooseFolderAsync()
+    /// <summary>A folder picked by the user, null when cancelled.</summary>
+    internal static async Task<string?> PickFolderAsync(Window window)
+    {
+        var picker = new FolderPicker { SuggestedStartLocation = PickerLocationId.DocumentsLibrary };
+        picker.FileTypeFilter.Add("*");
+        // A desktop WinUI app must tie the picker to a window handle, or PickSingleFolderAsync
+        // throws.
+        InitializeWithWindow.Initialize(picker, WindowNative.GetWindowHandle(window));
+        return (await picker.PickSingleFolderAsync())?.Path;
+    }
+
+    /// <summary>Switches to a picked folder, used as it is or, asked first, an empty one; also from the Settings page.</summary>
+    internal static async Task ChooseFolderAsync(Window window, string folder, Action<string> showError, Func<Task> same, bool reopenWindow)
     {
         string? path = null;
         try
         {
-            var picker = new FolderPicker { SuggestedStartLocation = PickerLocationId.DocumentsLibrary };
-            picker.FileTypeFilter.Add("*");
-            // A desktop WinUI app must tie the picker to a window handle, or PickSingleFolderAsync
-            // throws.
-            InitializeWithWindow.Initialize(picker, WindowNative.GetWindowHandle(this));
-            path = (await picker.PickSingleFolderAsync())?.Path;
+            path = await PickFolderAsync(window);
         }
         catch (Exception e)
         {
-            ShowError(e.Message);
+            showError(e.Message);
             return;
         }
         // Cancelling the picker yields a null path and does nothing.
@@ -244,18 +253,17 @@ public sealed class DataFolderProblemWindow : Window
         var problem = DataPaths.CheckTarget(path);
         switch (problem)
         {
-            // Picking the current folder again means there is nothing to switch. It is treated as
-            // an explicit retry, so the user sees "still not writable" if it still fails.
+            // Picking the current folder again means there is nothing to switch; the caller decides.
             case DataPaths.MoveProblem.Same:
-                await CheckAsync(userAsked: true);
+                await same();
                 return;
             case DataPaths.MoveProblem.NotEmpty:
             // A folder inside the current data folder gets the same message as a non-empty one.
             case DataPaths.MoveProblem.Inside:
-                ShowError(Loc.Format("Settings_DataFolderNotEmpty", path));
+                showError(Loc.Format("Settings_DataFolderNotEmpty", path));
                 return;
             case DataPaths.MoveProblem.NotWritable:
-                ShowError(Loc.Format("Settings_DataFolderNotWritable", path));
+                showError(Loc.Format("Settings_DataFolderNotWritable", path));
                 return;
         }
 
@@ -270,7 +278,7 @@ public sealed class DataFolderProblemWindow : Window
                 Title = Loc.Get("DataFolder_UseEmptyTitle"),
                 Content = new TextBlock
                 {
-                    Text = Loc.Format("DataFolder_UseEmptyText", path, _folder),
+                    Text = Loc.Format("DataFolder_UseEmptyText", path, folder),
                     TextWrapping = TextWrapping.Wrap,
                 },
                 PrimaryButtonText = Loc.Get("DataFolder_UseEmptyButton"),
@@ -279,7 +287,7 @@ public sealed class DataFolderProblemWindow : Window
             };
             // A ContentDialog needs the XamlRoot of a loaded tree before ShowAsync, or showing it
             // fails.
-            ask.XamlRoot = Content.XamlRoot;
+            ask.XamlRoot = window.Content.XamlRoot;
             // Anything except the primary button, including Escape, leaves the data folder
             // unchanged.
             if (await ask.ShowAsync() != ContentDialogResult.Primary)
@@ -301,14 +309,12 @@ public sealed class DataFolderProblemWindow : Window
         }
         catch (Exception e)
         {
-            ShowError(e.Message);
+            showError(e.Message);
             return;
         }
 
         StartupLog.Note($"Data folder notice: the user switched to {(hasData ? "the data folder" : "the empty folder")} {path}; restarting CYBEVO");
-        // The user chose the folder while looking at this window, so the restart does not need to
-        // reopen it.
-        App.RestartForDataFolder(reopenWindow: false);
+        App.RestartForDataFolder(reopenWindow);
     }
 
     private void ShowError(string message)

@@ -28,6 +28,11 @@ public sealed partial class SettingsPage : UserControl
         LanguageBox.ItemsSource = Loc.SupportedLanguages.Select(l => l.NativeName).ToList();
         LanguageBox.SelectedIndex = Loc.SupportedLanguages.ToList().FindIndex(l => l.Tag == s.Language);
 
+        DataFolderText.Text = DataPaths.Config;
+        // Only the owner may hand the folder over, and only to one of its other users.
+        HandOverButton.Visibility = DataPaths.IsMember ? Visibility.Collapsed : Visibility.Visible;
+        HandOverButton.IsEnabled = DataPaths.OtherUsers().Count > 0;
+
         MembersMayEditSwitch.IsOn = s.MembersMayEditWorkflows;
         LogRetentionBox.Value = s.LogRetentionDays;
         LogMaxEntriesBox.Value = s.LogMaxEntries;
@@ -117,5 +122,68 @@ public sealed partial class SettingsPage : UserControl
         SavedBar.Severity = InfoBarSeverity.Success;
         SavedBar.Message = Loc.Get("Settings_Saved");
         SavedBar.IsOpen = true;
+    }
+    private static Window Host => Global.PubStrings.MainWindow!;
+
+    private void ShowError(string message)
+    {
+        SavedBar.Severity = InfoBarSeverity.Error;
+        SavedBar.Message = message;
+        SavedBar.IsOpen = true;
+    }
+
+    // The data-folder commands take effect at the next start (App, step 2), so each ends in a restart.
+    private async void DataFolderMove_Click(object sender, RoutedEventArgs e)
+    {
+        try
+        {
+            var path = await DataFolderProblemWindow.PickFolderAsync(Host);
+            if (string.IsNullOrWhiteSpace(path)) return;
+            switch (DataPaths.CheckTarget(path))
+            {
+                case DataPaths.MoveProblem.Same:
+                    return;
+                case DataPaths.MoveProblem.NotEmpty or DataPaths.MoveProblem.Inside or DataPaths.MoveProblem.HasData:
+                    ShowError(Loc.Format("Settings_DataFolderNotEmpty", path));
+                    return;
+                case DataPaths.MoveProblem.NotWritable:
+                    ShowError(Loc.Format("Settings_DataFolderNotWritable", path));
+                    return;
+            }
+            // A member moves their own folder, not the owner's.
+            if (DataPaths.IsMember) DataPaths.MoveOwnDataTo(path);
+            else DataPaths.RequestMove(path);
+            App.RestartForDataFolder(true);
+        }
+        catch (Exception ex) { ShowError(ex.Message); }
+    }
+
+    private async void DataFolderChoose_Click(object sender, RoutedEventArgs e)
+    {
+        // The current folder picked again is nothing to switch to.
+        try { await DataFolderProblemWindow.ChooseFolderAsync(Host, DataPaths.Config, ShowError, () => Task.CompletedTask, reopenWindow: true); }
+        catch (Exception ex) { ShowError(ex.Message); }
+    }
+
+    private async void DataFolderHandOver_Click(object sender, RoutedEventArgs e)
+    {
+        try
+        {
+            var users = DataPaths.OtherUsers();
+            var box = new ComboBox { ItemsSource = users.Select(u => u.Name).ToList(), SelectedIndex = 0, HorizontalAlignment = HorizontalAlignment.Stretch };
+            var ask = new ContentDialog
+            {
+                Title = Loc.Get("Settings_DataFolderHandOverTitle"),
+                Content = new StackPanel { Spacing = 12, Children = { new TextBlock { Text = Loc.Get("Settings_DataFolderHandOverText"), TextWrapping = TextWrapping.Wrap }, box } },
+                PrimaryButtonText = Loc.Get("Settings_DataFolderHandOverButton"),
+                CloseButtonText = Loc.Get("Common_Cancel"),
+                DefaultButton = ContentDialogButton.Close,
+                XamlRoot = XamlRoot,
+            };
+            if (await ask.ShowAsync() != ContentDialogResult.Primary) return;
+            DataPaths.RequestTransfer(users[box.SelectedIndex]);
+            App.RestartForDataFolder(true);
+        }
+        catch (Exception ex) { ShowError(ex.Message); }
     }
 }
