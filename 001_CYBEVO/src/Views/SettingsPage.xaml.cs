@@ -123,6 +123,7 @@ public sealed partial class SettingsPage : UserControl
         SavedBar.Message = Loc.Get("Settings_Saved");
         SavedBar.IsOpen = true;
     }
+
     private static Window Host => Global.PubStrings.MainWindow!;
 
     private void ShowError(string message)
