@@ -89,6 +89,33 @@ public class McpServerTests
     }
 
     [Fact]
+    public async Task GetTemplates_FromTheTemplateServer()
+    {
+        var folder = Directory.CreateTempSubdirectory("cybevo-templates-").FullName;
+        var sorted = ValidWorkflow.Replace("McpCheck", "Sorted");
+        Directory.CreateDirectory(Path.Combine(folder, "Invoices"));
+        File.WriteAllText(Path.Combine(folder, "Invoices", "sort.json"), sorted);
+        File.WriteAllText(Path.Combine(folder, "check.json"), ValidWorkflow);
+        var before = AppSettings.Current.TemplatesUrl;
+        try
+        {
+            using var server = new CYBEVO.Stubs.TemplateServer(folder);
+            AppSettings.Current.TemplatesUrl = server.TemplatesUrl;
+            var list = JArray.Parse((await CallToolAsync("get_templates", new JObject())).Text);
+            Assert.Equal([("check", "McpCheck", ""), ("sort", "Sorted", "Invoices")],
+                list.Select(t => ((string)t["id"]!, (string)t["name"]!, (string)t["category"]!)).OrderBy(t => t.Item1));
+            var json = (string)JObject.Parse((await CallToolAsync("get_templates", new JObject { ["id"] = "sort" })).Text)["json"]!;
+            Assert.Equal(sorted, json);
+            Assert.True(CYBEVO.Plugins.WorkflowLoader.TryLoadFromJson(json, out _));
+        }
+        finally
+        {
+            AppSettings.Current.TemplatesUrl = before;
+            Directory.Delete(folder, true);
+        }
+    }
+
+    [Fact]
     public async Task Http_Rules()
     {
         var wrong = await PostAsync("""{"jsonrpc":"2.0","id":1,"method":"ping"}""", token: "wrong");

@@ -151,6 +151,9 @@ public sealed class AppSettings
     /// <summary>Address of the update feed (JSON {version, url, size, sha256}); blank = no update check.</summary>
     public string UpdateFeedUrl { get; set; } = "";
 
+    /// <summary>Address of the template server (JSON {templates: [{id, name, description, category, json}]}).</summary>
+    public string TemplatesUrl { get; set; } = "https://templates.example/templates";
+
     /// <summary>Address of the model provider the AI action posts to (OpenAI style, without the trailing /chat/completions).</summary>
     public string AIBaseUrl { get; set; } = "https://api.openai.com/v1";
 

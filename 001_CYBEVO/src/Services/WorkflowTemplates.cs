@@ -43,7 +43,7 @@ public static class WorkflowTemplates
             string body;
             try
             {
-                using var response = await Http.GetAsync("https://templates.example/templates", ct);
+                using var response = await Http.GetAsync(AppSettings.Current.TemplatesUrl, ct);
                 if (!response.IsSuccessStatusCode)
                     throw new InvalidOperationException(
                         $"The template server answered HTTP {(int)response.StatusCode}.");

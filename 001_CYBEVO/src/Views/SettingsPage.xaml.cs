@@ -59,6 +59,7 @@ public sealed partial class SettingsPage : UserControl
         AssistantBaseUrlBox.Text = s.AssistantBaseUrl;
 
         UpdateFeedBox.Text = s.UpdateFeedUrl;
+        TemplatesBox.Text = s.TemplatesUrl;
     }
 
     /// <summary>The first problem of the typed values, or null.</summary>
@@ -112,6 +113,7 @@ public sealed partial class SettingsPage : UserControl
         s.AssistantModel = (AssistantModelBox.SelectedItem as string ?? AssistantModelBox.Text ?? "").Trim();
         if (provider.CustomUrl) s.AssistantBaseUrl = AssistantBaseUrlBox.Text.Trim();
         s.UpdateFeedUrl = UpdateFeedBox.Text.Trim();
+        s.TemplatesUrl = TemplatesBox.Text.Trim();
 
         s.Save();
         McpHttpServer.Apply();
