@@ -299,6 +299,28 @@ public class ShellTests : IAsyncLifetime
         }
     }
 
+    // ---- languages ----------------------------------------------------------------------
+
+    [Fact]
+    public void Languages_EachHasTheKeysAndPlaceholdersOfEnglish()
+    {
+        var strings = Path.Combine(EngineTests.RepoRoot(), "001_CYBEVO", "Strings");
+        Assert.Equal(Loc.SupportedLanguages.Select(l => l.Tag).Order(), Directory.GetDirectories(strings).Select(Path.GetFileName).Order());
+        Dictionary<string, string> Read(string tag) => System.Xml.Linq.XDocument
+            .Load(Path.Combine(strings, tag, "Resources.resw")).Root!.Elements("data")
+            .ToDictionary(d => (string)d.Attribute("name")!, d => (string?)d.Element("value") ?? "");
+        static string Placeholders(string text) => string.Join(",", Regex.Matches(text, @"\{\d+\}").Select(m => m.Value).Order());
+
+        var english = Read("en-US");
+        foreach (var language in Loc.SupportedLanguages.Skip(1))
+        {
+            var texts = Read(language.Tag);
+            Assert.Equal(english.Keys, texts.Keys);
+            foreach (var (key, text) in english)
+                Assert.True(Placeholders(text) == Placeholders(texts[key]), $"{language.Tag} {key}: {texts[key]}");
+        }
+    }
+
     // ---- visual view --------------------------------------------------------------------
 
     [Fact]
