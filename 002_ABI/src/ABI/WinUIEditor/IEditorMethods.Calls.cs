@@ -14,7 +14,7 @@ namespace ABI.WinUIEditor {
     /// </summary>
     internal static unsafe partial class IEditorMethods
     {
-        // The code gives no IID for this interface, so none is made up: calls through it can't reach the native control.
+        // The code gives no IID for this interface, so none is made up: Editor keeps the reference WinRT hands over (the default interface) instead of querying for it.
         internal static Guid IID { get; } = Guid.Empty;
 
         private static void Check(int hr, IObjectReference obj) { ExceptionHelpers.ThrowExceptionForHR(hr); GC.KeepAlive(obj); }
