@@ -86,9 +86,7 @@ public sealed partial class SettingsPage : UserControl
         var provider = AiProviders.Get(s.AssistantProvider);
         if (Check(provider) is { } problem)
         {
-            SavedBar.Severity = InfoBarSeverity.Error;
-            SavedBar.Message = problem;
-            SavedBar.IsOpen = true;
+            ShowError(problem);
             return;
         }
 
