@@ -36,9 +36,8 @@ namespace CYBEVO.Helpers
                         UNIQUE(Name)
                         )";
 
-            // The table name is the file name without its extension, so "Profiles.db" is checked
-            // for a table named "Profiles", not "WorkflowProfiles".
-            var returnString = await CreateDatabase(_Path, _Name, Path.GetFileNameWithoutExtension(_Name), createTableQuery, RequiredVersion, xamlRoot);
+            // The table checked is the one created above, whatever the file is named.
+            var returnString = await CreateDatabase(_Path, _Name, "WorkflowProfiles", createTableQuery, RequiredVersion, xamlRoot);
             if (!string.IsNullOrEmpty(returnString))
             {
                 return true;
