@@ -40,7 +40,9 @@ namespace CYBEVO.Helpers
                 return json[..start] + escapedName + json[end..];
             }
 
-            // When there is no top-level string Name, one is inserted right after the first brace,
+            if (start < 0) return json;
+
+            // When there is no top-level Name, one is inserted right after the first brace,
             // using the file's own line ending.
             var open = json.IndexOf('{');
             if (open < 0) return json;
@@ -72,9 +74,10 @@ namespace CYBEVO.Helpers
                     }
 
                     // A Name that is not a string is not replaced here, and nothing is inserted
-                    // either since the caller then adds a second Name.
+                    // either; start is set to -1 so the caller leaves the JSON as it is.
                     if (!reader.Read() || reader.TokenType != JsonToken.String)
                     {
+                        start = end = -1;
                         return false;
                     }
 
