@@ -338,6 +338,14 @@ public class XRechnungTests
         var pageForm = CiiInvoiceBuilder.Build(invoice, XRechnungCatalog.XRechnungId, Profile, suppressed: suppressed);
         Assert.Equal(doc.ToString(), pageForm.ToString());
         Assert.Equal(warnings, suppressed);
+
+        // A decimal comma without grouping is a decimal point; a date keeps its day whatever its offset.
+        invoice["BG25"]![0]!["BG29"]!["BT146"] = "42,5";
+        invoice["BG13"]!["BG14"]!["BT73"] = "2024-06-01T23:30:00-05:00";
+        doc = CiiInvoiceBuilder.Build(invoice, XRechnungCatalog.XRechnungId, Profile, [], new List<string>());
+        Assert.Equal("42.5", doc.Descendants(Ram + "NetPriceProductTradePrice").First().Element(Ram + "ChargeAmount")!.Value);
+        Assert.Equal("20240601", doc.Descendants(Ram + "ApplicableHeaderTradeSettlement").Single().Element(Ram + "BillingSpecifiedPeriod")!
+            .Element(Ram + "StartDateTime")!.Element(Udt + "DateTimeString")!.Value);
     }
 
     // ---- Invoice sources ----------------------------------------------------------------------

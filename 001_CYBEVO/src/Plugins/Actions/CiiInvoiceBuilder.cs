@@ -539,11 +539,11 @@ namespace CYBEVO.Plugins.Actions
             // Exact formats are tried first, then the more lenient invariant-culture parse. Input
             // matching neither is returned trimmed and unchanged, so it lands in the XML as given.
             string[] formats = { "yyyy-MM-dd", "yyyyMMdd", "dd.MM.yyyy", "yyyy-MM-ddTHH:mm:ss", "yyyy-MM-ddTHH:mm:ssK" };
-            if (DateTime.TryParseExact(s, formats, CultureInfo.InvariantCulture, DateTimeStyles.None, out var d))
+            if (DateTimeOffset.TryParseExact(s, formats, CultureInfo.InvariantCulture, DateTimeStyles.None, out var d))
             {
                 return d.ToString("yyyyMMdd", CultureInfo.InvariantCulture);
             }
-            if (DateTime.TryParse(s, CultureInfo.InvariantCulture, DateTimeStyles.None, out d))
+            if (DateTimeOffset.TryParse(s, CultureInfo.InvariantCulture, DateTimeStyles.None, out d))
             {
                 return d.ToString("yyyyMMdd", CultureInfo.InvariantCulture);
             }
@@ -597,10 +597,12 @@ namespace CYBEVO.Plugins.Actions
             {
                 var s = S(path);
                 if (string.IsNullOrWhiteSpace(s)) return null;
-                // Tries the invariant culture before de-DE, and NumberStyles.Any also admits
+                // Text with a comma and no dot is read as de-DE first; otherwise the invariant
+                // culture is tried before de-DE, and NumberStyles.Any also admits
                 // signs, exponents, currency symbols and group separators. Text matching neither
                 // gives null, so the element is dropped without a warning.
-                if (decimal.TryParse(s, NumberStyles.Any, CultureInfo.InvariantCulture, out var v)) return v;
+                if (s.Contains(',') && !s.Contains('.') && decimal.TryParse(s, NumberStyles.Any, CultureInfo.GetCultureInfo("de-DE"), out var v)) return v;
+                if (decimal.TryParse(s, NumberStyles.Any, CultureInfo.InvariantCulture, out v)) return v;
                 if (decimal.TryParse(s, NumberStyles.Any, CultureInfo.GetCultureInfo("de-DE"), out v)) return v;
                 return null;
             }
