@@ -297,7 +297,7 @@ namespace CYBEVO.Plugins.Actions
                 EncryptionMode = protocol == "FTPS"
                     ? (d.ImplicitTls ? FtpEncryptionMode.Implicit : FtpEncryptionMode.Explicit)
                     : FtpEncryptionMode.None,
-                DataConnectionType = d.PassiveMode ? FtpDataConnectionType.PASV : FtpDataConnectionType.AutoPassive,
+                DataConnectionType = d.PassiveMode ? FtpDataConnectionType.PASV : FtpDataConnectionType.AutoActive,
                 ConnectTimeout = ms,
                 ReadTimeout = ms,
                 DataConnectionConnectTimeout = ms,
@@ -398,7 +398,7 @@ namespace CYBEVO.Plugins.Actions
 
         public async Task DownloadAsync(string remoteFile, string localFile, CancellationToken ct)
         {
-            FtpStatus r = await _client.DownloadFile(localFile, RemotePath(remoteFile), FtpLocalExists.Resume, FtpVerify.None, token: ct);
+            FtpStatus r = await _client.DownloadFile(localFile, RemotePath(remoteFile), FtpLocalExists.Overwrite, FtpVerify.None, token: ct);
             if (r != FtpStatus.Success) throw new IOException($"The download did not complete ({r}).");
         }
 
