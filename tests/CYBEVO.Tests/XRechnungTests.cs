@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Security.Cryptography;
 using System.Text;
 using System.Xml.Linq;
@@ -376,6 +377,20 @@ public class XRechnungTests
         var (fromFile, _) = await Run(Parameters(true, true), initial);
         Assert.Equal("Completed", fromFile.Status.State);
         Assert.EndsWith("XRechnung_FROM-FILE.xml", (string?)Item(fromFile)["FilePath"]);
+
+        // {BT2} in the file name is the file's invoice date as yyyyMMdd, also on a machine with a day-first culture.
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo("de-DE");
+        try
+        {
+            var invoice = SampleWith("DATED");
+            invoice["BT2"] = "2024-06-05T00:00:00";
+            File.WriteAllText(file, invoice.ToString());
+            var dated = Parameters(true, false);
+            dated["FileNamePattern"] = "{BT1}_{BT2}";
+            Assert.EndsWith("DATED_20240605.xml", (string?)Item((await Run(dated)).Result)["FilePath"]);
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
 
         var (fromJson, _) = await Run(Parameters(false, true), initial);
         Assert.EndsWith("XRechnung_FROM-JSON.xml", (string?)Item(fromJson)["FilePath"]);

@@ -395,7 +395,10 @@ namespace CYBEVO.Plugins.Actions
         {
             var name = pattern;
             name = name.Replace("{BT1}", Safe(inv.SelectToken("BT1")?.ToString()));
-            name = name.Replace("{BT2}", DateToYYYYMMDD(inv.SelectToken("BT2")?.ToString() ?? ""));
+            var bt2 = inv.SelectToken("BT2");
+            name = name.Replace("{BT2}", bt2 is JValue bt2Value && bt2Value.Type == JTokenType.Date
+                ? bt2Value.ToString("yyyyMMdd", CultureInfo.InvariantCulture)
+                : DateToYYYYMMDD(bt2?.ToString() ?? ""));
             // {now:...} uses local time and .NET custom format strings. A format containing "/" or
             // ":" produces invalid file characters, which SanitizeFileName turns into "_" later.
             name = Regex.Replace(name, @"\{now:([^}]+)\}", m =>
