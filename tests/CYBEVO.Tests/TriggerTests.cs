@@ -106,12 +106,13 @@ public class TriggerTests
         lock (runs) Assert.Single(runs);
         lock (messages) Assert.Equal("Timer event fired", Assert.Single(messages));
 
-        // Started again: Running again (its run counter stays past RepeatCount, so it soon ends itself again).
+        // Started again: Running again with its run counter back at zero, so it fires once more before it ends itself again.
         var statuses = new List<WorkflowStatus>();
         wf.StatusChanged += (_, s) => { lock (statuses) statuses.Add(s); };
         Assert.True(await engine.StartWorkflowAsync(wf));
         lock (statuses) Assert.Equal(WorkflowStatus.Running, statuses.First());
         Assert.True(await EngineTestKit.WaitFor(() => wf.Status == WorkflowStatus.Stopped, 20));
+        lock (runs) Assert.Equal(2, runs.Count);
         await engine.StopWorkflowAsync(wf);
         Assert.Equal(WorkflowStatus.Stopped, wf.Status);
     }

@@ -76,6 +76,7 @@ namespace CYBEVO.Plugins.Triggers
             // scheduled twice by the same instance.
             if (_running) return;
             _running = true;
+            Interlocked.Exchange(ref _currentRunCount, 0);
             _cts = CancellationTokenSource.CreateLinkedTokenSource(ct);
 
             // This is the process-wide default scheduler, shared by every timer trigger, so the
