@@ -118,13 +118,13 @@ public sealed class WorkflowContext
     public IReadOnlyDictionary<string, JObject> Actions { get { lock (_lock) return new Dictionary<string, JObject>(_actions, StringComparer.OrdinalIgnoreCase); } }
 
     /// <summary>All logs emitted during the current execution.</summary>
-    public IReadOnlyList<JObject> Logs => _logs;
+    public IReadOnlyList<JObject> Logs { get { lock (_lock) return _logs.ToList(); } }
 
     /// <summary>
     /// Set of option parameters for each action. Actions read via TryGetActionParameters.
     /// Each entry is merged via ActionParameterOverrides.Merge.
     /// </summary>
-    public IReadOnlyDictionary<string, JObject> ActionParameters => _actionParameters;
+    public IReadOnlyDictionary<string, JObject> ActionParameters { get { lock (_lock) return new Dictionary<string, JObject>(_actionParameters, StringComparer.OrdinalIgnoreCase); } }
 
     /// <summary>Merge the given parameters into the stored parameters of a single action.</summary>
     public void SetActionParameters(string actionName, JObject parameters)
