@@ -23,6 +23,8 @@ public partial interface IShellLinkW
         IntPtr findData,
         uint flags);
 
+    void GetIDList(out IntPtr idList);
+
     void SetIDList(IntPtr idList);
     void GetDescription(
         IntPtr name,
@@ -45,11 +47,22 @@ public partial interface IShellLinkW
     void SetArguments(
         string args);
 
+    void GetHotkey(
+        out ushort hotkey);
+
     void SetHotkey(
         ushort hotkey);
 
+    void GetShowCmd(
+        out int showCmd);
+
     void SetShowCmd(
         int showCmd);
+
+    void GetIconLocation(
+        IntPtr iconPath,
+        int size,
+        out int icon);
 
     void SetIconLocation(
         string iconPath,
@@ -74,6 +87,8 @@ public partial interface IShellLinkW
 [Guid("0000010b-0000-0000-c000-000000000046")]
 public partial interface IPersistFile
 {
+    void GetClassID(out Guid classId);
+
     /// <summary>
     /// PreserveSig returns the raw HRESULT, so a success code other than zero reaches the caller
     /// instead of being lost; members without it throw on a failing HRESULT.
