@@ -515,7 +515,7 @@ public sealed class LogStore
         var batch = new List<LogEntry>();
         // WaitToReadAsync returns false only after completion and an empty channel, which leads to
         // the last try below.
-        while (await _queue.Reader.WaitToReadAsync())
+        while ((batch.Count > 0 && !_queue.Reader.Completion.IsCompleted) || await _queue.Reader.WaitToReadAsync())
         {
             while (_queue.Reader.TryRead(out LogEntry? entry)) batch.Add(entry);
 
