@@ -26,6 +26,7 @@ public sealed partial class AssistantChatView : UserControl, IAssistantHost
 
     private AssistantChat? _chat;
     private AssistantSession? _session;
+    private AssistantSession? _turnSession;
     private CancellationTokenSource? _cts;
     private FrameworkElement? _thinking;
     private readonly List<AssistantAttachment> _attachments = new();
@@ -168,6 +169,7 @@ public sealed partial class AssistantChatView : UserControl, IAssistantHost
         // _cts has changed by the time finally runs.
         var cts = new CancellationTokenSource();
         _cts = cts;
+        _turnSession = _session;
         SetBusy(true);
         var failed = false;
         try
@@ -177,18 +179,18 @@ public sealed partial class AssistantChatView : UserControl, IAssistantHost
         }
         catch (OperationCanceledException)
         {
-            Add(new(EntryKind.Note, Loc.Get("Assistant_Stopped")));
+            AddTurn(new(EntryKind.Note, Loc.Get("Assistant_Stopped")));
             failed = true;
         }
         catch (AssistantException ex)
         {
-            Add(new(EntryKind.Error, ex.Message));
+            AddTurn(new(EntryKind.Error, ex.Message));
             failed = true;
         }
         catch (Exception ex)
         {
             App.Logger?.Log(LogLevel.Error, "Assistant", "Message failed", ex.ToString());
-            Add(new(EntryKind.Error, ex.Message));
+            AddTurn(new(EntryKind.Error, ex.Message));
             failed = true;
         }
         finally
@@ -302,9 +304,15 @@ public sealed partial class AssistantChatView : UserControl, IAssistantHost
         ScrollToEnd();
     }
 
-    public void ShowText(string text) => Add(new(EntryKind.Model, text));
+    public void ShowText(string text) => AddTurn(new(EntryKind.Model, text));
 
-    public void ShowToolCall(McpTool tool, JObject arguments) => Add(new(EntryKind.Tool, Describe(tool, arguments)));
+    public void ShowToolCall(McpTool tool, JObject arguments) => AddTurn(new(EntryKind.Tool, Describe(tool, arguments)));
+
+    /// <summary>Output of a turn is shown only while the session it started in is still open.</summary>
+    private void AddTurn(ChatEntry entry)
+    {
+        if (_session == _turnSession) Add(entry);
+    }
 
     public Task<Approval> ConfirmAsync(McpTool tool, JObject arguments)
     {
@@ -375,7 +383,7 @@ public sealed partial class AssistantChatView : UserControl, IAssistantHost
         {
             _pendingConfirms.Remove(done);
             MessagesPanel.Children.Remove(card);
-            Add(new(EntryKind.Note, Loc.Get(t.Result == Approval.Deny ? "Assistant_Denied"
+            AddTurn(new(EntryKind.Note, Loc.Get(t.Result == Approval.Deny ? "Assistant_Denied"
                 : "Assistant_Allowed") + " " + what));
             // The marker comes back only if the turn is still running; after a Stop, no marker
             // stays behind.
