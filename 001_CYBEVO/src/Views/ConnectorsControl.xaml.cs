@@ -234,8 +234,9 @@ public sealed partial class ConnectorsManagerViewModel : ObservableObject
         _all = await _repo.GetAllAsync();
         ApplyFilter();
 
+        var saved = _all.FirstOrDefault(c => c.ID == selectId);
         var target = Connectors.FirstOrDefault(c => c.ID == selectId)
-                     ?? Connectors.FirstOrDefault();
+                     ?? (saved == null ? Connectors.FirstOrDefault() : null);
         if (target != null)
         {
             // Selecting in code must not go through OnSelectedChanged, which would ask to discard
@@ -244,6 +245,13 @@ public sealed partial class ConnectorsManagerViewModel : ObservableObject
             Selected = target;
             _suppressSelection = false;
             LoadEdit(_all.First(c => c.ID == target.ID));
+        }
+        else if (saved != null)
+        {
+            _suppressSelection = true;
+            Selected = null;
+            _suppressSelection = false;
+            LoadEdit(saved);
         }
         else if (Edit.ID > 0 || !IsDirty)
         {
