@@ -663,7 +663,7 @@ public sealed partial class LogPanel : UserControl
 
         public static void SetText(string text)
         {
-            OpenClipboard(IntPtr.Zero);
+            OpenClipboard(WindowNative.GetWindowHandle(Global.PubStrings.MainWindow));
             EmptyClipboard();
 
             var ptr = Marshal.StringToHGlobalUni(text);
