@@ -26,7 +26,7 @@ namespace CYBEVO.Views
 {
     public sealed partial class Main : Window
     {
-        private readonly DBService _service;
+        private DBService _service;
         private AppWindow _appWindow;
         private bool _startInTray;
 
@@ -51,9 +51,8 @@ namespace CYBEVO.Views
                 this,
                 PubStrings.App_Name, new SizeInt32(1280, 720));
 
-            // DBService is given the XamlRoot of the content, which exists once
-            // InitializeComponent has run; the constructor order here keeps that true.
-            _service = new DBService(Content.XamlRoot);
+            // DBService is given the XamlRoot of the content, which exists only once the content
+            // is loaded, so it is created in Grid_Main_Loaded.
 
             var windowId = Microsoft.UI.Win32Interop.GetWindowIdFromWindow(WindowNative.GetWindowHandle(this));
             _appWindow = AppWindow.GetFromWindowId(windowId);
@@ -91,6 +90,7 @@ namespace CYBEVO.Views
 
         private async void Grid_Main_Loaded(object sender, RoutedEventArgs e)
         {
+            _service ??= new DBService(Content.XamlRoot);
             // Hide first, then uncloak: the reverse order would draw the window for a moment. The
             // flag is cleared so a later Loaded does not hide the window again.
             if (_startInTray)
