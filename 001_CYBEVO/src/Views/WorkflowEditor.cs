@@ -93,9 +93,25 @@ namespace CYBEVO.Views
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
             // Loaded can fire again when the tab is re-parented into another window. The service
-            // doubles as the "already initialised" flag, so the lock, subscriptions and text are
-            // set up only once.
-            if (_service != null) return;
+            // doubles as the "already initialised" flag, so the text is set up only once. After
+            // ShutdownAsync, the lock and subscriptions are taken up again here.
+            if (_service != null)
+            {
+                if (!_closing) return;
+                _closing = false;
+                if (DBService.ReadOnlyReason is null)
+                {
+                    if (_lockedBy != null) _lockTimer?.Start();
+                    else TakeLock();
+                }
+                WorkflowStore.Instance.Workflows.CollectionChanged += OnStoreWorkflowsChanged;
+                WorkflowStore.Instance.ChangedElsewhere += OnChangedElsewhere;
+                WorkflowStore.Instance.DeletedElsewhere += OnDeletedElsewhere;
+                TrackCurrent();
+                SetRunUi(running: _runCts != null);
+                SetListenUi(listening: _listening != null);
+                return;
+            }
             _service = new DBService(XamlRoot);
             DataContext = new MainViewModel(_service, () => XamlRoot) { SelectedWorkflow = _workflow };
 
