@@ -139,9 +139,11 @@ public class DBService
             await connection.OpenAsync();
 
             SqliteCommand command = connection.CreateCommand();
-            // This ignores SortOrder and the member's own run states and reads the shared Active
-            // column as stored. A member's started workflows are therefore not listed here.
-            command.CommandText = "SELECT * FROM WorkflowProfiles WHERE Active = 1 ORDER BY ID ASC";
+            // This ignores SortOrder. The owner reads the shared Active column as stored; a member
+            // reads every row, and the rows are then filtered by the member's own run states.
+            command.CommandText = DataPaths.IsMember
+                ? "SELECT * FROM WorkflowProfiles ORDER BY ID ASC"
+                : "SELECT * FROM WorkflowProfiles WHERE Active = 1 ORDER BY ID ASC";
 
             using SqliteDataReader reader = await command.ExecuteReaderAsync();
             while (await reader.ReadAsync())
@@ -159,6 +161,16 @@ public class DBService
                     CreatedBy = reader.GetNullableString("CreationUser"),
                     CreatedAt = reader.GetSafeDateTime("CreationTime")
                 });
+            }
+
+            if (DataPaths.IsMember)
+            {
+                foreach (WorkflowEntity w in workflows)
+                {
+                    w.Active = (RunStateStore.Get(w.ID, w.LastModifiedAt)
+                        ?? WorkflowStore.ReadAutostart(w.JsonDefinition)) ? 1 : 0;
+                }
+                workflows.RemoveAll(w => w.Active == 0);
             }
 
             return (true, workflows);
