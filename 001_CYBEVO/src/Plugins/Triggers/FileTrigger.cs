@@ -119,6 +119,7 @@ namespace CYBEVO.Plugins.Triggers
             if (_running) return;
             await ReservePoolAsync(wf, ct);       // Pool: must hold through StopFile/RunFile
             _running = true;
+            Interlocked.Exchange(ref _runCount, 0);
             try
             {
                 await ScheduleScanAsync(wf, ct);
