@@ -210,11 +210,12 @@ namespace CYBEVO.Plugins.Actions
             _ => new List<JObject>()
         };
 
-        /// <summary>A number as the CII builder reads it: invariant first, then German.</summary>
+        /// <summary>A number as the CII builder reads it: a comma without a dot as German, else invariant first, then German.</summary>
         static decimal? ReadDecimal(string? s)
         {
             if (string.IsNullOrWhiteSpace(s)) return null;
-            if (decimal.TryParse(s, NumberStyles.Any, CultureInfo.InvariantCulture, out var v)) return v;
+            if (s.Contains(',') && !s.Contains('.') && decimal.TryParse(s, NumberStyles.Any, CultureInfo.GetCultureInfo("de-DE"), out var v)) return v;
+            if (decimal.TryParse(s, NumberStyles.Any, CultureInfo.InvariantCulture, out v)) return v;
             if (decimal.TryParse(s, NumberStyles.Any, CultureInfo.GetCultureInfo("de-DE"), out v)) return v;
             return null;
         }
