@@ -1,10 +1,10 @@
 // STAND-IN: a replacement for the part of iText 7 (not served; AGPL/commercial) that the program calls, in the
 // iText namespaces the callers import. It holds only the types and members that FileTrigger.cs,
-// PdfEditorAction.2.cs and PdfScriptRemover.cs call (see issue [PDF]); the work is done by PDFsharp 6.2.4 (opening,
+// PdfEditorAction.2.cs and PdfScriptRemover.cs call; the work is done by PDFsharp 6.2.4 (opening,
 // saving, pages, forms, stamping, overlay, content streams) and PdfPig 0.1.16 (text). Helpers no caller names are
 // internal and live in namespace iText.StandIn. This file: iText.Kernel.Pdf (document model and PDF objects),
 // iText.IO.Source, iText.Kernel.Exceptions, iText.Kernel.Geom.
-// The classes are partial so that the PDF/A members of [XRECHNUNG] can live in their own file; PdfDocument calls the
+// The classes are partial so that the PDF/A members that XRechnungAction.cs calls can live in their own file; PdfDocument calls the
 // partial method BeforeSave() at Close() before it writes the file. PdfName has no public constructor here.
 using System.Runtime.CompilerServices;
 using System.Text;
@@ -210,7 +210,7 @@ namespace iText.Kernel.Pdf
 
         internal PdfObject? Get(PdfName key) => Get(key, true);
 
-        /// <summary>Sets an entry (used inside the stand-in; callers of [XRECHNUNG] may use it for their Put).</summary>
+        /// <summary>Sets an entry (used inside the stand-in; the PDF/A part may use it for its Put).</summary>
         internal void SetEntry(PdfName key, PdfObject value)
         {
             if (Sharp is not null)
@@ -461,7 +461,7 @@ namespace iText.Kernel.Pdf
         public void SetFlushUnusedObjects(bool flush) { }
 
         partial void BeforeSave();
-        /// <summary>[XRECHNUNG]: PDFsharp always writes its own XMP; the PDF/A part puts the document's XMP back in the written file.</summary>
+        /// <summary>PDF/A: PDFsharp always writes its own XMP; the PDF/A part puts the document's XMP back in the written file.</summary>
         partial void AfterSave(string fileName);
 
         public void Close()

@@ -1,5 +1,5 @@
 // STAND-IN: part of the iText 7 replacement (see KernelPdf.cs): the PDF/A-3 members that only XRechnungAction.cs
-// calls (ZUGFeRD/Factur-X, issue [XRECHNUNG]), built on PDFsharp 6.2.4: iText.Pdfa (PdfADocument), iText.Kernel.Pdf.Filespec
+// calls (ZUGFeRD/Factur-X), built on PDFsharp 6.2.4: iText.Pdfa (PdfADocument), iText.Kernel.Pdf.Filespec
 // (embedded file specifications), iText.Kernel.XMP (a small XMP model: parse, merge top-level properties, write), and in
 // iText.Kernel.Pdf: PdfWriter as IDisposable, appending CopyPagesTo, document info, associated files, XMP metadata,
 // PdfDictionary()/Put, PdfName(string), PdfDate, PdfOutputIntent and PdfAConformance.

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace CYBEVO.Tests;
 
-/// <summary>[SHELL]: workflow list and store, run dots, script view, update, visual view page.</summary>
+/// <summary>Workflow list and store, run dots, script view, update, visual view page.</summary>
 [Collection("Settings")]
 public class ShellTests : IAsyncLifetime
 {
