@@ -1,6 +1,6 @@
 // STAND-IN: a replacement for the part of iText 7 (not served; AGPL/commercial) that the program calls, in the
 // iText namespaces the callers import. It holds only the types and members that FileTrigger.cs,
-// PdfEditorAction.2.cs and PdfScriptRemover.cs call; the work is done by PDFsharp 6.2.4 (opening,
+// PdfEditorAction.cs and PdfScriptRemover.cs call; the work is done by PDFsharp 6.2.4 (opening,
 // saving, pages, forms, stamping, overlay, content streams) and PdfPig 0.1.16 (text). Helpers no caller names are
 // internal and live in namespace iText.StandIn. This file: iText.Kernel.Pdf (document model and PDF objects),
 // iText.IO.Source, iText.Kernel.Exceptions, iText.Kernel.Geom.

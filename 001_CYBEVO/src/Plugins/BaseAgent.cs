@@ -1,118 +1,63 @@
 using System;
-using System.Collections.Generic;
-using System.Text.Json;
+using System.Threading;
+using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using CYBEVO.Plugins.Triggers;
 using CYBEVO.Services;
-using Microsoft.UI.Dispatching;
 
 namespace CYBEVO.Plugins
 {
     /// <summary>
-    /// 工作流JSON
+    /// 所有Agent的抽象基类。
+    /// 子类只需实现 ExecuteAsync，属性在反序列化时自动填充。
+    /// 触发器/动作类型名由 [AgentType("Name", "Version")] 特性声明。
     /// </summary>
-    public class WorkflowJson
+    public abstract class BaseAgent<TDef> : IAgent
     {
-        /// <summary>工作流名称</summary>
-        public string Name { get; set; } = "";
-        /// <summary>是否自动启动 (可选，顶级设置)</summary>
-        public bool Autostart { get; set; } = false;
+        public abstract string AgentType { get; }
+        /// <summary>编译时声明的默认版本（如 "1.00"）</summary>
+        public abstract string Version { get; }
+        /// <summary>工作流 union 逻辑选出来的最终版本（实际执行绑定）</summary>
+        public string? EffectiveVersion { get; set; }
+        public string? Name { get; init; }
+        public TDef? Definition { get; set; }
 
-        /// <summary>触发器JSON</summary>
-        public TriggerJson Trigger { get; set; } = new TriggerJson();
+        public string ID { get; init; } = Guid.NewGuid().ToString();
 
-        /// <summary>动作列表JSON</summary>
-        public List<Actions.ActionJson> Actions { get; set; } = new List<Actions.ActionJson>();
-        /// <summary>Actions执行完（或发生错误）后调用的动作列表（错误处理）</summary>
-        public List<Actions.ActionJson> OnError { get; set; } = new List<Actions.ActionJson>();
+        public AgentResult? Result { get; protected set; }
 
-        /// <summary>工作流初始数据</summary>
-        public JObject? InitialData { get; set; }
+        // 子类实现具体执行逻辑
+        public abstract Task<AgentResult> ExecuteAsync(WorkflowDefinition wf, WorkflowContext ctx, CancellationToken ct = default);
 
-        /// <summary>工作流超时时间（秒），0=无限制</summary>
-        public int TimeoutSeconds { get; set; } = 0;
-
-        /// <summary>Action出错时的处理策略（默认 CancelRun，见 OnErrorPolicy 的 Strategy）</summary>
-        public OnErrorPolicy OnErrorPolicy { get; set; } = new();
-
-        /// <summary>Output 产生警告时的处理策略（默认 Continue）。
-        /// Softwares 缺失记 warning 并写入 run-result，不中断工作流；
-        /// 设为 Stop/Retry 时按对应策略处理。</summary>
-        public OnWarningPolicy OnWarningPolicy { get; set; } = new();
-
-    }
-
-    /// <summary>
-    /// Agent工厂：按类型名反射创建Agent实例。
-    /// 新Agent只需在此注册一次：AgentFactory.Register<CopyFilesAgent>("CopyFiles");
-    /// </summary>
-    public static class AgentFactory
-    {
         /// <summary>
-        /// Keys are matched ignoring case, so registering "copyfiles" after "CopyFiles" replaces
-        /// the earlier type instead of adding a second one.
+        /// Must run before CompleteResult; it creates the Result that CompleteResult fills in, and
+        /// it replaces any earlier Result on the same agent.
         /// </summary>
-        private static readonly Dictionary<string, Type> _registry =
-            new(StringComparer.OrdinalIgnoreCase);
-
-        /// <summary>注册Agent类型</summary>
-        public static void Register<TAgent>(string typeName) where TAgent : IAgent
-            => _registry[typeName] = typeof(TAgent);
-
-        /// <summary>获取所有已注册类型名（用于AI上下文）</summary>
-        public static IReadOnlyDictionary<string, Type> Registered => _registry;
-
-        /// <summary>尝试按类型名创建Agent实例</summary>
-        public static bool TryCreate(string typeName, string name, string version,
-            JObject parameters, out IAgent instance)
+        protected AgentResult CreateResult(JObject? parameters = null)
         {
-            // An unknown type name yields false with a null instance; callers must check the
-            // return value before using the agent.
-            if (!_registry.TryGetValue(typeName, out var t))
+            // With no parameters passed, Definition is serialized as the recorded parameters, so
+            // Definition must be non-null at this point.
+            var res = new AgentResult
             {
-                instance = null;
-                return false;
-            }
-            // A null name falls back to the type name the caller asked for, not the agent's own
-            // AgentType.
-            instance = Create(t, name ?? typeName, version, parameters);
-            return true;
+                Name = Name ?? AgentType,
+                Type = AgentType,
+                Version = EffectiveVersion ?? Version,
+                Parameters = parameters ?? JObject.FromObject(Definition!),
+                Status = new AgentStatus { State = "Running", StartTime = DateTime.UtcNow },
+            };
+            Result = res;
+            return res;
         }
 
-        /// <summary>通用创建：设置Name/Version + 反序列化Definition（如有）</summary>
-        public static IAgent Create(Type t, string name, string version, JObject parameters)
+        protected void CompleteResult(AgentResult result, JObject response, bool success = true, JObject? meta = null)
         {
-            // The registered type needs a public parameterless constructor, or this throws at
-            // creation time rather than at registration.
-            var agent = (IAgent)Activator.CreateInstance(t);
-
-            // set Name property
-            var nameProp = t.GetProperty("Name");
-            // BaseAgent declares Name as init-only; reflection can still call that setter after
-            // construction, which is why this works.
-            if (nameProp != null && nameProp.CanWrite && nameProp.SetMethod != null)
-                nameProp.SetValue(agent, name ?? agent.AgentType);
-
-            // set Version property if provided
-            var versionProp = t.GetProperty("Version");
-            // Version on BaseAgent is abstract and get-only, so for those agents this branch is
-            // skipped and the requested version is not stored here.
-            if (!string.IsNullOrWhiteSpace(version) && versionProp != null && versionProp.CanWrite && versionProp.SetMethod != null)
-                versionProp.SetValue(agent, version);
-
-            // deserialize Definition by reflection (concrete agents expose public TDef Definition { get; set; })
-            var defProp = t.GetProperty("Definition", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public);
-            if (defProp != null && defProp.CanWrite && defProp.SetMethod != null)
-            {
-                var defType = defProp.PropertyType;
-                // Null parameters give a default-constructed definition, so an agent always gets a
-                // non-null Definition when it exposes a settable one.
-                object? def = parameters?.ToObject(defType) ?? Activator.CreateInstance(defType);
-                defProp.SetValue(agent, def);
-            }
-
-            return agent;
+            // Fills the run's own result, so concurrent runs of one action instance stay apart.
+            result.Response = response;
+            // A null meta keeps whatever meta was already recorded instead of clearing it.
+            result.Meta = meta ?? result.Meta;
+            result.Status.State = success ? "Completed" : "Failed";
+            result.Status.MarkEnd();
         }
     }
 }
