@@ -304,7 +304,7 @@ public class ShellTests : IAsyncLifetime
     [Fact]
     public void Languages_EachHasTheKeysAndPlaceholdersOfEnglish()
     {
-        var strings = Path.Combine(EngineTests.RepoRoot(), "001_CYBEVO", "Strings");
+        var strings = Path.Combine(EngineTests.RepoRoot(), "CYBEVO", "Strings");
         Assert.Equal(Loc.SupportedLanguages.Select(l => l.Tag).Order(), Directory.GetDirectories(strings).Select(Path.GetFileName).Order());
         Dictionary<string, string> Read(string tag) => System.Xml.Linq.XDocument
             .Load(Path.Combine(strings, tag, "Resources.resw")).Root!.Elements("data")
