@@ -27,7 +27,7 @@ namespace ABI.WinUIEditor
                 {
                     __sender = global::ABI.WinUIEditor.Editor.CreateMarshaler2(sender);
                     __args = global::ABI.WinUIEditor.AutoCCancelledEventArgs.CreateMarshaler2(args);
-                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3]((global::System.IntPtr)thisPtr, (global::System.IntPtr)__sender.GetAbi(), (global::System.IntPtr)__args.GetAbi()));
+                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3](thisPtr, __sender.GetAbi(), __args.GetAbi()));
                     global::System.GC.KeepAlive(_nativeDelegate);
                 }
                 finally
@@ -59,7 +59,7 @@ namespace ABI.WinUIEditor
                 {
                     __sender = global::ABI.WinUIEditor.Editor.CreateMarshaler2(sender);
                     __args = global::ABI.WinUIEditor.AutoCCharDeletedEventArgs.CreateMarshaler2(args);
-                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3]((global::System.IntPtr)thisPtr, (global::System.IntPtr)__sender.GetAbi(), (global::System.IntPtr)__args.GetAbi()));
+                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3](thisPtr, __sender.GetAbi(), __args.GetAbi()));
                     global::System.GC.KeepAlive(_nativeDelegate);
                 }
                 finally
@@ -91,7 +91,7 @@ namespace ABI.WinUIEditor
                 {
                     __sender = global::ABI.WinUIEditor.Editor.CreateMarshaler2(sender);
                     __args = global::ABI.WinUIEditor.AutoCCompletedEventArgs.CreateMarshaler2(args);
-                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3]((global::System.IntPtr)thisPtr, (global::System.IntPtr)__sender.GetAbi(), (global::System.IntPtr)__args.GetAbi()));
+                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3](thisPtr, __sender.GetAbi(), __args.GetAbi()));
                     global::System.GC.KeepAlive(_nativeDelegate);
                 }
                 finally
@@ -123,7 +123,7 @@ namespace ABI.WinUIEditor
                 {
                     __sender = global::ABI.WinUIEditor.Editor.CreateMarshaler2(sender);
                     __args = global::ABI.WinUIEditor.AutoCSelectionEventArgs.CreateMarshaler2(args);
-                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3]((global::System.IntPtr)thisPtr, (global::System.IntPtr)__sender.GetAbi(), (global::System.IntPtr)__args.GetAbi()));
+                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3](thisPtr, __sender.GetAbi(), __args.GetAbi()));
                     global::System.GC.KeepAlive(_nativeDelegate);
                 }
                 finally
@@ -155,7 +155,7 @@ namespace ABI.WinUIEditor
                 {
                     __sender = global::ABI.WinUIEditor.Editor.CreateMarshaler2(sender);
                     __args = global::ABI.WinUIEditor.AutoCSelectionChangeEventArgs.CreateMarshaler2(args);
-                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3]((global::System.IntPtr)thisPtr, (global::System.IntPtr)__sender.GetAbi(), (global::System.IntPtr)__args.GetAbi()));
+                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3](thisPtr, __sender.GetAbi(), __args.GetAbi()));
                     global::System.GC.KeepAlive(_nativeDelegate);
                 }
                 finally
@@ -187,7 +187,7 @@ namespace ABI.WinUIEditor
                 {
                     __sender = global::ABI.WinUIEditor.Editor.CreateMarshaler2(sender);
                     __args = global::ABI.WinUIEditor.CallTipClickEventArgs.CreateMarshaler2(args);
-                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3]((global::System.IntPtr)thisPtr, (global::System.IntPtr)__sender.GetAbi(), (global::System.IntPtr)__args.GetAbi()));
+                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3](thisPtr, __sender.GetAbi(), __args.GetAbi()));
                     global::System.GC.KeepAlive(_nativeDelegate);
                 }
                 finally
@@ -219,7 +219,7 @@ namespace ABI.WinUIEditor
                 {
                     __sender = global::ABI.WinUIEditor.Editor.CreateMarshaler2(sender);
                     __args = global::ABI.WinUIEditor.CharAddedEventArgs.CreateMarshaler2(args);
-                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3]((global::System.IntPtr)thisPtr, (global::System.IntPtr)__sender.GetAbi(), (global::System.IntPtr)__args.GetAbi()));
+                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3](thisPtr, __sender.GetAbi(), __args.GetAbi()));
                     global::System.GC.KeepAlive(_nativeDelegate);
                 }
                 finally
@@ -251,7 +251,7 @@ namespace ABI.WinUIEditor
                 {
                     __sender = global::ABI.WinUIEditor.Editor.CreateMarshaler2(sender);
                     __args = global::ABI.WinUIEditor.DoubleClickEventArgs.CreateMarshaler2(args);
-                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3]((global::System.IntPtr)thisPtr, (global::System.IntPtr)__sender.GetAbi(), (global::System.IntPtr)__args.GetAbi()));
+                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3](thisPtr, __sender.GetAbi(), __args.GetAbi()));
                     global::System.GC.KeepAlive(_nativeDelegate);
                 }
                 finally
@@ -283,7 +283,7 @@ namespace ABI.WinUIEditor
                 {
                     __sender = global::ABI.WinUIEditor.Editor.CreateMarshaler2(sender);
                     __args = global::ABI.WinUIEditor.DwellEndEventArgs.CreateMarshaler2(args);
-                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3]((global::System.IntPtr)thisPtr, (global::System.IntPtr)__sender.GetAbi(), (global::System.IntPtr)__args.GetAbi()));
+                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3](thisPtr, __sender.GetAbi(), __args.GetAbi()));
                     global::System.GC.KeepAlive(_nativeDelegate);
                 }
                 finally
@@ -315,7 +315,7 @@ namespace ABI.WinUIEditor
                 {
                     __sender = global::ABI.WinUIEditor.Editor.CreateMarshaler2(sender);
                     __args = global::ABI.WinUIEditor.DwellStartEventArgs.CreateMarshaler2(args);
-                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3]((global::System.IntPtr)thisPtr, (global::System.IntPtr)__sender.GetAbi(), (global::System.IntPtr)__args.GetAbi()));
+                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3](thisPtr, __sender.GetAbi(), __args.GetAbi()));
                     global::System.GC.KeepAlive(_nativeDelegate);
                 }
                 finally
@@ -347,7 +347,7 @@ namespace ABI.WinUIEditor
                 {
                     __sender = global::ABI.WinUIEditor.Editor.CreateMarshaler2(sender);
                     __args = global::ABI.WinUIEditor.FocusInEventArgs.CreateMarshaler2(args);
-                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3]((global::System.IntPtr)thisPtr, (global::System.IntPtr)__sender.GetAbi(), (global::System.IntPtr)__args.GetAbi()));
+                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3](thisPtr, __sender.GetAbi(), __args.GetAbi()));
                     global::System.GC.KeepAlive(_nativeDelegate);
                 }
                 finally
@@ -379,7 +379,7 @@ namespace ABI.WinUIEditor
                 {
                     __sender = global::ABI.WinUIEditor.Editor.CreateMarshaler2(sender);
                     __args = global::ABI.WinUIEditor.FocusOutEventArgs.CreateMarshaler2(args);
-                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3]((global::System.IntPtr)thisPtr, (global::System.IntPtr)__sender.GetAbi(), (global::System.IntPtr)__args.GetAbi()));
+                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3](thisPtr, __sender.GetAbi(), __args.GetAbi()));
                     global::System.GC.KeepAlive(_nativeDelegate);
                 }
                 finally
@@ -411,7 +411,7 @@ namespace ABI.WinUIEditor
                 {
                     __sender = global::ABI.WinUIEditor.Editor.CreateMarshaler2(sender);
                     __args = global::ABI.WinUIEditor.HotSpotClickEventArgs.CreateMarshaler2(args);
-                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3]((global::System.IntPtr)thisPtr, (global::System.IntPtr)__sender.GetAbi(), (global::System.IntPtr)__args.GetAbi()));
+                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3](thisPtr, __sender.GetAbi(), __args.GetAbi()));
                     global::System.GC.KeepAlive(_nativeDelegate);
                 }
                 finally
@@ -443,7 +443,7 @@ namespace ABI.WinUIEditor
                 {
                     __sender = global::ABI.WinUIEditor.Editor.CreateMarshaler2(sender);
                     __args = global::ABI.WinUIEditor.HotSpotDoubleClickEventArgs.CreateMarshaler2(args);
-                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3]((global::System.IntPtr)thisPtr, (global::System.IntPtr)__sender.GetAbi(), (global::System.IntPtr)__args.GetAbi()));
+                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3](thisPtr, __sender.GetAbi(), __args.GetAbi()));
                     global::System.GC.KeepAlive(_nativeDelegate);
                 }
                 finally
@@ -475,7 +475,7 @@ namespace ABI.WinUIEditor
                 {
                     __sender = global::ABI.WinUIEditor.Editor.CreateMarshaler2(sender);
                     __args = global::ABI.WinUIEditor.HotSpotReleaseClickEventArgs.CreateMarshaler2(args);
-                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3]((global::System.IntPtr)thisPtr, (global::System.IntPtr)__sender.GetAbi(), (global::System.IntPtr)__args.GetAbi()));
+                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3](thisPtr, __sender.GetAbi(), __args.GetAbi()));
                     global::System.GC.KeepAlive(_nativeDelegate);
                 }
                 finally
@@ -539,7 +539,7 @@ namespace ABI.WinUIEditor
                 {
                     __sender = global::ABI.WinUIEditor.Editor.CreateMarshaler2(sender);
                     __args = global::ABI.WinUIEditor.IndicatorReleaseEventArgs.CreateMarshaler2(args);
-                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3]((global::System.IntPtr)thisPtr, (global::System.IntPtr)__sender.GetAbi(), (global::System.IntPtr)__args.GetAbi()));
+                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3](thisPtr, __sender.GetAbi(), __args.GetAbi()));
                     global::System.GC.KeepAlive(_nativeDelegate);
                 }
                 finally
@@ -571,7 +571,7 @@ namespace ABI.WinUIEditor
                 {
                     __sender = global::ABI.WinUIEditor.Editor.CreateMarshaler2(sender);
                     __args = global::ABI.WinUIEditor.KeyEventArgs.CreateMarshaler2(args);
-                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3]((global::System.IntPtr)thisPtr, (global::System.IntPtr)__sender.GetAbi(), (global::System.IntPtr)__args.GetAbi()));
+                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3](thisPtr, __sender.GetAbi(), __args.GetAbi()));
                     global::System.GC.KeepAlive(_nativeDelegate);
                 }
                 finally
@@ -603,7 +603,7 @@ namespace ABI.WinUIEditor
                 {
                     __sender = global::ABI.WinUIEditor.Editor.CreateMarshaler2(sender);
                     __args = global::ABI.WinUIEditor.MacroRecordEventArgs.CreateMarshaler2(args);
-                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3]((global::System.IntPtr)thisPtr, (global::System.IntPtr)__sender.GetAbi(), (global::System.IntPtr)__args.GetAbi()));
+                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3](thisPtr, __sender.GetAbi(), __args.GetAbi()));
                     global::System.GC.KeepAlive(_nativeDelegate);
                 }
                 finally
@@ -635,7 +635,7 @@ namespace ABI.WinUIEditor
                 {
                     __sender = global::ABI.WinUIEditor.Editor.CreateMarshaler2(sender);
                     __args = global::ABI.WinUIEditor.MarginClickEventArgs.CreateMarshaler2(args);
-                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3]((global::System.IntPtr)thisPtr, (global::System.IntPtr)__sender.GetAbi(), (global::System.IntPtr)__args.GetAbi()));
+                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3](thisPtr, __sender.GetAbi(), __args.GetAbi()));
                     global::System.GC.KeepAlive(_nativeDelegate);
                 }
                 finally
@@ -667,7 +667,7 @@ namespace ABI.WinUIEditor
                 {
                     __sender = global::ABI.WinUIEditor.Editor.CreateMarshaler2(sender);
                     __args = global::ABI.WinUIEditor.MarginRightClickEventArgs.CreateMarshaler2(args);
-                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3]((global::System.IntPtr)thisPtr, (global::System.IntPtr)__sender.GetAbi(), (global::System.IntPtr)__args.GetAbi()));
+                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3](thisPtr, __sender.GetAbi(), __args.GetAbi()));
                     global::System.GC.KeepAlive(_nativeDelegate);
                 }
                 finally
@@ -699,7 +699,7 @@ namespace ABI.WinUIEditor
                 {
                     __sender = global::ABI.WinUIEditor.Editor.CreateMarshaler2(sender);
                     __args = global::ABI.WinUIEditor.ModifiedEventArgs.CreateMarshaler2(args);
-                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3]((global::System.IntPtr)thisPtr, (global::System.IntPtr)__sender.GetAbi(), (global::System.IntPtr)__args.GetAbi()));
+                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3](thisPtr, __sender.GetAbi(), __args.GetAbi()));
                     global::System.GC.KeepAlive(_nativeDelegate);
                 }
                 finally
@@ -731,7 +731,7 @@ namespace ABI.WinUIEditor
                 {
                     __sender = global::ABI.WinUIEditor.Editor.CreateMarshaler2(sender);
                     __args = global::ABI.WinUIEditor.ModifyAttemptROEventArgs.CreateMarshaler2(args);
-                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3]((global::System.IntPtr)thisPtr, (global::System.IntPtr)__sender.GetAbi(), (global::System.IntPtr)__args.GetAbi()));
+                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3](thisPtr, __sender.GetAbi(), __args.GetAbi()));
                     global::System.GC.KeepAlive(_nativeDelegate);
                 }
                 finally
@@ -763,7 +763,7 @@ namespace ABI.WinUIEditor
                 {
                     __sender = global::ABI.WinUIEditor.Editor.CreateMarshaler2(sender);
                     __args = global::ABI.WinUIEditor.NeedShownEventArgs.CreateMarshaler2(args);
-                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3]((global::System.IntPtr)thisPtr, (global::System.IntPtr)__sender.GetAbi(), (global::System.IntPtr)__args.GetAbi()));
+                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3](thisPtr, __sender.GetAbi(), __args.GetAbi()));
                     global::System.GC.KeepAlive(_nativeDelegate);
                 }
                 finally
@@ -795,7 +795,7 @@ namespace ABI.WinUIEditor
                 {
                     __sender = global::ABI.WinUIEditor.Editor.CreateMarshaler2(sender);
                     __args = global::ABI.WinUIEditor.PaintedEventArgs.CreateMarshaler2(args);
-                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3]((global::System.IntPtr)thisPtr, (global::System.IntPtr)__sender.GetAbi(), (global::System.IntPtr)__args.GetAbi()));
+                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3](thisPtr, __sender.GetAbi(), __args.GetAbi()));
                     global::System.GC.KeepAlive(_nativeDelegate);
                 }
                 finally
@@ -827,7 +827,7 @@ namespace ABI.WinUIEditor
                 {
                     __sender = global::ABI.WinUIEditor.Editor.CreateMarshaler2(sender);
                     __args = global::ABI.WinUIEditor.SavePointLeftEventArgs.CreateMarshaler2(args);
-                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3]((global::System.IntPtr)thisPtr, (global::System.IntPtr)__sender.GetAbi(), (global::System.IntPtr)__args.GetAbi()));
+                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3](thisPtr, __sender.GetAbi(), __args.GetAbi()));
                     global::System.GC.KeepAlive(_nativeDelegate);
                 }
                 finally
@@ -859,7 +859,7 @@ namespace ABI.WinUIEditor
                 {
                     __sender = global::ABI.WinUIEditor.Editor.CreateMarshaler2(sender);
                     __args = global::ABI.WinUIEditor.SavePointReachedEventArgs.CreateMarshaler2(args);
-                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3]((global::System.IntPtr)thisPtr, (global::System.IntPtr)__sender.GetAbi(), (global::System.IntPtr)__args.GetAbi()));
+                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3](thisPtr, __sender.GetAbi(), __args.GetAbi()));
                     global::System.GC.KeepAlive(_nativeDelegate);
                 }
                 finally
@@ -891,7 +891,7 @@ namespace ABI.WinUIEditor
                 {
                     __sender = global::ABI.WinUIEditor.Editor.CreateMarshaler2(sender);
                     __args = global::ABI.WinUIEditor.StyleNeededEventArgs.CreateMarshaler2(args);
-                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3]((global::System.IntPtr)thisPtr, (global::System.IntPtr)__sender.GetAbi(), (global::System.IntPtr)__args.GetAbi()));
+                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3](thisPtr, __sender.GetAbi(), __args.GetAbi()));
                     global::System.GC.KeepAlive(_nativeDelegate);
                 }
                 finally
@@ -923,7 +923,7 @@ namespace ABI.WinUIEditor
                 {
                     __sender = global::ABI.WinUIEditor.Editor.CreateMarshaler2(sender);
                     __args = global::ABI.WinUIEditor.URIDroppedEventArgs.CreateMarshaler2(args);
-                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3]((global::System.IntPtr)thisPtr, (global::System.IntPtr)__sender.GetAbi(), (global::System.IntPtr)__args.GetAbi()));
+                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3](thisPtr, __sender.GetAbi(), __args.GetAbi()));
                     global::System.GC.KeepAlive(_nativeDelegate);
                 }
                 finally
@@ -955,7 +955,7 @@ namespace ABI.WinUIEditor
                 {
                     __sender = global::ABI.WinUIEditor.Editor.CreateMarshaler2(sender);
                     __args = global::ABI.WinUIEditor.UpdateUIEventArgs.CreateMarshaler2(args);
-                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3]((global::System.IntPtr)thisPtr, (global::System.IntPtr)__sender.GetAbi(), (global::System.IntPtr)__args.GetAbi()));
+                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3](thisPtr, __sender.GetAbi(), __args.GetAbi()));
                     global::System.GC.KeepAlive(_nativeDelegate);
                 }
                 finally
@@ -987,7 +987,7 @@ namespace ABI.WinUIEditor
                 {
                     __sender = global::ABI.WinUIEditor.Editor.CreateMarshaler2(sender);
                     __args = global::ABI.WinUIEditor.UserListSelectionEventArgs.CreateMarshaler2(args);
-                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3]((global::System.IntPtr)thisPtr, (global::System.IntPtr)__sender.GetAbi(), (global::System.IntPtr)__args.GetAbi()));
+                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3](thisPtr, __sender.GetAbi(), __args.GetAbi()));
                     global::System.GC.KeepAlive(_nativeDelegate);
                 }
                 finally
@@ -1019,7 +1019,7 @@ namespace ABI.WinUIEditor
                 {
                     __sender = global::ABI.WinUIEditor.Editor.CreateMarshaler2(sender);
                     __args = global::ABI.WinUIEditor.ZoomChangedEventArgs.CreateMarshaler2(args);
-                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3]((global::System.IntPtr)thisPtr, (global::System.IntPtr)__sender.GetAbi(), (global::System.IntPtr)__args.GetAbi()));
+                    global::WinRT.ExceptionHelpers.ThrowExceptionForHR((*(delegate* unmanaged[Stdcall]<global::System.IntPtr, global::System.IntPtr, global::System.IntPtr, int>**)thisPtr)[3](thisPtr, __sender.GetAbi(), __args.GetAbi()));
                     global::System.GC.KeepAlive(_nativeDelegate);
                 }
                 finally
