@@ -51,7 +51,7 @@ namespace ABI.WinUIEditor
             {
                 // Finds the managed delegate behind the native pointer, then converts sender and
                 // event data to projected objects before calling it.
-                ComWrappersSupport.FindObject<global::WinUIEditor.UserListSelectionHandler>((IntPtr)thisPtr)(global::ABI.WinUIEditor.Editor.FromAbi(sender), global::ABI.WinUIEditor.UserListSelectionEventArgs.FromAbi(args));
+                ComWrappersSupport.FindObject<global::WinUIEditor.UserListSelectionHandler>(thisPtr)(global::ABI.WinUIEditor.Editor.FromAbi(sender), global::ABI.WinUIEditor.UserListSelectionEventArgs.FromAbi(args));
 
                 // Zero is the success HRESULT.
                 return 0;

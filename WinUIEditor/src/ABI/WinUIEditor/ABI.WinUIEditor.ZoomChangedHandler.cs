@@ -45,7 +45,7 @@ namespace ABI.WinUIEditor
             {
                 // The delegate is found from the native this pointer; sender and args are
                 // projected to managed objects before the call.
-                ComWrappersSupport.FindObject<global::WinUIEditor.ZoomChangedHandler>((IntPtr)thisPtr)(global::ABI.WinUIEditor.Editor.FromAbi(sender), global::ABI.WinUIEditor.ZoomChangedEventArgs.FromAbi(args));
+                ComWrappersSupport.FindObject<global::WinUIEditor.ZoomChangedHandler>(thisPtr)(global::ABI.WinUIEditor.Editor.FromAbi(sender), global::ABI.WinUIEditor.ZoomChangedEventArgs.FromAbi(args));
 
                 return 0;
             }

@@ -29,7 +29,7 @@ namespace ABI.WinUIEditor
                 // thisPtr is the COM wrapper created for a managed delegate, so FindObject
                 // recovers that delegate and calls it with the sender and event args converted
                 // from their ABI pointers.
-                global::WinRT.ComWrappersSupport.FindObject<global::WinUIEditor.MarginRightClickHandler>((IntPtr)thisPtr)(ABI.WinUIEditor.Editor.FromAbi(sender), ABI.WinUIEditor.MarginRightClickEventArgs.FromAbi(args));
+                global::WinRT.ComWrappersSupport.FindObject<global::WinUIEditor.MarginRightClickHandler>(thisPtr)(ABI.WinUIEditor.Editor.FromAbi(sender), ABI.WinUIEditor.MarginRightClickEventArgs.FromAbi(args));
             }
             catch (global::System.Exception __exception__)
             {

@@ -27,7 +27,7 @@ namespace ABI.WinUIEditor
             {
                 // Recovers the managed ModifiedHandler behind thisPtr and invokes it with the
                 // converted editor and args.
-                global::WinRT.ComWrappersSupport.FindObject<global::WinUIEditor.ModifiedHandler>((IntPtr)thisPtr)(ABI.WinUIEditor.Editor.FromAbi(sender), ABI.WinUIEditor.ModifiedEventArgs.FromAbi(args));
+                global::WinRT.ComWrappersSupport.FindObject<global::WinUIEditor.ModifiedHandler>(thisPtr)(ABI.WinUIEditor.Editor.FromAbi(sender), ABI.WinUIEditor.ModifiedEventArgs.FromAbi(args));
             }
             catch (global::System.Exception __exception__)
             {
