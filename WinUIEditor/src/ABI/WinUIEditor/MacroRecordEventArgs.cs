@@ -26,13 +26,13 @@ namespace ABI.WinUIEditor
         /// interface pointer.
         /// </summary>
         public static IObjectReference CreateMarshaler(global::WinUIEditor.MacroRecordHandler managedDelegate) => 
-            managedDelegate is not null ? MarshalDelegate.CreateMarshaler((object)managedDelegate, global::ABI.WinUIEditor.MacroRecordHandler.IID, true) : null;
+            managedDelegate is not null ? MarshalDelegate.CreateMarshaler(managedDelegate, global::ABI.WinUIEditor.MacroRecordHandler.IID, true) : null;
         /// <summary>
         /// Unlike CreateMarshaler, this has no null check of its own and leaves null handling to
         /// MarshalDelegate.
         /// </summary>
         public static ObjectReferenceValue CreateMarshaler2(global::WinUIEditor.MacroRecordHandler managedDelegate) => 
-            MarshalDelegate.CreateMarshaler2((object)managedDelegate, global::ABI.WinUIEditor.MacroRecordHandler.IID, true);
+            MarshalDelegate.CreateMarshaler2(managedDelegate, global::ABI.WinUIEditor.MacroRecordHandler.IID, true);
         public static IntPtr GetAbi(IObjectReference value) => MarshalInterfaceHelper<global::WinUIEditor.MacroRecordHandler>.GetAbi(value);
         public static global::WinUIEditor.MacroRecordHandler FromAbi(IntPtr nativeDelegate) => MarshalDelegate.FromAbi<global::WinUIEditor.MacroRecordHandler>(nativeDelegate);
         /// <summary>

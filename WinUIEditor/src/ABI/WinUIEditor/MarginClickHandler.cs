@@ -25,12 +25,12 @@ namespace ABI.WinUIEditor
         /// A null delegate produces a null reference, which native code receives as a null pointer.
         /// </summary>
         public static IObjectReference CreateMarshaler(global::WinUIEditor.MarginClickHandler managedDelegate) => 
-            managedDelegate is not null ? MarshalDelegate.CreateMarshaler((object)managedDelegate, global::ABI.WinUIEditor.MarginClickHandler.IID, true) : null;
+            managedDelegate is not null ? MarshalDelegate.CreateMarshaler(managedDelegate, global::ABI.WinUIEditor.MarginClickHandler.IID, true) : null;
         /// <summary>
         /// This has no null check of its own; null handling is left to MarshalDelegate.
         /// </summary>
         public static ObjectReferenceValue CreateMarshaler2(global::WinUIEditor.MarginClickHandler managedDelegate) => 
-            MarshalDelegate.CreateMarshaler2((object)managedDelegate, global::ABI.WinUIEditor.MarginClickHandler.IID, true);
+            MarshalDelegate.CreateMarshaler2(managedDelegate, global::ABI.WinUIEditor.MarginClickHandler.IID, true);
         public static IntPtr GetAbi(IObjectReference value) => MarshalInterfaceHelper<global::WinUIEditor.MarginClickHandler>.GetAbi(value);
         public static global::WinUIEditor.MarginClickHandler FromAbi(IntPtr nativeDelegate) => MarshalDelegate.FromAbi<global::WinUIEditor.MarginClickHandler>(nativeDelegate);
         /// <summary>
