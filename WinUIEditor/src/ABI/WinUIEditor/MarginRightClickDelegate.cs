@@ -92,7 +92,7 @@ namespace ABI.WinUIEditor
         public static unsafe global::WinUIEditor.MarginRightClickHandler[] FromAbiArray(object box) => global::WinRT.MarshalInterfaceHelper<global::WinUIEditor.MarginRightClickHandler>.FromAbiArray(box, FromAbi);
         public static void CopyAbiArray(global::WinUIEditor.MarginRightClickHandler[] array, object box) => global::WinRT.MarshalInterfaceHelper<global::WinUIEditor.MarginRightClickHandler>.CopyAbiArray(array, box, FromAbi);
         public static (int length, IntPtr data) FromManagedArray(global::WinUIEditor.MarginRightClickHandler[] array) => global::WinRT.MarshalInterfaceHelper<global::WinUIEditor.MarginRightClickHandler>.FromManagedArray(array, (o) => FromManaged(o));
-        public static unsafe void DisposeMarshalerArray(global::WinRT.MarshalInterfaceHelper<global::WinUIEditor.MarginRightClickHandler>.MarshalerArray array) => global::WinRT.MarshalInterfaceHelper<global::WinUIEditor.MarginRightClickHandler>.DisposeMarshalerArray((object)array);
+        public static unsafe void DisposeMarshalerArray(global::WinRT.MarshalInterfaceHelper<global::WinUIEditor.MarginRightClickHandler>.MarshalerArray array) => global::WinRT.MarshalInterfaceHelper<global::WinUIEditor.MarginRightClickHandler>.DisposeMarshalerArray(array);
         public static void DisposeAbiArray(object box) => global::WinRT.MarshalInspectable<object>.DisposeAbiArray(box);
         private sealed partial class NativeDelegateWrapper : global::WinRT.IWinRTObject
         {

@@ -40,7 +40,7 @@ namespace ABI.WinUIEditor
         public static void CopyAbiArray(global::WinUIEditor.ModifiedEventArgs[] array, object box) => global::WinRT.MarshalInterfaceHelper<global::WinUIEditor.ModifiedEventArgs>.CopyAbiArray(array, box, FromAbi);
         public static (int length, IntPtr data) FromManagedArray(global::WinUIEditor.ModifiedEventArgs[] array) => global::WinRT.MarshalInterfaceHelper<global::WinUIEditor.ModifiedEventArgs>.FromManagedArray(array, (o) => FromManaged(o));
         public static void DisposeMarshaler(global::WinRT.IObjectReference value) => global::WinRT.MarshalInspectable<object>.DisposeMarshaler(value);
-        public static unsafe void DisposeMarshalerArray(global::WinRT.MarshalInterfaceHelper<global::WinUIEditor.ModifiedEventArgs>.MarshalerArray array) => global::WinRT.MarshalInterfaceHelper<global::WinUIEditor.ModifiedEventArgs>.DisposeMarshalerArray((object)array);
+        public static unsafe void DisposeMarshalerArray(global::WinRT.MarshalInterfaceHelper<global::WinUIEditor.ModifiedEventArgs>.MarshalerArray array) => global::WinRT.MarshalInterfaceHelper<global::WinUIEditor.ModifiedEventArgs>.DisposeMarshalerArray(array);
         public static void DisposeAbi(IntPtr abi) => global::WinRT.MarshalInspectable<object>.DisposeAbi(abi);
         public static unsafe void DisposeAbiArray(object box) => global::WinRT.MarshalInspectable<object>.DisposeAbiArray(box);
     }

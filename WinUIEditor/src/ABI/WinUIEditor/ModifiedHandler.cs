@@ -87,7 +87,7 @@ namespace ABI.WinUIEditor
         public static unsafe global::WinUIEditor.ModifiedHandler[] FromAbiArray(object box) => global::WinRT.MarshalInterfaceHelper<global::WinUIEditor.ModifiedHandler>.FromAbiArray(box, FromAbi);
         public static void CopyAbiArray(global::WinUIEditor.ModifiedHandler[] array, object box) => global::WinRT.MarshalInterfaceHelper<global::WinUIEditor.ModifiedHandler>.CopyAbiArray(array, box, FromAbi);
         public static (int length, IntPtr data) FromManagedArray(global::WinUIEditor.ModifiedHandler[] array) => global::WinRT.MarshalInterfaceHelper<global::WinUIEditor.ModifiedHandler>.FromManagedArray(array, (o) => FromManaged(o));
-        public static unsafe void DisposeMarshalerArray(global::WinRT.MarshalInterfaceHelper<global::WinUIEditor.ModifiedHandler>.MarshalerArray array) => global::WinRT.MarshalInterfaceHelper<global::WinUIEditor.ModifiedHandler>.DisposeMarshalerArray((object)array);
+        public static unsafe void DisposeMarshalerArray(global::WinRT.MarshalInterfaceHelper<global::WinUIEditor.ModifiedHandler>.MarshalerArray array) => global::WinRT.MarshalInterfaceHelper<global::WinUIEditor.ModifiedHandler>.DisposeMarshalerArray(array);
         public static void DisposeAbiArray(object box) => global::WinRT.MarshalInspectable<object>.DisposeAbiArray(box);
         private sealed partial class NativeDelegateWrapper : global::WinRT.IWinRTObject
         {

@@ -38,7 +38,7 @@ namespace ABI.WinUIEditor
         public static void CopyAbiArray(global::WinUIEditor.ModifyAttemptROEventArgs[] array, object box) => global::WinRT.MarshalInterfaceHelper<global::WinUIEditor.ModifyAttemptROEventArgs>.CopyAbiArray(array, box, FromAbi);
         public static (int length, IntPtr data) FromManagedArray(global::WinUIEditor.ModifyAttemptROEventArgs[] array) => global::WinRT.MarshalInterfaceHelper<global::WinUIEditor.ModifyAttemptROEventArgs>.FromManagedArray(array, (o) => FromManaged(o));
         public static void DisposeMarshaler(global::WinRT.IObjectReference value) => global::WinRT.MarshalInspectable<object>.DisposeMarshaler(value);
-        public static unsafe void DisposeMarshalerArray(global::WinRT.MarshalInterfaceHelper<global::WinUIEditor.ModifyAttemptROEventArgs>.MarshalerArray array) => global::WinRT.MarshalInterfaceHelper<global::WinUIEditor.ModifyAttemptROEventArgs>.DisposeMarshalerArray((object)array);
+        public static unsafe void DisposeMarshalerArray(global::WinRT.MarshalInterfaceHelper<global::WinUIEditor.ModifyAttemptROEventArgs>.MarshalerArray array) => global::WinRT.MarshalInterfaceHelper<global::WinUIEditor.ModifyAttemptROEventArgs>.DisposeMarshalerArray(array);
         public static void DisposeAbi(IntPtr abi) => global::WinRT.MarshalInspectable<object>.DisposeAbi(abi);
         public static unsafe void DisposeAbiArray(object box) => global::WinRT.MarshalInspectable<object>.DisposeAbiArray(box);
     }
