@@ -49,7 +49,7 @@ namespace WinUIEditor
         /// Equality compares native interface pointers, not managed references. A null side counts
         /// as a zero pointer, so null == null is true and null never equals a live wrapper.
         /// </summary>
-        public static bool operator ==(DwellEndEventArgs x, DwellEndEventArgs y) => ((object)x is null ? global::System.IntPtr.Zero : x.ThisPtr) == ((object)y is null ? global::System.IntPtr.Zero : y.ThisPtr);
+        public static bool operator ==(DwellEndEventArgs x, DwellEndEventArgs y) => (x is null ? global::System.IntPtr.Zero : x.ThisPtr) == (y is null ? global::System.IntPtr.Zero : y.ThisPtr);
         public static bool operator !=(DwellEndEventArgs x, DwellEndEventArgs y) => !(x == y);
         public bool Equals(DwellEndEventArgs other) => this == other;
         public override bool Equals(object obj) => obj is DwellEndEventArgs that && this == that;
@@ -154,7 +154,7 @@ namespace WinUIEditor
         /// Compares native pointers, with a null side treated as zero, so two null operands are
         /// equal.
         /// </summary>
-        public static bool operator ==(DwellStartEventArgs x, DwellStartEventArgs y) => ((object)x is null ? global::System.IntPtr.Zero : x.ThisPtr) == ((object)y is null ? global::System.IntPtr.Zero : y.ThisPtr);
+        public static bool operator ==(DwellStartEventArgs x, DwellStartEventArgs y) => (x is null ? global::System.IntPtr.Zero : x.ThisPtr) == (y is null ? global::System.IntPtr.Zero : y.ThisPtr);
         public static bool operator !=(DwellStartEventArgs x, DwellStartEventArgs y) => !(x == y);
         public bool Equals(DwellStartEventArgs other) => this == other;
         public override bool Equals(object obj) => obj is DwellStartEventArgs that && this == that;
