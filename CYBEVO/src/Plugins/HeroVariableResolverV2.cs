@@ -70,19 +70,18 @@ namespace CYBEVO.Plugins
             // "{{ value }}" → JToken
             if(input.StartsWith("{{")&&input.EndsWith("}}"))
             {
-                var candDx = input;
-                var candDx2 = candDx[2..^2].Trim();
+                var name = input[2..^2].Trim();
 
                 // Only treat as "percent token unwrap" when it's a simple global name
-                if(!candDx2.Contains('.')&&!candDx2.Contains('(')&&!candDx2.Contains('['))
+                if(!name.Contains('.')&&!name.Contains('(')&&!name.Contains('['))
                 {
-                    if(_ctx.TryGetGlobal(candDx2,out var g)&&g is JValue gv)
+                    if(_ctx.TryGetGlobal(name,out var g)&&g is JValue gv)
                     {
-                        Log(CYBEVO.Services.LogLevel.Info,"ResolveValue.Global",new {name = candDx2,value = g.ToString(Formatting.None)});
+                        Log(CYBEVO.Services.LogLevel.Info,"ResolveValue.Global",new {name,value = g.ToString(Formatting.None)});
                         return gv;
                     }
-                    Log(CYBEVO.Services.LogLevel.Trace,"ResolveValue.UnwrapAfterPercent",new {name = candDx2});
-                    return new JValue(candDx2);
+                    Log(CYBEVO.Services.LogLevel.Trace,"ResolveValue.UnwrapAfterPercent",new {name});
+                    return new JValue(name);
                 }
             }
             // This point is reached only when the input is not wrapped in "{{ }}", or when the
@@ -96,9 +95,7 @@ namespace CYBEVO.Plugins
                 // null, and a non-string value becomes its compact JSON.
                 if(expr.StartsWith("!",StringComparison.Ordinal))
                 {
-                    var candDx = expr;
-                    var candDx2 = candDx[1..];
-                    var r = await ResolvePathAsync(candDx2,ct).ConfigureAwait(false);
+                    var r = await ResolvePathAsync(expr[1..],ct).ConfigureAwait(false);
                     Log((r is null)
                         ? CYBEVO.Services.LogLevel.Error : CYBEVO.Services.LogLevel.Info,"ResolveValue.Single.Raw",new {expr,value = IsConnectorPath(expr) && r is not null ? HiddenValue : r?.ToString(Formatting.None)});
                     return r is null ? new JValue("") : new JValue(ToRawString(r));
@@ -146,9 +143,7 @@ namespace CYBEVO.Plugins
                             return "{{"+expr+"}}";
                         if(expr.StartsWith("!",StringComparison.Ordinal))
                         {
-                            var candDx = expr;
-                            var candDx2 = candDx[1..];
-                            var r2 = await ResolvePathAsync(candDx2,ct).ConfigureAwait(false);
+                            var r2 = await ResolvePathAsync(expr[1..],ct).ConfigureAwait(false);
                             return r2 is null ? "" : ToRawString(r2);
                         }
                         var token = await ResolvePathAsync(expr,ct).ConfigureAwait(false);
@@ -325,9 +320,7 @@ namespace CYBEVO.Plugins
             // connector.<connName>.<actionName[:version]>
             if(path.StartsWith("connector.",StringComparison.OrdinalIgnoreCase))
             {
-                var rawDx = path;
-                var rawDx2 = "connector.".Length;
-                var connResult = await ResolveConnectorAsync(rawDx[rawDx2..],ct).ConfigureAwait(false);
+                var connResult = await ResolveConnectorAsync(path["connector.".Length..],ct).ConfigureAwait(false);
                 Log((connResult is null)
                     ? CYBEVO.Services.LogLevel.Error : CYBEVO.Services.LogLevel.Info,"ResolvePath.Connector",new {path,found = connResult is not null});
                 return connResult;
@@ -533,7 +526,7 @@ namespace CYBEVO.Plugins
             {
                 return name switch
                 {
-                    "count" => new JValue(arr.Count) as JToken,
+                    "count" => new JValue(arr.Count),
                     "first" => arr.FirstOrDefault(),
                     "last" => arr.LastOrDefault(),
                     "any" => new JValue(arr.Count>0),
