@@ -68,10 +68,10 @@ public static class ScriptBlocks
     /// <summary>Whether a segment names the workflow, ignoring case.</summary>
     public static bool IsWorkflow(string segment, string workflow)
     {
-        string @string = WorkflowKey(workflow);
+        string key = WorkflowKey(workflow);
         // An empty key never matches, so a workflow name without letters or digits scopes nothing.
         // "My Flow!" and "myflow" compare equal.
-        return @string.Length > 0 && WorkflowKey(segment).Equals(@string, StringComparison.OrdinalIgnoreCase);
+        return key.Length > 0 && WorkflowKey(segment).Equals(key, StringComparison.OrdinalIgnoreCase);
     }
 
     /// <summary>The part before the first dot when that dot comes before
