@@ -82,11 +82,11 @@ internal static class OutlookMail
             dynamic recipients = track(item.Recipients);
             // Each recipient is added and then has its type set. Recipients.Add alone would put
             // everyone on To.
-            foreach (var (list, type2) in new (List<MailRecipient> List, int Type)[] { (mail.To, olTo), (mail.Cc, olCC), (mail.Bcc, olBCC) })
+            foreach (var (list, recipientType) in new (List<MailRecipient> List, int Type)[] { (mail.To, olTo), (mail.Cc, olCC), (mail.Bcc, olBCC) })
                 foreach (var r in list)
                 {
                     dynamic added = track(recipients.Add(r.Display));
-                    added.Type = type2;
+                    added.Type = recipientType;
                 }
             if (mail.ReplyTo.Count > 0)
             {
@@ -192,9 +192,8 @@ internal static class OutlookMail
     }
 
     // Send-and-Receive reports failure per account and returns anyway, so the Outbox is the proof.
-    static void WaitForOutbox(dynamic outlookSession, int timeoutSeconds, List<string> warnings, Func<object, object> track, CancellationToken ct)
+    static void WaitForOutbox(dynamic session, int timeoutSeconds, List<string> warnings, Func<object, object> track, CancellationToken ct)
     {
-        dynamic session = outlookSession;
         // Failures here are ignored because only the Outbox count below decides the result.
         try { session.SendAndReceive(false); } catch (COMException) { }
         dynamic outbox = track(session.GetDefaultFolder(olFolderOutbox));
