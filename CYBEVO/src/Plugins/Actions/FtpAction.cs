@@ -461,10 +461,10 @@ public class FtpAction : BaseAction<FtpActionDefinition>, IHasSchema
 
             var name = ConverterHelper.ReplacePlaceholders(
                 _def.NewName, Path.GetFileName(sourcePath.Replace('/', '\\')));
-            var folder = relative.LastIndexOf('/');
+            var slash = relative.LastIndexOf('/');
             // Only the file name is replaced, and the subfolder path is kept. Example: "sub/a.txt"
             // with NewName "b.txt" gives "sub/b.txt".
-            return folder >= 0 ? relative[..(folder + 1)] + name : name;
+            return slash >= 0 ? relative[..(slash + 1)] + name : name;
         }
     }
 

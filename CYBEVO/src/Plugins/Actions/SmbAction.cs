@@ -453,15 +453,15 @@ public class SmbAction : BaseAction<SmbActionDefinition>, IHasSchema
                     : "File or folder not found.");
             }
 
-            var root2 = new DirectoryInfo(folder);
+            var folderInfo = new DirectoryInfo(folder);
             var options = new EnumerationOptions { RecurseSubdirectories = _def.Recursive };
 
             // Filtering is done here rather than by the enumerator so several patterns apply at
             // once; .part files from other runs are excluded.
-            return root2.EnumerateFiles("*", options)
+            return folderInfo.EnumerateFiles("*", options)
                 .Where(f => SmbAction.Matches(f.Name, patterns) && !f.Name.EndsWith(SmbAction.PartSuffix, StringComparison.OrdinalIgnoreCase))
                 .OrderBy(f => f.FullName, StringComparer.OrdinalIgnoreCase)
-                .Select(f => (f, Path.GetRelativePath(root2.FullName, f.FullName)))
+                .Select(f => (f, Path.GetRelativePath(folderInfo.FullName, f.FullName)))
                 .ToList();
         }
 
@@ -538,10 +538,10 @@ public class SmbAction : BaseAction<SmbActionDefinition>, IHasSchema
             if (!Path.HasExtension(name))
                 name += Path.GetExtension(sourcePath);
 
-            var folder = relative.LastIndexOf(Path.DirectorySeparatorChar);
+            var slash = relative.LastIndexOf(Path.DirectorySeparatorChar);
             // Only the file name is replaced; subfolders from a recursive source are kept, e.g.
             // "a\b\x.txt" with NewName "y" gives "a\b\y.txt".
-            return folder < 0 ? name : relative[..(folder + 1)] + name;
+            return slash < 0 ? name : relative[..(slash + 1)] + name;
         }
     }
 }
