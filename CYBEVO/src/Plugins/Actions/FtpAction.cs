@@ -131,7 +131,7 @@ public class FtpAction : BaseAction<FtpActionDefinition>, IHasSchema
                 success = response["SuccessCount"],
                 skipped = response["SkippedCount"],
                 errors = response["ErrorCount"],
-                elapsed = (double?)result.Status.ElapsedSeconds
+                elapsed = result.Status.ElapsedSeconds
             }));
         }
 
