@@ -173,11 +173,10 @@ namespace CYBEVO.Plugins.Actions
                     string? zugferdTarget = null;
                     if (!string.IsNullOrWhiteSpace(pdfSourcePath))
                     {
-                        var folder = outFolder;
                         var pdfName = await ResolveFileNameAsync(
                             !string.IsNullOrWhiteSpace(zugferdPattern) ? zugferdPattern : "%filenamewithoutextension%_ZUGFeRD.pdf",
                             inv, resolver, pdfSourcePath, ".pdf", ct).ConfigureAwait(false);
-                        zugferdTarget = Path.Combine(folder, pdfName);
+                        zugferdTarget = Path.Combine(outFolder, pdfName);
                     }
                     // the target must differ from the source pdf and from the XRechnung xml
                     if (string.IsNullOrEmpty(zugferdTarget) == false)
@@ -542,7 +541,6 @@ namespace CYBEVO.Plugins.Actions
                 return Task.FromResult<(bool, string?)>((false, @"sRGB ICC profile (Repository\Color\sRGB_CS_profile.icm) not found."));
 
             var level = ResolveZugferdConformanceLevel();
-            var src = srcPdf;
             return Task.Run<(bool, string?)>(() =>
             {
                 try
@@ -551,11 +549,11 @@ namespace CYBEVO.Plugins.Actions
                     // the XML as written to disk
                     var xmlBytes = File.ReadAllBytes(xmlPath);
                     // The stream holds the sRGB ICC profile used for the PDF/A output intent.
-                    using var cmyk = new FileStream(icc, FileMode.Open, FileAccess.Read);
+                    using var iccStream = new FileStream(icc, FileMode.Open, FileAccess.Read);
                     using var writer = new PdfWriter(destPdf);
                     var adoc = new PdfADocument(writer, PdfAConformance.PDF_A_3B,
-                        new PdfOutputIntent("Custom", "", "http://www.color.org", "sRGB IEC61966-2.1", cmyk));
-                    using (var reader = new PdfReader(src))
+                        new PdfOutputIntent("Custom", "", "http://www.color.org", "sRGB IEC61966-2.1", iccStream));
+                    using (var reader = new PdfReader(srcPdf))
                     using (var pdf = new PdfDocument(reader))
                     {
                         // All pages are copied into the PDF/A document. The source reader is
@@ -596,7 +594,7 @@ namespace CYBEVO.Plugins.Actions
                     // A partly written target is removed so a failed run leaves no broken PDF
                     // behind.
                     TryDelete(destPdf);
-                    App.Logger?.Log(LogLevel.Error, "XRechnung", "ZUGFeRD", $"PDF/A-3 conversion failed for '{src}': {reason}");
+                    App.Logger?.Log(LogLevel.Error, "XRechnung", "ZUGFeRD", $"PDF/A-3 conversion failed for '{srcPdf}': {reason}");
                     return (false, reason);
                 }
             }, ct);
