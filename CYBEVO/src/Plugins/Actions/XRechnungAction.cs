@@ -558,10 +558,10 @@ namespace CYBEVO.Plugins.Actions
                     {
                         // All pages are copied into the PDF/A document. The source reader is
                         // closed before the attachment is added.
-                        pdf.CopyPagesTo(1, pdf.GetNumberOfPages(), (PdfDocument)adoc);
+                        pdf.CopyPagesTo(1, pdf.GetNumberOfPages(), adoc);
                         // only pages and title/author of the source document are carried over
                         var sourceInfo = pdf.GetDocumentInfo();
-                        var info = ((PdfDocument)adoc).GetDocumentInfo();
+                        var info = adoc.GetDocumentInfo();
                         if (!string.IsNullOrEmpty(sourceInfo.GetTitle())) info.SetTitle(sourceInfo.GetTitle());
                         if (!string.IsNullOrEmpty(sourceInfo.GetAuthor())) info.SetAuthor(sourceInfo.GetAuthor());
                     }
@@ -570,22 +570,22 @@ namespace CYBEVO.Plugins.Actions
                     fileParameter.Put(PdfName.ModDate, new PdfDate().GetPdfObject());
                     // The MIME type text/xml and the Alternative relationship go with the fixed
                     // name factur-x.xml, which the XMP DocumentFileName below repeats.
-                    var fileSpec = PdfFileSpec.CreateEmbeddedFileSpec((PdfDocument)adoc, xmlBytes,
+                    var fileSpec = PdfFileSpec.CreateEmbeddedFileSpec(adoc, xmlBytes,
                         "Factur-X/ZUGFeRD invoice", FacturXFileName,
                         new PdfName("text/xml"), fileParameter, PdfName.Alternative);
                     // register the file spec as associated file (/AF) of the document
-                    ((PdfDocument)adoc).AddAssociatedFile(FacturXFileName, fileSpec);
+                    adoc.AddAssociatedFile(FacturXFileName, fileSpec);
 
                     // The fx prefix must be registered before parsing so the fx properties are
                     // read into the right namespace.
                     XMPMetaFactory.GetSchemaRegistry().RegisterNamespace(FacturXNamespace, "fx");
                     var meta = XMPMetaFactory.ParseFromString(BuildFacturXXmp(level));
-                    var existing = ((PdfDocument)adoc).GetXmpMetadata(true);
+                    var existing = adoc.GetXmpMetadata(true);
                     // Appending merges the fx and extension-schema properties into the document's
                     // existing XMP, replacing values that are already there.
                     XMPUtils.AppendProperties(meta, existing, true, true);
-                    ((PdfDocument)adoc).SetXmpMetadata(existing);
-                    ((PdfDocument)adoc).Close();
+                    adoc.SetXmpMetadata(existing);
+                    adoc.Close();
                     return (true, null);
                 }
                 catch (Exception ex)
