@@ -470,10 +470,10 @@ namespace CYBEVO.Plugins.Actions
                 // Registered before writing so a failed write still leaves a staged file for
                 // finally to delete.
                 _pending.Add((target, staged));
-                var writer = new PdfDocument(new PdfWriter(staged));
-                try { doc.CopyPagesTo(pages, writer, new PdfPageFormCopier()); }
-                catch { try { writer.Close(); } catch { } throw; }
-                writer.Close();
+                var output = new PdfDocument(new PdfWriter(staged));
+                try { doc.CopyPagesTo(pages, output, new PdfPageFormCopier()); }
+                catch { try { output.Close(); } catch { } throw; }
+                output.Close();
                 _files.Add(target);
             }
 
