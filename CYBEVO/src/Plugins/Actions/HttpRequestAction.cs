@@ -362,9 +362,9 @@ public sealed class HttpRequestAction : BaseAction<HttpRequestActionDefinition>,
             case "file":
                 var path = Text(body).Trim();
                 if (!File.Exists(path)) throw new FileNotFoundException($"Body file '{path}' does not exist.");
-                var bytes = new ByteArrayContent(File.ReadAllBytes(path));
-                bytes.Headers.ContentType = new MediaTypeHeaderValue("application/octet-stream");
-                return bytes;
+                var content = new ByteArrayContent(File.ReadAllBytes(path));
+                content.Headers.ContentType = new MediaTypeHeaderValue("application/octet-stream");
+                return content;
             default:
                 throw new ArgumentException($"Unknown BodyType '{def.BodyType}'. Use Json, Form, Multipart, Text, Xml, File or None.");
         }
