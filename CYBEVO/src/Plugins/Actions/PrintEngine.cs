@@ -239,8 +239,8 @@ internal static class PrintEngine
                     bool workOffline = p["WorkOffline"] is bool w && w;
                     // PrinterStatus arrives as a ushort; a value of another type or a null leaves
                     // the printer online.
-                    bool status      = p["PrinterStatus"] is ushort s && s == 7;
-                    if (workOffline || status)
+                    bool statusOffline = p["PrinterStatus"] is ushort s && s == 7;
+                    if (workOffline || statusOffline)
                         if (p["Name"] is string name) offline.Add(name);
                 }
             }
