@@ -18,14 +18,14 @@ namespace CYBEVO.Helpers
         /// <summary>
         /// Null or unparsable input gives 0. Parsing uses the current culture.
         /// </summary>
-        public static int StringToIntOr0(string textBox)
+        public static int StringToIntOr0(string text)
         {
 
             int value_ = 0;
 
-            if (textBox != null)
+            if (text != null)
             {
-                if (int.TryParse(textBox, out int parsedValue))
+                if (int.TryParse(text, out int parsedValue))
                 {
                     value_ = parsedValue;
 
@@ -40,14 +40,14 @@ namespace CYBEVO.Helpers
         /// <summary>
         /// Same as StringToIntOr0, except the default is 1 for fields where zero would be invalid.
         /// </summary>
-        public static int StringToIntOr1(string textBox)
+        public static int StringToIntOr1(string text)
         {
 
             int value_ = 1;
 
-            if (textBox != null)
+            if (text != null)
             {
-                if (int.TryParse(textBox, out int parsedValue))
+                if (int.TryParse(text, out int parsedValue))
                 {
                     value_ = parsedValue;
 
@@ -271,18 +271,18 @@ namespace CYBEVO.Helpers
         /// Only checks that the text is an integer. Values outside 0 to 65535 are returned
         /// unchanged.
         /// </summary>
-        public static int StringToPort(string textBox, int defualt)
+        public static int StringToPort(string text, int fallback)
         {
-            if (textBox != null)
+            if (text != null)
             {
-                if (int.TryParse(textBox, out int parsedValue))
+                if (int.TryParse(text, out int parsedValue))
                 {
                     {
-                        defualt = parsedValue;
+                        fallback = parsedValue;
                     }
                 }
             }
-            return defualt;
+            return fallback;
         }
 
         /// <summary>
