@@ -229,11 +229,11 @@ namespace CYBEVO.Plugins.Triggers
                                         ?? new FileTriggerDefinition();
             if (!string.IsNullOrEmpty(def.NewName))
             {
-                def.NewName = TimePart.Replace(def.NewName, m => TimeNames.Contains(TimeName(m)) ? "\uE000" + TimeName(m) + "\uE000" : m.Value);
+                def.NewName = TimePart.Replace(def.NewName, m => TimeNames.Contains(TimeName(m)) ? Kept + TimeName(m) + Kept : m.Value);
             }
             var resolver = HeroVariableResolverV2.For(ctx, new ResolverCallContext(AgentType, Name, wf.Name), logging);
             await resolver.ResolveObjectAsync(def, ct);
-            if (!string.IsNullOrEmpty(def.NewName)) def.NewName = Regex.Replace(def.NewName, "\uE000([A-Za-z]+)\uE000", "%$1%");
+            if (!string.IsNullOrEmpty(def.NewName)) def.NewName = Regex.Replace(def.NewName, Kept + "([A-Za-z]+)" + Kept, "%$1%");
             Complete(def);
             return def;
         }
@@ -404,7 +404,7 @@ namespace CYBEVO.Plugins.Triggers
                 }
 
                 res.Response = new JObject { ["Results"] = results, ["SuccessCount"] = results.Count, ["ErrorCount"] = 0 };
-                res.Meta = new JObject { ["Host"] = Environment.MachineName, ["SpoolerFolder"] = Path.Combine(runDef.Pool, "Spooler") };
+                res.Meta = new JObject { ["Host"] = Environment.MachineName, ["SpoolerFolder"] = Path.Combine(runDef.Pool, WorkflowFileHelper.SpoolerFolderName) };
                 res.Status.State = "Completed";
             }
             catch (OperationCanceledException) { res.Status.State = "Cancelled"; }
@@ -481,7 +481,7 @@ namespace CYBEVO.Plugins.Triggers
             res.Status.Warnings.AddRange(issues.Warnings);
             res.Status.Errors.AddRange(issues.Errors);
             res.Status.MarkEnd();
-            res.Meta = new JObject { ["Host"] = Environment.MachineName, ["SpoolerFolder"] = Path.Combine(poolRoot, "Spooler") };
+            res.Meta = new JObject { ["Host"] = Environment.MachineName, ["SpoolerFolder"] = Path.Combine(poolRoot, WorkflowFileHelper.SpoolerFolderName) };
 
             // The AgentResult is still placed before FireAsync, so Debug Result and workflow state print even after a workflow failure.
             runCtx.SetAgentOutput(this, res, true);
@@ -582,7 +582,7 @@ namespace CYBEVO.Plugins.Triggers
         /// job folder is dropped again if the copy does not get there.</summary>
         private static string CopyToSpooler(string spooled, string poolRoot)
         {
-            string jobFolder = Path.Combine(poolRoot, "Spooler", Guid.NewGuid().ToString("N"));
+            string jobFolder = Path.Combine(poolRoot, WorkflowFileHelper.SpoolerFolderName, Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(jobFolder);
             string copy = Path.Combine(jobFolder, Path.GetFileName(spooled));
             try { File.Copy(spooled, copy); }
@@ -675,7 +675,7 @@ namespace CYBEVO.Plugins.Triggers
             res.Status.Warnings.AddRange(issues.Warnings);
             res.Status.Errors.AddRange(issues.Errors);
             res.Status.MarkEnd();
-            res.Meta = new JObject { ["Host"] = Environment.MachineName, ["SpoolerFolder"] = Path.Combine(poolRoot, "Spooler") };
+            res.Meta = new JObject { ["Host"] = Environment.MachineName, ["SpoolerFolder"] = Path.Combine(poolRoot, WorkflowFileHelper.SpoolerFolderName) };
 
             ctx.SetAgentOutput(this, res, true);
             try { await FireAsync(ctx, ct); }
@@ -729,7 +729,7 @@ namespace CYBEVO.Plugins.Triggers
         /// </summary>
         private string? ToSpooler(string filePath, string poolRoot, WorkflowDefinition wf)
         {
-            string jobFolder = Path.Combine(poolRoot, "Spooler", Guid.NewGuid().ToString("N"));
+            string jobFolder = Path.Combine(poolRoot, WorkflowFileHelper.SpoolerFolderName, Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(jobFolder);
             string target = Path.Combine(jobFolder, Path.GetFileName(filePath));
             try
@@ -876,7 +876,7 @@ namespace CYBEVO.Plugins.Triggers
                 {
                     ["Loaded"] = true,
                     ["Chars"] = content.Length,
-                    ["Preview"] = content.Length <= 300 ? content : content.Substring(0, 300) + "…"
+                    ["Preview"] = content.Length <= ContentPreviewChars ? content : content.Substring(0, ContentPreviewChars) + "…"
                 };
             }
 
