@@ -872,7 +872,7 @@ namespace CYBEVO.Plugins.Triggers
                 content = knownText ?? await LoadFileTextAsync(path, runDef, wf, ct);
                 Log(LogLevel.Debug, "FileTextLoaded", new { Length = content?.Length ?? 0, IsEmpty = string.IsNullOrWhiteSpace(content) }, wf);
                 ctx["FileContent"] = content;
-                report["Content"] = content == null ? (JObject)new JObject { ["Loaded"] = false, ["Reason"] = "Unsupported file type" } : new JObject
+                report["Content"] = content == null ? new JObject { ["Loaded"] = false, ["Reason"] = "Unsupported file type" } : new JObject
                 {
                     ["Loaded"] = true,
                     ["Chars"] = content.Length,
