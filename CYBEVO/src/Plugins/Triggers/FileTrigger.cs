@@ -1196,7 +1196,7 @@ namespace CYBEVO.Plugins.Triggers
                         // overrides for this run.
                         ApplyActionBlocks(wf, ctx, CollectActionBlocks(prop.Value), scripts);
                         break;
-                    // To stay consistent with IHeroVariableResolver, each other Root property is a global, arbitrarily nested, variable.
+                    // To stay consistent with HeroVariableResolverV2, each other Root property is a global, arbitrarily nested, variable.
                     default:
                         ctx[prop.Name] = prop.Value.DeepClone();
                         Section(Section(scripts, "Applied"), "Globals")[prop.Name] = prop.Value.DeepClone();
