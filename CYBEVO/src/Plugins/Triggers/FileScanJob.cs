@@ -19,7 +19,7 @@ namespace CYBEVO.Plugins.Triggers
             var wf = (WorkflowDefinition)context.JobDetail.JobDataMap["WorkflowDefinition"];
             var trigger = (FileTrigger)context.JobDetail.JobDataMap["TriggerInstance"]; // save the type: dictionaries are key-value pairs
             // Only the round fired by a manual start carries this mark.
-            var immediate = context.Trigger.JobDataMap.ContainsKey("ImmediateScan");
+            var immediate = context.Trigger.JobDataMap.ContainsKey(FileTrigger.ImmediateScanKey);
 
             // ScanStarting is called before the try, so an exception it throws is not caught here
             // and goes to Quartz.
