@@ -132,8 +132,7 @@ namespace CYBEVO.Plugins.Actions
             {
                 try
                 {
-                    var obj = JObject.Parse(raw);
-                    return obj;
+                    return JObject.Parse(raw);
                 }
                 catch
                 {

@@ -30,15 +30,13 @@ namespace CYBEVO.Plugins.Actions
 
             // Provider matching ignores case, so "OpenAI" and "openai" both reach the same branch;
             // any other name throws rather than falling back.
-            string raw = provider.ToLowerInvariant() switch
+            return provider.ToLowerInvariant() switch
             {
                 "openai" => await CallOpenAIAsync(model, prompt, tokenOverride!, maxTokens, ct),
                 "azureopenai" => throw new NotImplementedException("AzureOpenAI not yet implemented."),
                 "local" => throw new NotImplementedException("Local model not yet implemented."),
                 _ => throw new NotSupportedException($"Provider '{provider}' not supported.")
             };
-
-            return raw;
         }
 
         private static async Task<string> CallOpenAIAsync(

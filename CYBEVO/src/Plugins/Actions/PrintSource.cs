@@ -180,13 +180,12 @@ internal sealed class TextPrintSource : PrintSource
     {
         // Text is laid out in the page's own unit (hundredths of an inch) —
         // pixels would make one page of text differ between 96 and 600 dpi.
-        var render = g;
         var lineHeight = _font.GetHeight(100);
         var perPage = LinesPerPage(area);
         var y = area.Top;
         for (var i = index * perPage; i < Math.Min(_lines.Length, (index + 1) * perPage); i++)
         {
-            render.DrawString(_lines[i], _font, Brushes.Black, new RectangleF(area.Left, y, area.Width, lineHeight));
+            g.DrawString(_lines[i], _font, Brushes.Black, new RectangleF(area.Left, y, area.Width, lineHeight));
             y += lineHeight;
         }
     }
