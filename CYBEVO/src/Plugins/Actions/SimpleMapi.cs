@@ -64,7 +64,7 @@ internal static class SimpleMapi
                     // thread, and the mail program's window can stay open after cancellation.
                     code = await StaThread.Run(() => SimpleMapiNative.Send(request)).WaitAsync(ct);
                 }
-                catch (MapiLoadException ex) when (ex.Win32Error == 193 && !target.BitsKnown)
+                catch (MapiLoadException ex) when (ex.Win32Error == MapiLoadException.ERROR_BAD_EXE_FORMAT && !target.BitsKnown)
                 {
                     // The DLL is not one this process can load and its build was not known
                     // beforehand, so it is handed to the 32-bit loader.
@@ -175,7 +175,7 @@ internal static class SimpleMapi
         {
             // A missing file or one of its dependencies.
             2 or 3 or 126 => new InvalidOperationException($"The MAPI component of {target.Label} or a file it needs is missing ({target.Dll}: {detail}). Repair or reinstall {target.Label}."),
-            193 => new InvalidOperationException($"The MAPI component of {target.Label} could not be loaded ({target.Dll}: {detail}). " +
+            MapiLoadException.ERROR_BAD_EXE_FORMAT => new InvalidOperationException($"The MAPI component of {target.Label} could not be loaded ({target.Dll}: {detail}). " +
                 $"It does not match {(target.Via32BitHelper ? "32" : "64")}-bit Windows programs; repair or reinstall {target.Label}."),
             _ => new InvalidOperationException($"The MAPI component of {target.Label} could not be loaded ({target.Dll}: {detail})."),
         };
