@@ -81,7 +81,7 @@ internal static class SimpleMapi
                 // A message can be sent quietly too; then the user never sees it. Say so, so that
                 // someone does not tell mail-handling code that CYBEVO "sent the mail" when the
                 // person sees only a prepared message.
-                return ((MailOutcome)(mail.Mode != default ? 0 : 1), target);
+                return (mail.Mode != MailMode.Display ? MailOutcome.Sent : MailOutcome.Displayed, target);
             case SimpleMapiNative.MAPI_USER_ABORT:
                 return (MailOutcome.Cancelled, target);
             default:
