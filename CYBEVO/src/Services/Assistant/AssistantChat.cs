@@ -184,9 +184,9 @@ public sealed class AssistantChat
     try
     {
       var result = await tool.Handler(call.Arguments, ct);
-      if (ToolImage.TryRead(result, out var image, out var mime, out var text))
+      if (ToolImage.TryRead(result, out var mime, out var image, out var text))
       {
-        return new ToolOutcome(call, text!, false, image, mime);
+        return new ToolOutcome(call, text!, false, mime, image);
       }
       // A plain string result is passed as is, without JSON quotes; any other token is sent as
       // compact JSON.
