@@ -14,7 +14,7 @@ internal sealed record MailPreviewMail(
 	string Bcc,
 	string Subject,
 	string Html,
-	IReadOnlyList<(string Name, string Size)> Attachments,
+	IReadOnlyList<(string Name, string Path)> Attachments,
 	IReadOnlyList<InlineImage> Images);
 
 /// <summary>Result of a preview: the outcome, plus the message as it stood when it closed.</summary>
