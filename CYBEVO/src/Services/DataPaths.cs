@@ -188,10 +188,10 @@ public static class DataPaths
             else if (ReadRaw(MemberValue) == "1")
             {
                 Directory.CreateDirectory(Config);
-                var note2 = TakeOver();
+                var takeOverNote = TakeOver();
                 OwnerName = CurrentName();
                 ForgetUser(Config);
-                return $"The data folder {Config} had no owner and no workflows any more. {note2}";
+                return $"The data folder {Config} had no owner and no workflows any more. {takeOverNote}";
             }
             else
             {
@@ -505,9 +505,9 @@ public static class DataPaths
         // AppSettings.SharedNames are taken from the folder's settings and override the user's
         // own.
         var target = JsonNode.Parse(File.ReadAllText(own)) as JsonObject ?? [];
-        if (File.Exists(shared) && JsonNode.Parse(File.ReadAllText(shared)) is JsonObject parameters)
+        if (File.Exists(shared) && JsonNode.Parse(File.ReadAllText(shared)) is JsonObject sharedSettings)
             foreach (var name in AppSettings.SharedNames)
-                if (parameters[name] is { } value) target[name] = value.DeepClone();
+                if (sharedSettings[name] is { } value) target[name] = value.DeepClone();
         File.WriteAllText(shared, target.ToJsonString());
     }
 

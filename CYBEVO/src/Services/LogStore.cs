@@ -413,12 +413,12 @@ public sealed class LogStore
         string sql = "DELETE FROM Logs" + (filters.Count > 0 ? " WHERE " + string.Join(" AND ", filters) : "");
 
         // The signed-in user's entries are only in their own database.
-        bool folder = user != null && string.Equals(user, LogEntry.CurrentUser, StringComparison.OrdinalIgnoreCase);
+        bool ownEntriesOnly = user != null && string.Equals(user, LogEntry.CurrentUser, StringComparison.OrdinalIgnoreCase);
         foreach (string file in Files())
         {
             // Deleting only the signed-in user's entries never opens the other users' files, which
             // might be locked or read-only for this user.
-            if (folder && !IsOwn(file)) continue;
+            if (ownEntriesOnly && !IsOwn(file)) continue;
             try
             {
                 // Other users' files are opened read-write with a timeout and no pooling, so a

@@ -59,10 +59,10 @@ public sealed class RunIssues
             try
             {
                 var block = JObject.Parse(detail);
-                var event0 = block["Payload"] as JObject;
+                var payload = block["Payload"] as JObject;
                 // Lookup order is top-level Error, then Payload Error, then Payload Hint, then
                 // Event; if none is present, the raw text stays.
-                detail = (string?)block["Error"] ?? (string?)event0?["Error"] ?? (string?)event0?["Hint"] ?? (string?)block["Event"] ?? detail;
+                detail = (string?)block["Error"] ?? (string?)payload?["Error"] ?? (string?)payload?["Hint"] ?? (string?)block["Event"] ?? detail;
             }
             catch { }
         }

@@ -351,10 +351,10 @@ public static class CybevoTools
                             // schemas are returned on their own under parameters and output.
                             if (type.GetProperty("Definition")?.GetValue(agent) is { } defaults)
                             {
-                                var text = JObject.FromObject(defaults);
-                                text.Remove(nameof(IHasSchema.InputSchema));
-                                text.Remove(nameof(IHasSchema.OutputSchema));
-                                item["defaults"] = text;
+                                var fields = JObject.FromObject(defaults);
+                                fields.Remove(nameof(IHasSchema.InputSchema));
+                                fields.Remove(nameof(IHasSchema.OutputSchema));
+                                item["defaults"] = fields;
                             }
                             if (agent is IHasSchema complete)
                             {
