@@ -58,9 +58,9 @@ public sealed partial class AlertWindow : Window
         AppWindow.Resize(new SizeInt32(560, 380));
 
         IntPtr hwnd = WindowNative.GetWindowHandle(this);
-        var areaId = DisplayArea.GetFromWindowId(Win32Interop.GetWindowIdFromWindow(hwnd),
+        var area = DisplayArea.GetFromWindowId(Win32Interop.GetWindowIdFromWindow(hwnd),
             DisplayAreaFallback.Primary);
-        RectInt32 wa = areaId.WorkArea;
+        RectInt32 wa = area.WorkArea;
         SizeInt32 size = AppWindow.Size;
         // Centres within the work area, not the full screen, so the taskbar is left out: a
         // 1920x1040 work area at 0,0 puts a 560x380 window at 680,330.

@@ -70,18 +70,18 @@ namespace CYBEVO.Cutom
                 Grid.SetColumn(icontxt, 0);
 
                 // main message TEXTBLOCK
-                var TitleMessage = new TextBlock
+                var messageText = new TextBlock
                 {
                     Text = message,
                     VerticalAlignment = VerticalAlignment.Center,
                     TextWrapping = TextWrapping.Wrap,
                     MaxWidth = 300 // Optional: prevent super-wide dialog
                 };
-                Grid.SetRow(TitleMessage, 0);
-                Grid.SetColumn(TitleMessage, 1);
+                Grid.SetRow(messageText, 0);
+                Grid.SetColumn(messageText, 1);
 
                 grid.Children.Add(icontxt);         // Column 0
-                grid.Children.Add(TitleMessage);      // Column 1
+                grid.Children.Add(messageText);      // Column 1
 
                 // Dialog content: message grid plus optional details
                 var detailsPanel = new StackPanel
