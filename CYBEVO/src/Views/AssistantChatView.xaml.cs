@@ -641,11 +641,11 @@ public sealed partial class AssistantChatView : UserControl, IAssistantHost
         var problem = AssistantConfig.Current.Problem;
         // Only the missing-key problem gets the inline setup; any other problem shows its text and
         // the settings button.
-        var why = problem == "Settings_Assistant_NoKey";
-        EmptyText.Text = why ? Loc.Get("Assistant_SetupText") : Loc.Get(problem ?? "Assistant_Empty");
-        OpenSettingsButton.Visibility = problem != null && !why ? Visibility.Visible : Visibility.Collapsed;
-        KeySetup.Visibility = why ? Visibility.Visible : Visibility.Collapsed;
-        if (why) ShowKeySetup();
+        var keyMissing = problem == "Settings_Assistant_NoKey";
+        EmptyText.Text = keyMissing ? Loc.Get("Assistant_SetupText") : Loc.Get(problem ?? "Assistant_Empty");
+        OpenSettingsButton.Visibility = problem != null && !keyMissing ? Visibility.Visible : Visibility.Collapsed;
+        KeySetup.Visibility = keyMissing ? Visibility.Visible : Visibility.Collapsed;
+        if (keyMissing) ShowKeySetup();
         Suggestions.Children.Clear();
         // Starter prompts appear only when the configuration has no problem.
         if (problem is not null) return;

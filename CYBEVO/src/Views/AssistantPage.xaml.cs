@@ -67,11 +67,11 @@ namespace CYBEVO.Views {
         }
 
         void ShowHeader() {
-            var provider = AssistantConfig.Current;
+            var config = AssistantConfig.Current;
             // An empty or missing title, including while detached, falls back to the new-chat
             // label.
             ChatTitle.Text = Chat?.Session is { Title: { Length: > 0 } title } ? title : Loc.Get("Assistant_NewChatTitle");
-            ChatSubtitle.Text = string.IsNullOrEmpty(provider.Model) ? provider.Provider.Name : provider.Provider.Name + " · " + provider.Model;
+            ChatSubtitle.Text = string.IsNullOrEmpty(config.Model) ? config.Provider.Name : config.Provider.Name + " · " + config.Model;
         }
 
         void ShowBusy() {

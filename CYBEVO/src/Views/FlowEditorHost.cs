@@ -289,21 +289,21 @@ public sealed class FlowEditorHost
     /// <summary>A node's Test finished — hand the result to the node page.</summary>
     public void TestFinished(string name, AgentResult? result, IReadOnlyDictionary<string, JObject> outputs, string? error)
     {
-        var juice = new JObject();
+        var shortened = new JObject();
         // A Test merges its outputs into the existing run data, so outputs of other nodes are
         // kept. ShowRun, by contrast, replaces everything.
         foreach (var (key, value) in outputs ?? new Dictionary<string, JObject>())
         {
             _runData[key] = value;
             // The host keeps the full output, and the page only receives the shortened copy.
-            juice[key] = Shorten(value);
+            shortened[key] = Shorten(value);
         }
         Post(new JObject
         {
             ["type"] = "testResult",
             ["name"] = name,
             ["result"] = result is null ? null : Shorten(CYBEVO.Plugins.AgentResultExtensions.ToJObject(result)),
-            ["outputs"] = juice,
+            ["outputs"] = shortened,
             ["error"] = error
         });
     }

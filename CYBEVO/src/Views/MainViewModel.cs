@@ -145,11 +145,11 @@ namespace CYBEVO.Views
                 // every string contains the empty string.
                 if (RegistryKeyExistsAndValueEquals(RegistryHive.CurrentUser, keyPath, valueName, ""))
                 {
-                    string keyStatupPath = @"Software\Microsoft\Windows\CurrentVersion\Explorer\StartupApproved\Run";
+                    string approvedKeyPath = @"Software\Microsoft\Windows\CurrentVersion\Explorer\StartupApproved\Run";
                     string valueStatupName = AppDomain.CurrentDomain.FriendlyName;
                     // Only the first byte of the StartupApproved value is compared; any trailing
                     // bytes are ignored.
-                    if (RegistryKeyExistsAndBinaryValueEquals(RegistryHive.CurrentUser, keyStatupPath, valueStatupName, new byte[] { 0x02 }))
+                    if (RegistryKeyExistsAndBinaryValueEquals(RegistryHive.CurrentUser, approvedKeyPath, valueStatupName, new byte[] { 0x02 }))
                     {
                         // log when autostart was registered with another installed exe
                         if (!RegistryKeyExistsAndValueEquals(RegistryHive.CurrentUser, keyPath, valueName, Environment.ProcessPath))

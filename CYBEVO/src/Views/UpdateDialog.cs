@@ -34,7 +34,7 @@ namespace CYBEVO.Views {
                 TextWrapping = TextWrapping.Wrap
             };
 
-            var mdButton = new HyperlinkButton {
+            var whatsNewLink = new HyperlinkButton {
                 Content = Loc.Get("Update_Dialog_WhatsNew"),
                 NavigateUri = new Uri("https://docs.example/changelog/"),
                 Padding = new Thickness(0)
@@ -50,7 +50,7 @@ namespace CYBEVO.Views {
 
             var panel = new StackPanel { Spacing = 12, MaxWidth = 460 };
             panel.Children.Add(body);
-            panel.Children.Add(mdButton);
+            panel.Children.Add(whatsNewLink);
             panel.Children.Add(progressBar);
             panel.Children.Add(status);
 

@@ -54,7 +54,7 @@ namespace CYBEVO.Views
         private readonly Popup _popup;
         private readonly ListView _list;
         private readonly string _source;
-        private string? _warned;
+        private string? _lastReportedTitle;
         private bool _fallback;
         private Node? _connectors;
         private Node? _model;
@@ -123,8 +123,8 @@ namespace CYBEVO.Views
         {
             // Only a repeat of the immediately previous title is suppressed. Alternating titles
             // are all logged.
-            if (title == _warned) return;
-            _warned = title;
+            if (title == _lastReportedTitle) return;
+            _lastReportedTitle = title;
             App.Logger?.Log(level, _source, title, message);
         }
 

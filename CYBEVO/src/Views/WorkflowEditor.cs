@@ -1376,10 +1376,10 @@ namespace CYBEVO.Views
             // they appear escaped in the text.
             var quoted = Regex.Escape(JsonConvert.ToString(name));
             // The action body, so a workflow named like an action cannot win.
-            var lists = new[] { text.IndexOf("\"Actions\"", StringComparison.Ordinal), text.IndexOf("\"OnError\"", StringComparison.Ordinal) }
+            var actionsStart = new[] { text.IndexOf("\"Actions\"", StringComparison.Ordinal), text.IndexOf("\"OnError\"", StringComparison.Ordinal) }
                 .Where(i => i >= 0).DefaultIfEmpty(0).Min();
             var matches = Regex.Matches(text, $"\"Name\"\\s*:\\s*{quoted}");
-            return matches.FirstOrDefault(m => m.Index > lists) ?? matches.FirstOrDefault();
+            return matches.FirstOrDefault(m => m.Index > actionsStart) ?? matches.FirstOrDefault();
         }
 
         private async void OnFlowKey(string key)

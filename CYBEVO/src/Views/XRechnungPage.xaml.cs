@@ -139,10 +139,10 @@ public sealed partial class XRechnungPage : UserControl
         var inv = Snapshot();
         SetText(JsonEditor, inv.ToString(Formatting.Indented));
 
-        var text = new List<XRechnungValidationItem>();
+        var items = new List<XRechnungValidationItem>();
 
         var validation = XRechnungCatalog.Validate(inv);
-        text.AddRange(validation.Errors.Select(e => new XRechnungValidationItem("✖ " + e, RequiredBrush)));
+        items.AddRange(validation.Errors.Select(e => new XRechnungValidationItem("✖ " + e, RequiredBrush)));
 
         var suppressed = new List<string>();
         try
@@ -155,20 +155,20 @@ public sealed partial class XRechnungPage : UserControl
         catch (Exception ex)
         {
             SetText(XmlEditor, "");
-            text.Add(new XRechnungValidationItem("✖ XML: " + ex.Message, RequiredBrush));
+            items.Add(new XRechnungValidationItem("✖ XML: " + ex.Message, RequiredBrush));
         }
 
         // Warnings from validation and notes that the builder suppressed are shown together, after
         // all errors.
-        text.AddRange(validation.Warnings.Concat(suppressed)
+        items.AddRange(validation.Warnings.Concat(suppressed)
             .Select(w => new XRechnungValidationItem("⚠ " + w, WarningBrush)));
 
-        ValidationList.ItemsSource = text;
+        ValidationList.ItemsSource = items;
 
         // Errors are counted by brush identity, so every error line, including the XML build
         // failure, must use RequiredBrush, and every other line counts as a warning.
-        var errors = text.Count(i => i.Brush == RequiredBrush);
-        var warnings = text.Count - errors;
+        var errors = items.Count(i => i.Brush == RequiredBrush);
+        var warnings = items.Count - errors;
         ValidationSummary.Text = errors == 0 && warnings == 0
             ? Loc.Get("XR_Valid")
             : Loc.Format("XR_ValidationSummary",errors,warnings);
