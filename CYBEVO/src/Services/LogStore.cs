@@ -473,7 +473,7 @@ public sealed class LogStore
     /// when the cleanup adds one in its place.</summary>
     private static long CountDeletion(SqliteConnection con)
     {
-        SqliteCommand command = (SqliteCommand)con.CreateCommand();
+        SqliteCommand command = con.CreateCommand();
         command.CommandText = "PRAGMA user_version";
         // user_version is a 32-bit value in SQLite, so the count wraps below int.MaxValue; a
         // wrapped value still differs from the one before, which is all the watchers compare.

@@ -231,7 +231,7 @@ public sealed class FlowEditorHost
 
             case "test":
                 // A test message without an action object raises no event.
-                if (m["action"] as JObject is { } action) TestRequested?.Invoke(action);
+                if (m["action"] is JObject action) TestRequested?.Invoke(action);
                 break;
 
             case "testCancel":
@@ -239,7 +239,7 @@ public sealed class FlowEditorHost
                 break;
 
             case "mailPreview":
-                if (m["action"] as JObject is { } mail) MailPreviewRequested?.Invoke(mail);
+                if (m["action"] is JObject mail) MailPreviewRequested?.Invoke(mail);
                 break;
 
             // A node was renamed: its run data follows it to the new name.
@@ -265,7 +265,7 @@ public sealed class FlowEditorHost
                 break;
 
             case "changed":
-                if (m["workflow"] as JObject is { } wf) Changed?.Invoke(wf);
+                if (m["workflow"] is JObject wf) Changed?.Invoke(wf);
                 break;
 
             case "comments":

@@ -116,7 +116,7 @@ namespace CYBEVO.Views;
         public static WorkflowEditor? SelectedEditor(Window window)
         {
             var host = _hosts.FirstOrDefault(h => h.Window == window);
-            return (host?.TabView.SelectedItem as TabViewItem) is TabViewItem tab
+            return host?.TabView.SelectedItem is TabViewItem tab
                 ? EditorOf(tab)
                 : null;
         }

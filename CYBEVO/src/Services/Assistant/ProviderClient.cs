@@ -165,7 +165,7 @@ internal abstract class ProviderClient
                         401 or 403 => Loc.Format("Assistant_KeyRefused", detail),
                         404 => Loc.Format("Assistant_NotFound", Config.Model, detail),
                         429 => Loc.Format("Assistant_RateLimit", detail),
-                        _ => Loc.Format("Assistant_ProviderError", (int)status, detail),
+                        _ => Loc.Format("Assistant_ProviderError", status, detail),
                     };
                     throw new AssistantException(message);
                 }
@@ -175,7 +175,7 @@ internal abstract class ProviderClient
                 }
                 catch (JsonException)
                 {
-                    throw new AssistantException(Loc.Format("Assistant_ProviderError", (int)status, Cut(text)));
+                    throw new AssistantException(Loc.Format("Assistant_ProviderError", status, Cut(text)));
                 }
             }
         }
