@@ -196,8 +196,7 @@ public static class ConnectorTester
             resp.Dispose();
             var get = new HttpRequestMessage(HttpMethod.Get, url);
             ConnectorAuthHandler.ApplyAuth(c, get);
-            var r2 = await http.SendAsync(get, HttpCompletionOption.ResponseHeadersRead, ct);
-            return ("GET", r2);
+            return ("GET", await http.SendAsync(get, HttpCompletionOption.ResponseHeadersRead, ct));
         }
         return ("HEAD", resp);
     }

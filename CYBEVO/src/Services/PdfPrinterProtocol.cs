@@ -63,10 +63,9 @@ public static class PdfPrinterProtocol
         if (string.IsNullOrWhiteSpace(user) || user.Trim('.').Length == 0 ||
             user.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0)
             return null;
-        string replacement = user;
         // A match evaluator inserts the user name literally. As a plain replacement string, a '$'
         // in the name would be read as a group reference.
-        return Regex.Replace(folder, Regex.Escape(UserNamePlaceholder), _ => replacement,
+        return Regex.Replace(folder, Regex.Escape(UserNamePlaceholder), _ => user,
             RegexOptions.IgnoreCase);
     }
 

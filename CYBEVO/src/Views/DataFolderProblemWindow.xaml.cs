@@ -160,8 +160,7 @@ public sealed class DataFolderProblemWindow : Window
         Grid.SetColumn(text, 1);
         grid.Children.Add(text);
 
-        var scroll = new ScrollViewer { Content = grid };
-        return scroll;
+        return new ScrollViewer { Content = grid };
     }
 
     private void ShowWindow()

@@ -146,10 +146,9 @@ namespace CYBEVO.Views
                 if (RegistryKeyExistsAndValueEquals(RegistryHive.CurrentUser, keyPath, valueName, ""))
                 {
                     string approvedKeyPath = @"Software\Microsoft\Windows\CurrentVersion\Explorer\StartupApproved\Run";
-                    string valueStatupName = AppDomain.CurrentDomain.FriendlyName;
                     // Only the first byte of the StartupApproved value is compared; any trailing
                     // bytes are ignored.
-                    if (RegistryKeyExistsAndBinaryValueEquals(RegistryHive.CurrentUser, approvedKeyPath, valueStatupName, new byte[] { 0x02 }))
+                    if (RegistryKeyExistsAndBinaryValueEquals(RegistryHive.CurrentUser, approvedKeyPath, valueName, new byte[] { 0x02 }))
                     {
                         // log when autostart was registered with another installed exe
                         if (!RegistryKeyExistsAndValueEquals(RegistryHive.CurrentUser, keyPath, valueName, Environment.ProcessPath))
