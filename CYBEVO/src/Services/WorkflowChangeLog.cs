@@ -152,8 +152,8 @@ namespace CYBEVO.Services
                 // parent.
                 var oldProps = Own(oldAction);
                 var newProps = Own(newAction);
-                ((oldProps as JObject))?.Remove("Enabled");
-                ((newProps as JObject))?.Remove("Enabled");
+                (oldProps as JObject)?.Remove("Enabled");
+                (newProps as JObject)?.Remove("Enabled");
                 Diff(oldProps, newProps, name, changes);
             }
 

@@ -255,7 +255,7 @@ public sealed partial class AssistantPanel : UserControl
 
     /// Expanding opens the full assistant in the main window.
     void Expand_Click(object sender, RoutedEventArgs e)
-        => ((Global.PubStrings.MainWindow as Main))?.ShowAssistant();
+        => (Global.PubStrings.MainWindow as Main)?.ShowAssistant();
 
     /// The recent chats, in a flyout; one click jumps the panel to it, and
     /// the last item opens the full assistant's chat list instead.
@@ -279,7 +279,7 @@ public sealed partial class AssistantPanel : UserControl
             flyout.Items.Add(new MenuFlyoutItem { Text = Services.Loc.Get("Assistant_NoChats"), IsEnabled = false });
         flyout.Items.Add(new MenuFlyoutSeparator());
         var all = new MenuFlyoutItem { Text = Services.Loc.Get("Assistant_AllChats"), Icon = new FontIcon { Glyph = "\uE740" } };
-        all.Click += (_, _) => ((Global.PubStrings.MainWindow as Main))?.ShowAssistant();
+        all.Click += (_, _) => (Global.PubStrings.MainWindow as Main)?.ShowAssistant();
         flyout.Items.Add(all);
         flyout.ShowAt(HistoryButton);
     }
