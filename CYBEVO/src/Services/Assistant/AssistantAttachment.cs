@@ -58,7 +58,7 @@ public sealed record AssistantAttachment(string FileName, string MimeType, byte[
     {
       // Text files have a fixed cap of 200 KB (204,800 bytes), independent of the provider's
       // limits.
-      attachment = new AssistantAttachment(name, "text/plain", Read(path, 200 * 1024), AttachmentKind.Text);
+      attachment = new AssistantAttachment(name, "text/plain", Read(path, AiProvider.MaxTextKB * 1024), AttachmentKind.Text);
     }
     else
     {
@@ -112,9 +112,9 @@ public sealed record AssistantAttachment(string FileName, string MimeType, byte[
   {
     // At most 10 attachments per message of any kind: with 10 already queued, the eleventh is
     // refused.
-    if (attached.Count >= 10)
+    if (attached.Count >= AiProvider.MaxFiles)
     {
-      throw new AssistantException(Loc.Format("Assistant_TooManyFiles", 10));
+      throw new AssistantException(Loc.Format("Assistant_TooManyFiles", AiProvider.MaxFiles));
     }
     switch (a.Kind)
     {
