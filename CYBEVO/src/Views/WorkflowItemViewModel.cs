@@ -101,11 +101,11 @@ public sealed class WorkflowItemViewModel : ObservableObject
         // Pads with placeholders first, so the real runs sit at the end, oldest to newest.
         // Example: 3 records give 7 placeholders followed by those 3 runs, and 15 records give
         // none with only the last 10.
-        for (int i = records.Count; i < 10; i++)
+        for (int i = records.Count; i < RunHistory.KeepPerWorkflow; i++)
             Runs.Add(new RunDot(null));
         // Skips everything but the newest ten records, so the row never holds more than ten dots
         // from history.
-        foreach (var record in records.Skip(Math.Max(0, records.Count - 10)))
+        foreach (var record in records.Skip(Math.Max(0, records.Count - RunHistory.KeepPerWorkflow)))
             Runs.Add(new RunDot(record));
         // The last record in the list is taken as the most recent run, so the history is expected
         // oldest first.
@@ -121,7 +121,7 @@ public sealed class WorkflowItemViewModel : ObservableObject
     public void ClearRuns()
     {
         Runs.Clear();
-        for (int i = 0; i < 10; i++)
+        for (int i = 0; i < RunHistory.KeepPerWorkflow; i++)
             Runs.Add(new RunDot(null));
         _lastRun = null;
         OnPropertyChanged(nameof(LastRunText));
@@ -171,7 +171,7 @@ public sealed class WorkflowItemViewModel : ObservableObject
         {
             // Drops the oldest dot before adding the new one, which keeps the count at ten once
             // the row is full.
-            if (Runs.Count >= 10)
+            if (Runs.Count >= RunHistory.KeepPerWorkflow)
                 Runs.RemoveAt(0);
             Runs.Add(new RunDot(run));
             _lastRun = run;
