@@ -143,7 +143,7 @@ static class PdfPrinter
     /// </summary>
     public static void ForgetUserFolder(string name)
     {
-        using var users = Registry.CurrentUser.OpenSubKey(@"Software\CYBEVO\PdfPrinters", true);
+        using var users = Registry.CurrentUser.OpenSubKey(UserBase, true);
         users?.DeleteSubKeyTree(name, throwOnMissingSubKey: false);
     }
 

@@ -77,7 +77,7 @@ public partial class PDFPrinterViewModel : ObservableObject
                     PoolPath = p.Folder,
                     Badge = Loc.Get(p.OwnFolder != null ? "Printer_BadgeOwn" : p.MachineFolder.Length > 0 ? "Printer_BadgeAll" : "Printer_BadgeDefault"),
                     Details = Loc.Format("Printer_CardDetails", p.Pattern,
-                        PdfPrinterProtocol.NormalizePaperSize(p.PaperSize) == "Letter" ? "US Letter" : "A4")
+                        PdfPrinterProtocol.NormalizePaperSize(p.PaperSize) == PdfPrinterProtocol.PaperLetter ? "US Letter" : "A4")
                 });
             }
         }
@@ -125,8 +125,8 @@ public partial class PDFPrinterViewModel : ObservableObject
             PrinterName = name,
             UserFolder = PdfPrinter.DefaultFolder(name),
             PoolPath = PdfPrinter.DefaultFolder(name),
-            PortFilePattern = "%Y-%m-%d %H-%n-%s %i.pdf",
-            PaperSize = "A4"
+            PortFilePattern = PdfPrinterProtocol.DefaultPattern,
+            PaperSize = PdfPrinterProtocol.DefaultPaperSize
         };
 
         if (await PrinterDialog.ShowAsync(_xamlRoot, form, isNew: true, f => Task.FromResult(Check(f, true))))
@@ -147,7 +147,7 @@ public partial class PDFPrinterViewModel : ObservableObject
             PortFilePattern = printer.PortFilePattern,
             PaperSize = printer.PaperSize,
             PoolPath = printer.UserFolder,
-            Scope = !printer.HasOwnFolder && printer.MachineFolder.Length > 0 ? "All" : "User"
+            Scope = !printer.HasOwnFolder && printer.MachineFolder.Length > 0 ? PDFPrinterModel.ScopeAll : PDFPrinterModel.ScopeUser
         };
 
         if (await PrinterDialog.ShowAsync(_xamlRoot, form, isNew: false, f => Task.FromResult(Check(f, false))))
@@ -159,7 +159,7 @@ public partial class PDFPrinterViewModel : ObservableObject
 
     private static (string Name, bool All, string PoolPath, string Pattern, string Paper) Read(PDFPrinterModel form)
     {
-        bool all = form.Scope == "All";
+        bool all = form.Scope == PDFPrinterModel.ScopeAll;
         // A machine-wide path is only trimmed, not normalized like a per-user path, so it is
         // stored as the user typed it apart from surrounding spaces.
         string poolPath = all ? (form.PoolPath ?? "").Trim()
