@@ -594,9 +594,9 @@ public sealed class FlowEditorHost
     private static readonly Lazy<JObject> XRechnungCatalogJson = new(() => new JObject
     {
         ["spec"] = "XRechnung 3.0.2 (KoSIT, 20.06.2024)",
-        ["cius"] = "urn:cen.eu:en16931:2017#compliant#urn:xeinkauf.de:kosit:xrechnung_3.0",
-        ["extension"] = "urn:cen.eu:en16931:2017#compliant#urn:xeinkauf.de:kosit:xrechnung_3.0#conformant#urn:xeinkauf.de:kosit:extension:xrechnung_3.0",
-        ["en16931"] = "urn:cen.eu:en16931:2017",
+        ["cius"] = XRechnungCatalog.XRechnungId,
+        ["extension"] = XRechnungCatalog.XRechnungExtensionId,
+        ["en16931"] = XRechnungCatalog.En16931Id,
         ["sample"] = XRechnungCatalog.SampleInvoice(),
         ["groups"] = new JArray(XRechnungCatalog.Groups.Select(g => new JObject
         {
