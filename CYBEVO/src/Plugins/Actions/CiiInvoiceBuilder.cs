@@ -557,6 +557,21 @@ namespace CYBEVO.Plugins.Actions
         /// </summary>
         private static string Trim(decimal v) => decimal.Round(v, 4).ToString("0.####", CultureInfo.InvariantCulture);
 
+        /// <summary>
+        /// Reads an amount, price, quantity or percentage. Text with a comma and no dot is read as
+        /// de-DE first; otherwise the invariant culture is tried before de-DE, and NumberStyles.Any
+        /// also admits signs, exponents, currency symbols and group separators. Text matching
+        /// neither gives null.
+        /// </summary>
+        internal static decimal? ReadDecimal(string? s)
+        {
+            if (string.IsNullOrWhiteSpace(s)) return null;
+            if (s.Contains(',') && !s.Contains('.') && decimal.TryParse(s, NumberStyles.Any, CultureInfo.GetCultureInfo("de-DE"), out var v)) return v;
+            if (decimal.TryParse(s, NumberStyles.Any, CultureInfo.InvariantCulture, out v)) return v;
+            if (decimal.TryParse(s, NumberStyles.Any, CultureInfo.GetCultureInfo("de-DE"), out v)) return v;
+            return null;
+        }
+
         private static void RemoveEmptyElements(XElement root)
         {
             while (true)
@@ -593,19 +608,8 @@ namespace CYBEVO.Plugins.Actions
                 return v.ToString(CultureInfo.InvariantCulture);
             }
 
-            public decimal? D(string path)
-            {
-                var s = S(path);
-                if (string.IsNullOrWhiteSpace(s)) return null;
-                // Text with a comma and no dot is read as de-DE first; otherwise the invariant
-                // culture is tried before de-DE, and NumberStyles.Any also admits
-                // signs, exponents, currency symbols and group separators. Text matching neither
-                // gives null, so the element is dropped without a warning.
-                if (s.Contains(',') && !s.Contains('.') && decimal.TryParse(s, NumberStyles.Any, CultureInfo.GetCultureInfo("de-DE"), out var v)) return v;
-                if (decimal.TryParse(s, NumberStyles.Any, CultureInfo.InvariantCulture, out v)) return v;
-                if (decimal.TryParse(s, NumberStyles.Any, CultureInfo.GetCultureInfo("de-DE"), out v)) return v;
-                return null;
-            }
+            /// <summary>Text matching no reading gives null, so the element is dropped without a warning.</summary>
+            public decimal? D(string path) => ReadDecimal(S(path));
 
             /// <summary>
             /// Never returns null: a missing path or a non-object token gives an empty view, so

@@ -175,7 +175,7 @@ namespace CYBEVO.Plugins.Actions
                 foreach (var value in values.Where(HasScalar))
                 {
                     var s = value.ToString(CultureInfo.InvariantCulture).Trim();
-                    if (IsNumeric(f) && ReadDecimal(s) == null)
+                    if (IsNumeric(f) && CiiInvoiceBuilder.ReadDecimal(s) == null)
                         r.Warnings.Add($"{prefix}{f.Id} {f.Name}: '{s}' is not a number");
                     else if (f.Type == "Date" && !IsDate(s))
                         r.Warnings.Add($"{prefix}{f.Id} {f.Name}: '{s}' is not a date (YYYY-MM-DD)");
@@ -210,16 +210,6 @@ namespace CYBEVO.Plugins.Actions
             _ => new List<JObject>()
         };
 
-        /// <summary>A number as the CII builder reads it: a comma without a dot as German, else invariant first, then German.</summary>
-        static decimal? ReadDecimal(string? s)
-        {
-            if (string.IsNullOrWhiteSpace(s)) return null;
-            if (s.Contains(',') && !s.Contains('.') && decimal.TryParse(s, NumberStyles.Any, CultureInfo.GetCultureInfo("de-DE"), out var v)) return v;
-            if (decimal.TryParse(s, NumberStyles.Any, CultureInfo.InvariantCulture, out v)) return v;
-            if (decimal.TryParse(s, NumberStyles.Any, CultureInfo.GetCultureInfo("de-DE"), out v)) return v;
-            return null;
-        }
-
         /// <summary>A date in one of the forms the CII builder converts.</summary>
         static bool IsDate(string s) =>
             DateTime.TryParseExact(s, new[] { "yyyy-MM-dd", "yyyyMMdd", "dd.MM.yyyy", "yyyy-MM-ddTHH:mm:ss", "yyyy-MM-ddTHH:mm:ssK" },
@@ -231,7 +221,7 @@ namespace CYBEVO.Plugins.Actions
         // ------------------------------------------------------------------
 
         static decimal? Num(JToken? parent, string key) =>
-            parent is JObject o && o[key] is JValue v && v.Type != JTokenType.Null ? ReadDecimal(v.ToString(CultureInfo.InvariantCulture)) : null;
+            parent is JObject o && o[key] is JValue v && v.Type != JTokenType.Null ? CiiInvoiceBuilder.ReadDecimal(v.ToString(CultureInfo.InvariantCulture)) : null;
 
         static decimal Round2(decimal v) => Math.Round(v, 2, MidpointRounding.AwayFromZero);
         static string Amount(decimal v) => Round2(v).ToString("0.00", CultureInfo.InvariantCulture);
