@@ -388,6 +388,7 @@ public static class DataPaths
         var marked = ReadRaw(TransferValue);
         if (marked is null) return null;
         string? newFolder = null;
+        bool ownerWritten = false;
         try
         {
             // The handover mark is cleared before anything else, so a handover that fails or is
@@ -402,8 +403,9 @@ public static class DataPaths
             // be registered as a member of some other folder.
             if (ReadRaw(MemberValue) == "1" || !File.Exists(Path.Combine(Config, UsersFolderName, to.Sid + ".txt")))
                 return $"The data folder {Config} was not handed over to {to.Name}: they do not use it.";
-            // Everything this user keeps goes into a folder that is new or empty. When any later
-            // step throws, the catch deletes that folder and Owner.txt is left unchanged.
+            // Everything this user keeps goes into a folder that is new or empty. When a step
+            // before Owner.txt is rewritten throws, the catch deletes that folder and Owner.txt is
+            // left unchanged.
             newFolder = FreePersonalFolder();
             var shared = Path.Combine(newFolder, "DB", "Shared", FolderKey(Config));
             Directory.CreateDirectory(shared);
@@ -420,6 +422,7 @@ public static class DataPaths
             // Owner.txt is rewritten only after every copy has succeeded. Its third line makes the
             // new owner call TakeOver at their next ResolveOwnership.
             File.WriteAllLines(Path.Combine(Config, OwnerFileName), [to.Sid, to.Name, TakeOverMark]);
+            ownerWritten = true;
             WriteValue(PersonalValue, newFolder);
             WriteValue(MemberValue, "1");
             // The personal files and the run history are deleted from the shared folder last,
@@ -431,6 +434,10 @@ public static class DataPaths
         }
         catch (Exception ex)
         {
+            // Once Owner.txt names the new owner the handover stands, and the new personal folder
+            // holds this user's only copy, so it is kept.
+            if (ownerWritten)
+                return $"Handed the data folder {Config} over, but not every step finished: {ex.Message}. This user's license, connectors and settings are in {newFolder}.";
             // Only the folder created by this call is removed. Its null check means a failure
             // before FreePersonalFolder deletes nothing.
             if (newFolder is not null) { try { Directory.Delete(newFolder, true); } catch { } }
