@@ -118,6 +118,23 @@ public class TriggerTests
     }
 
     [Fact]
+    public async Task Unregister_StopsARunningTrigger()
+    {
+        var wf = EngineTestKit.Load(EngineTestKit.Json(new
+        {
+            Name = "Unregister " + Guid.NewGuid().ToString("N")[..6],
+            Trigger = new { Type = "Time", Name = "Later", Parameters = new { CronExpression = "0 0 0 1 1 ? 2099" } },
+            Actions = new[] { new { Type = "StopWorkflow", Name = "Halt", Parameters = new { } } }
+        }));
+        var engine = new WorkflowEngine();
+        engine.RegisterWorkflow(wf);
+        Assert.True(await engine.StartWorkflowAsync(wf));
+
+        engine.UnregisterWorkflow(wf);
+        Assert.True(await EngineTestKit.WaitFor(() => wf.Status == WorkflowStatus.Stopped, 5));
+    }
+
+    [Fact]
     public async Task ManualTrigger_FiresOnce_AndEndsStopped()
     {
         var wf = EngineTestKit.Load(EngineTestKit.Json(new

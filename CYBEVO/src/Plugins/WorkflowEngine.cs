@@ -138,9 +138,9 @@ namespace CYBEVO.Plugins
             {
                 _workflows.RemoveAll(w => w.ID == wf.ID);
             }
-            // This only forgets the started flag; the trigger itself is not stopped here. The
-            // Triggered handler attached in RegisterWorkflow also stays wired.
-            _startedTriggers.TryRemove(wf.ID, out _);
+            // A trigger still running is stopped here, so its started flag is not lost while it
+            // runs. The Triggered handler attached in RegisterWorkflow stays wired.
+            _ = StopWorkflowAsync(wf);
         }
 
         /// <summary>
