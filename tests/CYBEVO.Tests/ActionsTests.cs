@@ -123,6 +123,14 @@ public class ActionsTests
         var results = (JArray)r.Response["Results"]!;
         Assert.Equal(3, results.Count);
         Assert.Equal(6, (int)results[2]["Response"]!["V"]!);
+
+        // The loop's "count" shadows a global of that name only inside the loop.
+        var wf = Load("[" + Loop("3", "[" + Code("Row", "return { C: data.count };") + "]") + "]");
+        var ctx = new WorkflowContext();
+        ctx["count"] = "kept";
+        var inside = await wf.Actions[0].ExecuteAsync(wf, ctx);
+        Assert.Equal(3, (int)inside.Response!["Results"]![0]!["Response"]!["C"]!);
+        Assert.Equal("kept", (string?)ctx["count"]);
     }
 
     [Fact]

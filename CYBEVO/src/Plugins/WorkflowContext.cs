@@ -201,8 +201,8 @@ public sealed class WorkflowContext
     {
         lock (_lock)
         {
-            // Globals other than "Actions" are kept, including loop variables that SetLoopVar
-            // copied into them. Loop vars and the loop scope are left untouched.
+            // Globals other than "Actions" are kept. Loop vars and the loop scope are left
+            // untouched.
             _actions.Clear();
             _actionParameters.Clear();
             _runActions = null;
@@ -418,8 +418,8 @@ public sealed class WorkflowContext
         next[key] = value;
         _loopScope.Value = next; // new scope per async flow
 
-        // Also written into globals, where it stays after ClearLoopVars, visible to every flow.
-        lock (_lock) { _loopVars[key] = value; _globals[key] = value; }
+        // Kept out of the globals, so a global of the same name and the other flows never see it.
+        lock (_lock) { _loopVars[key] = value; }
     }
 
     public void ClearLoopVars()
