@@ -295,6 +295,21 @@ public class EngineTests
         Assert.Equal("2", await resolver.ResolveStringAsync("{{InitialData.Rows[1].x}}"));
         Assert.Equal("OK", await resolver.ResolveStringAsync("{{RenameIt.Response.Results[0].Result}}"));
         Assert.Equal("Year " + DateTime.Now.Year, await resolver.ResolveStringAsync("Year %yyyy%"));
+
+        // A file-detail suffix after a path value reads that file; a string-array property takes the resolved strings.
+        var file = Path.Combine(EngineTestKit.TempDir("vars"), "letter.txt");
+        File.WriteAllText(file, "Dear Acme");
+        ctx["FilePath"] = file;
+        Assert.Equal("letter.txt", await resolver.ResolveStringAsync("{{FilePath.FileName}}"));
+        Assert.Equal("Dear Acme", await resolver.ResolveStringAsync("{{FilePath.FileContent}}"));
+        var model = new NamesModel();
+        await resolver.ResolveObjectAsync(model);
+        Assert.Equal(new[] { "Acme", "x" }, model.Names);
+    }
+
+    sealed class NamesModel
+    {
+        public string[] Names { get; set; } = ["{{Customer.Name}}", "x"];
     }
 
     [Fact]

@@ -101,7 +101,10 @@ namespace CYBEVO.Plugins
                     return r is null ? new JValue("") : new JValue(ToRawString(r));
                 }
                 var result = await ResolvePathAsync(expr,ct).ConfigureAwait(false);
-                if(result is JValue rv&&rv.Type==JTokenType.String)
+                // A file-detail suffix is no property of a path string, so the path is read without it.
+                var detail = Regex.Match(expr,@"^(.+)\.(FilePath|FileName|FileExtension|FileNameWithoutExtension|FileContent)$",RegexOptions.IgnoreCase);
+                var file = result is null&&detail.Success ? await ResolvePathAsync(detail.Groups[1].Value,ct).ConfigureAwait(false) : result;
+                if(file is JValue rv&&rv.Type==JTokenType.String)
                 {
                     var s = rv.ToString();
                     // File details apply only when the resolved string is a path that exists at
@@ -249,7 +252,7 @@ namespace CYBEVO.Plugins
                         newList.Add(await ResolveStringAsync(item,ct).ConfigureAwait(false));
                     if(prop.PropertyType.IsAssignableFrom(typeof(List<string>)))
                         prop.SetValue(obj,newList);
-                    else prop.SetValue(obj,newList);
+                    else prop.SetValue(obj,prop.PropertyType.IsArray ? newList.ToArray() : Activator.CreateInstance(prop.PropertyType,newList));
                     continue;
                 }
 
